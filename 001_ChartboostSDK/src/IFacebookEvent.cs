@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Implemented by events that can convert themselves to FacebookEventData.
+/// </summary>
+public interface IFacebookEvent
+{
+    FacebookEventData ToFacebookEventData();
+}

@@ -1,0 +1,7 @@
+public interface IScore
+{
+    /// <summary>
+    /// Returns int, the same type that Challenge and PostScore take for scores.
+    /// </summary>
+    int GetScoreValue();
+}

@@ -1,0 +1,11 @@
+public interface ISocialLeaderboard
+{
+    SocialPlatformType GetPlatformType();
+
+    void PostScore(string leaderboarId, int score);
+
+    /// <summary>
+    /// This returns void, so any results must arrive by some other path.
+    /// </summary>
+    void GetScores(string leaderboarId);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Counterpart of IFacebookEvent that converts to ValnevexEventData instead.
+/// </summary>
+public interface IValnevexEvent
+{
+    ValnevexEventData ToValnevexEventData();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// small is zero, so an unset size is small.
+/// </summary>
+public enum PictureSize {
+    small,
+    big
+};

@@ -1,0 +1,8 @@
+public enum SlamState
+{
+    /// <summary>
+    /// start is zero, so an unset SlamState is start, not stop.
+    /// </summary>
+    start,
+    stop,
+}
