@@ -1,0 +1,5 @@
+// Stand-in for the Unity player: the start.
+public static class Program
+{
+    public static int Main(string[] args) { return 0; }
+}
