@@ -113,7 +113,7 @@ public class CarFX : MonoBehaviour {
     private void Update () {
         foreach (TrailRenderer trail in _trails) {
             if (trail != null) {
-                if (_car.CarBoost.BoostState != CarBoost.State.NONE) {
+                if (_car.CarBoost.BoostState != BoostState.none) {
                     // At 60 fps, 5 * deltaTime is about 0.083, so the trail time moves about 8%
                     // toward 0.2 s each frame. Without boost it shrinks toward 0 twice as fast.
                     trail.time = Mathf.Lerp(trail.time, 0.2f, 5 * Time.deltaTime);

@@ -15,6 +15,8 @@ public class MicroTutorial : PrefabSingleton<MicroTutorial>
     public TextMesh _slamText;
     public SpriteRenderer _slamIcon;
 
+    public void Create() { }
+
     protected override void OnAwake()
     {
         _flipText.text = "txt_microTutorialFlip".Localize();

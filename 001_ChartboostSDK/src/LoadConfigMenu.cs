@@ -11,6 +11,8 @@ public class LoadConfigMenu : LoadConfig
         _onLoad = onLoad;
     }
 
+    public LoadConfigMenu() : this( null ) { }
+
     public override IEnumerator Load()
     {
         yield return null;

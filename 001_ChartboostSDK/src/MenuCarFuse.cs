@@ -11,8 +11,8 @@ public class MenuCarFuse : MenuContent
     private WidgetCarInventory _selectedPanel;
     private MetroWidget _fusePanel;
     private WidgetIconButton _fuseBtn;
-    private MetroWidget _xpLabel;
-    private MetroWidget _previewLevelLabel;
+    private MetroLabel _xpLabel;
+    private MetroLabel _previewLevelLabel;
     private MetroWidget _costWidget;
 
     private CarProfile _car;
@@ -231,7 +231,7 @@ public class MenuCarFuse : MenuContent
 
         LootItemAmount msgCostPrice = new LootItemAmount(LootItemFactory.LOOT_BUCK, 0);
         _fuseBtn = WidgetIconButton.Create("txt_popupFuseBtn", MenuSkin.ColorButtonBlue, MenuSpriteID.ICONFUSE, 1f,
-            changeStyleAppearance: true, font: MenuSkin.FontBig, co: msgCostPrice);
+            MenuSkin.FontBig, price: msgCostPrice);
         _fuseBtn.enabled = false;
         _fuseBtn.SetPadding(0.1f, 0);
         _fuseBtn.ButtonReleasedSound = ButtonReleasedSound.fuse;

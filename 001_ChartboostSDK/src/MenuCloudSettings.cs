@@ -207,7 +207,7 @@ public class MenuCloudSettings : MenuContent
     private MetroWidget CreateGoldBar(Identity profileIdentity)
     {
         int goldBarCount = GetGoldBarCount(profileIdentity);
-        MetroWidgetInventory metroWidgetInventory = MetroWidgetInventory.Create(new LootItemAmount(LootItemFactory.LOOT_GOLD, goldBarCount), 0.35f, Direction.horizontal, shortLabel: true, showMaxAmount: false);
+        MetroWidgetInventory metroWidgetInventory = MetroWidgetInventory.Create(new LootItemAmount(LootItemFactory.LOOT_GOLD, goldBarCount), 0.35f, Direction.horizontal, false, trunc: true);
         metroWidgetInventory.SetAlignment(MetroAlign.Left);
         return metroWidgetInventory;
     }
@@ -256,7 +256,7 @@ public class MenuCloudSettings : MenuContent
             };
         }
 
-        MetroButton metroButton = WidgetIconButton.Create(text, MenuSkin.ColorButtonBlue, MenuSpriteID.ICONFACEBOOK, 0.8f, MenuSkin.FontMedium, useButtonCost: false);
+        MetroButton metroButton = WidgetIconButton.Create(text, MenuSkin.ColorButtonBlue, MenuSpriteID.ICONFACEBOOK, 0.8f, MenuSkin.FontMedium);
         metroButton.OnButtonClicked += action;
         return metroButton;
     }
@@ -282,7 +282,7 @@ public class MenuCloudSettings : MenuContent
             };
         }
 
-        MetroButton metroButton = WidgetIconButton.Create(text, MenuSkin.ColorButtonRed, MenuSpriteID.ICONGOOGLEPLAY, 0.8f, MenuSkin.FontMedium, useButtonCost: false);
+        MetroButton metroButton = WidgetIconButton.Create(text, MenuSkin.ColorButtonRed, MenuSpriteID.ICONGOOGLEPLAY, 0.8f, MenuSkin.FontMedium);
         metroButton.OnButtonClicked += action;
         return metroButton;
     }

@@ -152,7 +152,7 @@ public class MenuEndRun : MetroMenuPage {
             (gmsd.Category == ScoreCategory.stunt && this._bestStunt > this._previousBest)
             )
         {
-            _newBestIcon = MetroIcon.Create(AutoSingleton<PersistenceManager>.Instance.Language == PersistenceManager.Language.EN ? GameSpriteID.NEWRECORDEN : GameSpriteID.NEWRECORDFR, 1f);
+            _newBestIcon = MetroIcon.Create(AutoSingleton<PersistenceManager>.Instance.Language == Language.english ? GameSpriteID.NEWRECORDEN : GameSpriteID.NEWRECORDFR, 1f);
             _newBestIcon.SetAlignment(MetroAlign.Right);
             _newBestIcon.SetOffset(new Vector3(0f, 0.3f, -1f));
             _scoreLabel.Add(_newBestIcon);

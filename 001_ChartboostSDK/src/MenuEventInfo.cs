@@ -341,7 +341,7 @@ public class MenuEventInfo : MenuContent
 				{
 					if (stat.ContainsLoot())
 					{
-						rewardLayout.Add(MetroWidgetInventory.Create(stat.Loot, 0.45f, MenuSkin.FontSmall, false, false));
+						rewardLayout.Add(MetroWidgetInventory.Create(stat.Loot, 0.45f, Direction.horizontal, MenuSkin.FontSmall, false, false));
 					}
 					else if (stat.ContainsCar())
 					{

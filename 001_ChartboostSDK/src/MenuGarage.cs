@@ -337,7 +337,7 @@ public class MenuGarage : MenuContent
         // checks.
         foreach (LootItemAmount lia in _gmc.Requirements.PlayPrice)
         {
-            btnRandomCarLayout.Add(MetroWidgetInventory.Create(lia, 0.75f));
+            btnRandomCarLayout.Add(MetroWidgetInventory.Create(lia, 0.75f, Direction.horizontal, false));
         }
 
         return layout;
@@ -420,7 +420,7 @@ public class MenuGarage : MenuContent
         MetroWidget btn = MetroLabel.Create("txt_menuGarageValue").SetFont(MenuSkin.FontSmall);
         layout.Add(btn);
 
-        layout.Add(MetroWidgetInventory.Create(AutoSingleton<CarManager>.Instance.GetGarageSellValue(), .4f, Direction.horizontal, MenuSkin.FontSmall));
+        layout.Add(MetroWidgetInventory.Create(AutoSingleton<CarManager>.Instance.GetGarageSellValue(), .4f, Direction.horizontal, MenuSkin.FontSmall, false));
 
         _rating.Reflow();
         _rating.RefreshVisibility();

@@ -165,7 +165,7 @@ public class MenuHUD : MetroMenuPage
 		{
 			// Create token widget
 			_cachedTokens = _getTokens();
-			_tokensWidget = MetroWidgetInventory.Create(new LootItemAmount(LootItemFactory.LOOT_TOKEN, _cachedTokens), 0.35f, Direction.horizontal, MenuSkin.FontMedium);
+			_tokensWidget = MetroWidgetInventory.Create(new LootItemAmount(LootItemFactory.LOOT_TOKEN, _cachedTokens), 0.35f, Direction.horizontal, MenuSkin.FontMedium, false);
 			_tokensWidget.SetAlignment(MetroAlign.Right);
 			_tokensWidget.SetPadding (0.2f, 0);
 		}
@@ -180,7 +180,7 @@ public class MenuHUD : MetroMenuPage
 	{
 		// Create bucks widget
 		_cachedBucks = _getBucks ();
-		_bucksWidget = MetroWidgetInventory.Create(new LootItemAmount(LootItemFactory.LOOT_BUCK, _cachedBucks), 0.5f, Direction.horizontal, MenuSkin.FontMedium);
+		_bucksWidget = MetroWidgetInventory.Create(new LootItemAmount(LootItemFactory.LOOT_BUCK, _cachedBucks), 0.5f, Direction.horizontal, MenuSkin.FontMedium, false);
 		_bucksWidget.SetAlignment(MetroAlign.Right);
 		_bucksWidget.SetPadding (0.2f, 0);
 		return _bucksWidget;

@@ -81,7 +81,7 @@ public class RoadTripGameStats : MonoBehaviour {
         } else if(message is EMCarSlamStateChange) {
             EMCarSlamStateChange eMCarSlamStateChange = (message as EMCarSlamStateChange);
             // A slam counts once, when the state returns to Normal.
-            if(eMCarSlamStateChange.State == CarSlamState.Normal) {
+            if(eMCarSlamStateChange.State == SlamState.stop) {
                 SlamCount++;
                 GameEvents.OnGameStatsSlamUpdate(SlamCount);
             }

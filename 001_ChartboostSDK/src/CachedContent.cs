@@ -1,0 +1,12 @@
+/// <summary>
+/// What ContentCache holds under a key.
+/// </summary>
+public class CachedContent
+{
+	public readonly byte[] Data;
+
+	public CachedContent(byte[] data)
+	{
+		Data = data;
+	}
+}
