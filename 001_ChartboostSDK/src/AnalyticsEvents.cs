@@ -124,7 +124,7 @@ public class InAppPurchase : AnalyticEvents, IValnevexEvent, IFacebookEvent
         int cents = Mathf.RoundToInt(product.CashValue * 100);
         // Restores share this class and differ only by action name, so they can be told apart from
         // new purchases in the data.
-        PRTAnalyticEventAction action = restore ? PRTAnalyticEventAction.iapRestore : PRTAnalyticEventAction.iapPurchase;
+        PRTAnalyticEventAction action = restore ? PRTAnalyticEventAction.restore : PRTAnalyticEventAction.purchase;
         _rdData = ValnevexAnalyticsManager.ToData(ValnevexAnalyticsManager.EventCategory.inAppPurchase, action.ToString(), product.IAPType.ToString(), product.IAPID, null, cents, int.MaxValue, int.MaxValue);
 
         _fbData = new FacebookEventData();

@@ -531,7 +531,7 @@ public class CarManager : DontDestroyAutoSingleton<CarManager>
     {
         LootItemAmount price = SellHelper.GetSellPrice(car);
         SellHelper.Sell(car);
-        _carInventory.Remove(car);
+        _carInventory.Remove(car, true);
 
         GameEvents.OnCarSold(price, car);
     }

@@ -246,6 +246,7 @@ public class ShopTutorial : ITutorial
                             });
                     AutoSingleton<MetroMenuStack>.Instance.Push(p, MetroAnimation.popup);
                 }
+                else continuation();
             };
 
             GameOpExecutor.TutorialShop(onShopApplied);

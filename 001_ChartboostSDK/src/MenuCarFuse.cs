@@ -189,7 +189,7 @@ public class MenuCarFuse : MenuContent
             UnselectCar(car);
         };
 
-        WidgetCarInventory inv = WidgetCarInventory.Create(_selected);
+        WidgetCarInventory inv = WidgetCarInventory.Create(_selected, Direction.vertical, 14, 5, 1);
         inv.ClearOverlays();
         inv.ChangeStyle(MetroStyle.FramedLayout);
         inv.SetSliderEnable(false);
@@ -255,7 +255,7 @@ public class MenuCarFuse : MenuContent
                 GameOpExecutor.FuseCar(_price, _car, _selected);
             };
 
-            GameState gameState = AutoSingleton<GameStateLocalManager>.Instance.State;
+            GameStateLocal gameState = AutoSingleton<GameStateLocalManager>.Instance.State;
             if(gameState.Profile.LootInventory.CanAfford(_price))
             {
                 KeyValueDatabase kvdb = Databases.KeyValueDB;

@@ -236,7 +236,7 @@ public class MenuCarInfo : MenuContent
                 var message = string.Format("txt_popupConfirmationRepair".Localize(), _car.GetDisplayName().Localize());
                 // The price is passed as a function rather than a value, so the popup shows the
                 // repair price at the moment it displays.
-                var popup = MetroMenuPage.Create<PopupLootChangeConfirmation>().Setup(message, () => AutoSingleton<CarManager>.Instance.GetRepairPrice(_car),  onTryRepairAction, onDecline);
+                var popup = MetroMenuPage.Create<PopupLootChangeConfirmation>().Setup(message, () => AutoSingleton<CarManager>.Instance.GetRepairPrice(_car),  onTryRepairAction, onDecline, true);
                 popup.SetButtonYesLabel("txt_repair");
                 AutoSingleton<MetroMenuStack>.Instance.Push(popup, MetroAnimation.popup);   
             }, true);

@@ -107,7 +107,7 @@ public class MenuCarPlay : MenuContent
             };
             
             var message = string.Format("txt_popupConfirmationRepair".Localize(), _car.GetDisplayName().Localize());
-            var popup = MetroMenuPage.Create<PopupLootChangeConfirmation>().Setup(message, () => AutoSingleton<CarManager>.Instance.GetRepairPrice(_car),  onTryRepairAction, onDecline);
+            var popup = MetroMenuPage.Create<PopupLootChangeConfirmation>().Setup(message, () => AutoSingleton<CarManager>.Instance.GetRepairPrice(_car),  onTryRepairAction, onDecline, true);
             popup.SetButtonYesLabel("txt_repair");
             AutoSingleton<MetroMenuStack>.Instance.Push(popup, MetroAnimation.popup);
 		};

@@ -165,7 +165,7 @@ public class MenuEndRun : MetroMenuPage {
         WidgetLeaderboard lb = WidgetLeaderboard.Create(
             _gameSetup.GameModeEvent, 
             _gameSetup.ScoreDatas[0], 
-            _gameSetup.GameModeEvent.Group == null ? WidgetLeaderboardType.myIscore : WidgetLeaderboardType.eventScore,
+            _gameSetup.GameModeEvent.Group == null ? WidgetLeaderboardType.friends : WidgetLeaderboardType.group,
             Direction.vertical, 
             true
         );

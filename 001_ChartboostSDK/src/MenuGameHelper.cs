@@ -121,7 +121,7 @@ public class MenuGameHelper
         PopupLootChangeConfirmation popupConfirm = MetroMenuPage.Create<PopupLootChangeConfirmation>().Setup(
             string.Format(StringLocalizationExtension.Localize("txt_popupConfirmationBuyInventorySlots"), AutoSingleton<CarManager>.Instance.GetIncreaseAmount()),
             loot,
-            buyConfirmed);
+            buyConfirmed, true);
 
         popupConfirm.SetButtonYesLabel("txt_buy");
 
@@ -211,7 +211,7 @@ public class MenuGameHelper
                 PopupLootChangeConfirmation popup = MetroMenuPage.Create<PopupLootChangeConfirmation>().Setup(
                     message,
                     () => (AutoSingleton<CarManager>.Instance.GetRepairPrice(car)),
-                    repairConfirmed);
+                    repairConfirmed, null, true);
                 popup.SetButtonYesLabel("txt_repair");
 
                 AutoSingleton<MetroMenuStack>.Instance.Push(popup, MetroAnimation.popup);

@@ -80,7 +80,7 @@ public class MenuLeaderboard : MenuContent
 			//Facebook login is not supported by the tutorial
 			if(!AutoSingleton<TutorialManager>.Instance.IsTutorialActive(TutorialType.crash))
 			{
-				AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().Login();
+				AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().Login(null, null);
 			}
 		};
 

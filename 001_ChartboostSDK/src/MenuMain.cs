@@ -31,7 +31,7 @@ public class MenuMain : MetroMenuPage
 		
 		_facebookButton.OnButtonClicked += ()=>
 		{
-			AutoSingleton<SocialLoginFacebook>.Instance.Login();
+			AutoSingleton<SocialLoginFacebook>.Instance.Login(null, null);
 		};
 		
 		RefreshFacebookButtonVisibility();

@@ -158,7 +158,7 @@ public class MenuOptions : MenuContent
             "FACEBOOK", MenuSpriteID.ICONFACEBOOK, 1f, false);
         _facebookBtn.OnButtonClicked += delegate
         {
-            SocialManager.Instance.Facebook.GetLogin().Login();
+            SocialManager.Instance.Facebook.GetLogin().Login(null, null);
         };
         _facebookSpacer.Add(_facebookBtn);
 
@@ -222,7 +222,7 @@ public class MenuOptions : MenuContent
                 string.Empty, MenuSpriteID.ICONGOOGLEPLAY, 1f, false);
             _googlePlayButton.OnButtonClicked += delegate
             {
-                SocialManager.Instance.GooglePlay.GetLogin().Login();
+                SocialManager.Instance.GooglePlay.GetLogin().Login(null, null);
             };
             socialButtonLayout.Add(_googlePlayButton);
         }

@@ -50,7 +50,7 @@ public class MenuSelectCar : MenuContent
         // Create garage for selection.
         _inventoryPanel = CreateBoxPanel();
         
-        _inventoryPanel.AddSelectOverlayOnCar(_current);
+        _inventoryPanel.AddSelectOverlayOnCar(_current, "txt_popupFuseSelectedHeader");
         _inventoryPanel.SetMass(11);
         main.Add(_inventoryPanel);
 

@@ -30,7 +30,7 @@ public class MenuShopProducts : MenuContent
     }
 
     // Create instance
-    public static MenuShopProducts Create(string shopID, Action onSuccess)
+    public static MenuShopProducts Create(string shopID, Action onSuccess = null)
     {
         UnityEngine.GameObject go = new UnityEngine.GameObject(typeof(MenuShopProducts).ToString());
         return go.AddComponent<MenuShopProducts>().Setup(shopID, onSuccess);
@@ -47,7 +47,7 @@ public class MenuShopProducts : MenuContent
         MetroLayout vertLayout = MetroLayout.Create(MetroStyle.FramedLayout, Direction.vertical);
         horLayout.Add(vertLayout);
 
-        MetroSpacer spacer = MetroSpacer.Create().SetFixedSize(0.1f);
+        MetroWidget spacer = MetroSpacer.Create().SetFixedSize(0.1f);
         horLayout.Add(spacer);
 
         MetroViewport viewport = MetroViewport.Create(12);

@@ -78,7 +78,7 @@ public class MenuShowroom : MenuContent {
 	/// refreshed.
 	/// </summary>
 	private void OnCarInventoryChange(ShowroomInventory inventory, object context) {
-		_carInventoryLayout.RefreshInventory();
+		_carInventoryLayout.RefreshInventory(inventory);
 		MenuContainer.Instance.UpdateNavigation();
 		UpdateProgress();
 	}

@@ -98,7 +98,7 @@ public class MenuShowroomInfo : MenuContent {
 
 		MetroWidget bottomWidget = null;
 		if (cars.Count > 0) {
-			_selector = WidgetCarInventory.Create(cars);
+			_selector = WidgetCarInventory.Create(cars, Direction.vertical, 12, 5, 1);
 			_selector.ChangeStyle(MetroStyle.FramedLayout);
 			_selector.SetViewportPadding(.1f, .1f);
 			_selector.ClearOverlays();

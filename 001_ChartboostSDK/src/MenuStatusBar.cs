@@ -92,12 +92,13 @@ public class MenuStatusBar : MetroWidget {
 			// Without buttons, a mass-6 spacer takes the same share so the rest of the bar does
 			// not shift.
 			layout.Add(mailbox);
-			
-			
-			
+			MetroButton missions = WidgetIconButtonVertical.Create(MetroStyle.Transparent, "txt_menuMissionTitle", MenuSpriteID.ICONMISSIONS, 0.5f);
+			missions.SetMass(6f);
+			missions.OnButtonClicked += () => { if (_enableClick) { MenuContainer.Instance.AddContent(MenuMissions.Create(), WidgetTabsBar.Tabs.none, true); } };
+			layout.Add(missions);
 		} else {
 			// spacer
-			layout.Add(MetroSpacer.Create(6f));
+			layout.Add(MetroSpacer.Create(12f));
 		}
 		
 		// Player data

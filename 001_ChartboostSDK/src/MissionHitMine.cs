@@ -18,11 +18,11 @@ public class MissionHitMine : MissionInGame
     }
 
     /// <summary>
-    /// explosionCount is a total, so it replaces Progress rather than adding to it.
+    /// Each explosion adds one, so progress adds up across runs (explosionCount is the run's total).
     /// </summary>
     private void OnGameStatsMineExplosionUpdate(int explosionCount)
     {
-        Progress = explosionCount;
+        Progress++;
         OnProgressUpdate();
     }
 }

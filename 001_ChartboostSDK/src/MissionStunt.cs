@@ -21,9 +21,8 @@ public class MissionFlip : MissionInGame
 
     private void OnStuntsLanded(List<StuntEvent> stunts)
     {
-        // Only flips from the latest landed batch count; each batch replaces the previous value,
-        // not summed.
-        Progress = stunts.FindAll(s => s == StuntEvent.backFlip || s == StuntEvent.frontFlip).Count;
+        // Flips are summed across batches and runs.
+        Progress += stunts.FindAll(s => s == StuntEvent.backFlip || s == StuntEvent.frontFlip).Count;
         OnProgressUpdate();
     }
 }

@@ -136,6 +136,6 @@ public class NewEndRun : MetroMenuPage
 
         yield return new WaitForSeconds(0.1f);
         // The token count from the run is handed to the minigame.
-        AutoSingleton<PachinkoManager>.Instance.Go(pachinkoConfigs, rewards, continuation, _numTokens);
+        AutoSingleton<PachinkoManager>.Instance.Go(pachinkoConfigs, rewards, continuation, _numTokens, _tokensWidget.transform.position);
     }
 }

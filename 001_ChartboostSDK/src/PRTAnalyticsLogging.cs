@@ -312,7 +312,7 @@ public class PRTAnalyticsLogging : DontDestroyAutoSingleton<PRTAnalyticsLogging>
         }
 
         // Statuses other than accepted or dismissed are not logged.
-        if(status == MailMessageAction.accepted)
+        if(status == MailMessageAction.taken)
         {
             AnalyticsEventDispatcher.OnEvent(new MessageActionTaken(contextStr));
         }

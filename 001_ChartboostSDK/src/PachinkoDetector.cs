@@ -55,6 +55,7 @@ public class PachinkoDetector : Entity
             {
                 EntityMessage.Send(new EMPachinkoDetect(this, position));
             }
+            other.tag = "Untagged";
             Destroy(other.gameObject);
         }
     }

@@ -79,6 +79,11 @@ public class PachinkoManager : AutoSingleton<PachinkoManager>
         _machine.Cleanup();
         _machine = null;
 
+        while (MetroMenuStack.Instance.Peek() != _ui)
+        {
+            yield return null;
+        }
+        MetroMenuStack.Instance.Pop();
         _continuation(wonRewards);
     }
 

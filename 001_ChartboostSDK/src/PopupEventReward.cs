@@ -25,7 +25,7 @@ public class PopupEventReward : PopupReward
 
         if (rewards != null && rewards.Count > 0)
         {
-            AddRewardSection(rewards, onDismiss);
+            AddRewardSection(rewards, onDismiss, 4, "txt_popupRewardClaim");
         }
         else
         {

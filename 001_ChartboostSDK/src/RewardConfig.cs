@@ -25,7 +25,7 @@ public class RewardConfig
 			Weight = data.ExtractInt("Weight", 1),
 			ContainerType = EnumUtil.Parse(data.ExtractString("ContainerType"), ContainerType.none),
 			RecipeType = EnumUtil.Parse(data.ExtractString("RecipeType"), RewardRecipeType.rewardId),
-			Recipe = recipe is string || recipe == null ? (string)recipe ?? string.Empty : recipe.toJson()
+			Recipe = recipe as string ?? (recipe != null ? recipe.toJson() : string.Empty)
 		};
 	}
 }

@@ -193,7 +193,7 @@ public class MissionsTutorial : ITutorial
 public class OnlineTutorial : ITutorial
 {
 	public void Show( Action continuation ) {
-		PopupMessage p = MetroMenuPage.Create<PopupMessage>().Setup( "txt_tutorialOnlineTitle" , "txt_tutorialOnlineMsg" );
+		PopupMessage p = MetroMenuPage.Create<PopupMessage>().Setup( "txt_tutorialOnlineTitle" , "txt_tutorialOnlineMsg", string.Empty, continuation );
 		AutoSingleton<MetroMenuStack>.Instance.Push( p, MetroAnimation.popup);
 	}
 	public MetroButton GetButton() {

@@ -111,7 +111,7 @@ public class WidgetLeaderboard : MetroWidget
     {
         _layout.Clear();
 
-        if (type == WidgetLeaderboardType.mode)
+        if (type == WidgetLeaderboardType.group)
         {
             if (_gme.Group != null)
             {
@@ -445,7 +445,7 @@ public class WidgetLeaderboard : MetroWidget
         {
             if (!AutoSingleton<TutorialManager>.Instance.IsTutorialActive(TutorialType.crash))
             {
-                AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().Login(onloginSuccess);
+                AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().Login(onloginSuccess, null);
             }
         };
 

@@ -54,7 +54,7 @@ namespace UnityEngine
             MethodInfo m;
             if (!map.TryGetValue(name, out m))
             {
-                for (Type t = type; m == null && t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+                for (Type t = type; m == null && t != null && !IsEngineType(t); t = t.BaseType)
                 {
                     foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
@@ -70,7 +70,12 @@ namespace UnityEngine
             return m;
         }
 
-                internal static object Call(object c, string name, object[] args)
+                internal static bool IsEngineType(Type t)
+        {
+            return t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
+        }
+
+        internal static object Call(object c, string name, object[] args)
         {
             MethodInfo m = Find(c.GetType(), name);
             if (m == null)
@@ -441,7 +446,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            return f.IsPublic || f.DeclaringType.Assembly == typeof(Engine).Assembly || f.IsDefined(typeof(SerializeField), false);
+            return f.IsPublic || IsEngineType(f.DeclaringType) || f.IsDefined(typeof(SerializeField), false);
         }
 
         internal static IEnumerable<FieldInfo> Fields(Type type)

@@ -7,13 +7,17 @@
 //   Host.Step(dt)                      one frame of dt seconds (unscaled): Start, FixedUpdate steps of Time.fixedDeltaTime
 //                                      of scaled time, Update, coroutines, Invoke, LateUpdate, Destroy, end of frame, level load.
 //   Host.RunFor(seconds, realtime)     frames of 1/30 s for that long; realtime = sleep to keep to the wall clock.
-//   Host.RunUntil(cond, maxSeconds)    frames until cond() is true; returns cond().
+//   Host.RunUntil(cond, max, realtime) frames until cond() is true (at most max seconds); returns cond().
+//                                      Network answers (WWW) take wall-clock time: use realtime = true to wait for them.
 //   Host.TouchDown/TouchMove/TouchUp(x, y, finger)   screen pixels, origin bottom left; applied at the next frame.
 //   Host.Tap(x, y)                     touch down, one frame, touch up, one frame.
 //   Host.KeyDown/KeyUp(key)            keys for Input.GetKey*; applied at the next frame.
 //   Host.Pause(paused)                 OnApplicationPause(paused) to all behaviours.
 //   Host.Quit()                        OnApplicationQuit to all behaviours, PlayerPrefs saved.
-//   Host.ListScreen()                  what would be drawn: lines "text @ (x,y)" in screen pixels.
+//   Host.ListScreen()                  what would be drawn: lines "text @ (x,y)" for visible TextMesh texts and
+//                                      "[sprite] @ (x,y)" for SpriteRenderer sprites, in screen pixels (origin bottom left),
+//                                      through the deepest enabled camera whose cullingMask has the object's layer;
+//                                      top to bottom, then left to right; off-screen and fully transparent ones left out.
 //   Host.Reset()                       destroys everything and clears the engine's statics (between tests).
 //   Host.LogToConsole                  Debug.Log/LogWarning also go to standard error (errors and exceptions always do).
 //   Host.QuitRequested                 set by Application.Quit.
@@ -74,26 +78,20 @@ namespace UnityEngine
 
         public static void RunFor(float seconds, bool realtime = false)
         {
-            Stopwatch clock = Stopwatch.StartNew();
-            for (float t = 0f; t < seconds - 1E-4f && !QuitRequested; t += FrameTime)
-            {
-                Step(FrameTime);
-                if (realtime)
-                {
-                    int ahead = (int)((t + FrameTime) * 1000f - clock.ElapsedMilliseconds);
-                    if (ahead > 0)
-                    {
-                        Thread.Sleep(ahead);
-                    }
-                }
-            }
+            RunUntil(() => QuitRequested, seconds, realtime);
         }
 
-        public static bool RunUntil(Func<bool> condition, float maxSeconds)
+        public static bool RunUntil(Func<bool> condition, float maxSeconds, bool realtime = false)
         {
-            for (float t = 0f; t < maxSeconds && !condition(); t += FrameTime)
+            Stopwatch clock = Stopwatch.StartNew();
+            for (float t = 0f; t < maxSeconds - 1E-4f && !condition(); t += FrameTime)
             {
                 Step(FrameTime);
+                int ahead = (int)((t + FrameTime) * 1000f - clock.ElapsedMilliseconds);
+                if (realtime && ahead > 0)
+                {
+                    Thread.Sleep(ahead);
+                }
             }
             return condition();
         }
@@ -142,8 +140,8 @@ namespace UnityEngine
                 TextMesh text = go.GetComponent<TextMesh>();
                 SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
                 MeshRenderer mesh = go.GetComponent<MeshRenderer>();
-                string label = text != null && !string.IsNullOrEmpty(text.text) && (mesh == null || mesh.enabled) ? text.text.Replace("\n", " ")
-                    : sprite != null && sprite.enabled && sprite.sprite != null ? "[" + sprite.sprite.name + "]" : null;
+                string label = text != null && !string.IsNullOrEmpty(text.text) && (mesh == null || mesh.enabled) && text.color.a > 0f ? text.text.Replace("\n", " ")
+                    : sprite != null && sprite.enabled && sprite.sprite != null && sprite.color.a > 0f ? "[" + sprite.sprite.name + "]" : null;
                 if (cam == null || label == null)
                 {
                     continue;

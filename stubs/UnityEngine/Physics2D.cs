@@ -149,6 +149,7 @@ namespace UnityEngine
     {
         public Vector2[] points { get; set; } = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
         public int pointCount { get { return points.Length; } }
+        public void Reset() { points = new[] { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) }; offset = Vector2.zero; }
         public int edgeCount { get { return Math.Max(0, points.Length - 1); } }
 
         public override Bounds bounds

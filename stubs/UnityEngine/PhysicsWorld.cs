@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: the plain physics step run each fixed update (see Physics.cs, Physics2D.cs).
 // Bodies integrate; a collider under a body is tested against every other collider's world bounds; pairs that
 // start, go on or stop overlapping get OnTrigger*/OnCollision* (Enter, Stay, Exit; the 2D forms for 2D colliders)
-// on the MonoBehaviours of both GameObjects (and of the body's GameObject). There is no collision response.
+// on the MonoBehaviours of both GameObjects (and of the body's GameObject). Only 2D circles on bodies get a
+// collision response (Physics2DResponse.cs).
 using System;
 using System.Collections.Generic;
 
@@ -84,6 +85,7 @@ namespace UnityEngine
             {
                 b.Integrate(dt);
             }
+            Physics2DResponse.Resolve(Live(Colliders2D, -1));
             HashSet<(Component, Component)> now = new HashSet<(Component, Component)>();
             Contacts(Live(Colliders, -1), c => c.attachedRigidbody, c => c.bounds, (a, b) => a.bounds.Intersects(b.bounds), c => c.isTrigger, now);
             Contacts(Live(Colliders2D, -1), c => c.attachedRigidbody, c => c.bounds, Overlap2D, c => c.isTrigger, now);

@@ -14,7 +14,7 @@ namespace Valnevex
 	/// </summary>
 	public class HttpClient : DontDestroyAutoSingleton<HttpClient>
 	{
-		private static readonly System.Net.Http.HttpClient _http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+		private static readonly System.Net.Http.HttpClient _http = new System.Net.Http.HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(15) };
 
 		public void Get(string url, Action<HttpResponse> onSuccess, Action<HttpResponse> onError, HttpRetryOptions retry, HttpCachingOptions caching)
 		{

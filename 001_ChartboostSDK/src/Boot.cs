@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Start component of the Boot scene: runs the cold-boot loading flow.
+/// </summary>
+public class Boot : MonoBehaviour
+{
+    private void Start()
+    {
+        List<FlowState> flow = new List<FlowState>()
+        {
+            FlowState.start,
+            FlowState.crashReport,
+            FlowState.replayInit,
+            FlowState.initCache,
+            FlowState.socialInit,
+            FlowState.loadDatabase,
+            FlowState.facebookInit,
+            FlowState.loadLocalGameState,
+            FlowState.checkVersion,
+            FlowState.backendInit,
+            FlowState.iapInit,
+            FlowState.gameInit,
+            FlowState.loadMenu,
+            FlowState.end,
+        };
+
+        LoadingFlow.Instance.StartFlow(flow, true, "ColdBoot");
+    }
+}

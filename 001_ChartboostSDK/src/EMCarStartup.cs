@@ -1,0 +1,6 @@
+public class EMCarStartup : EntityMessage
+{
+	public EMCarStartup(Entity from, Entity to) : base(from, to)
+	{
+	}
+}

@@ -1,0 +1,6 @@
+public class EMPachinkoBump : EntityMessage
+{
+	public EMPachinkoBump(PachinkoBumper bumper) : base(bumper, null)
+	{
+	}
+}

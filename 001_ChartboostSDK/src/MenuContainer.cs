@@ -1,0 +1,168 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The tabbed menu page: status bar, the current content's navigation bar, the content and the tabs bar.
+/// Each tab keeps its page while the menu lives; other contents are hidden when left and destroyed when
+/// the tab changes (or at once when AddContent is told so).
+/// </summary>
+public class MenuContainer : MetroMenuPage
+{
+    private const float StatusBarSize = 0.75f;
+    private const float TabsBarSize = 0.7f;
+
+    public static MenuContainer Instance { get; private set; }
+
+    private MetroLayout _main;
+    private MenuStatusBar _statusBar;
+    private MetroWidget _navigation;
+    private MetroSpacer _contentZone;
+    private WidgetTabsBar _tabsBar;
+    private MenuContent _current;
+    private readonly Dictionary<WidgetTabsBar.Tabs, MenuContent> _tabPages = new Dictionary<WidgetTabsBar.Tabs, MenuContent>();
+    private readonly List<MenuContent> _contents = new List<MenuContent>();
+
+    public bool TutorialMode { get; private set; }
+
+    public static bool IsInstantiated()
+    {
+        return Instance != null;
+    }
+
+    protected override void OnAwake()
+    {
+        Instance = this;
+        base.OnAwake();
+    }
+
+    protected override void Cleanup()
+    {
+        if (Instance == this)
+        {
+            Instance = null;
+        }
+        base.Cleanup();
+    }
+
+    public MenuContainer Setup()
+    {
+        _main = MetroLayout.Create(Direction.vertical);
+        Add(_main);
+
+        _statusBar = MenuStatusBar.Create(true);
+        _statusBar.SetFixedSize(StatusBarSize);
+        _main.Add(_statusBar);
+
+        _contentZone = MetroSpacer.Create();
+        _main.Add(_contentZone);
+
+        _tabsBar = WidgetTabsBar.Create(OnTabClicked);
+        _tabsBar.SetFixedSize(TabsBarSize);
+        _main.Add(_tabsBar);
+
+        ChangeTab(WidgetTabsBar.Tabs.garage);
+        return this;
+    }
+
+    private void OnTabClicked(WidgetTabsBar.Tabs tab)
+    {
+        if (tab == WidgetTabsBar.Tabs.museum || tab == WidgetTabsBar.Tabs.events)
+        {
+            TutorialType tutorial = tab == WidgetTabsBar.Tabs.museum ? TutorialType.showroom : TutorialType.events;
+            AutoSingleton<TutorialManager>.Instance.MaybeShowTutorial(tutorial, shown => ChangeTab(tab));
+        }
+        else
+        {
+            ChangeTab(tab);
+        }
+    }
+
+    public MenuContent GetCurrentContent()
+    {
+        return _current;
+    }
+
+    /// <summary>
+    /// Shows the tab's page and destroys every other content but the tab pages.
+    /// </summary>
+    public void ChangeTab(WidgetTabsBar.Tabs tab)
+    {
+        MenuContent page;
+        if (!_tabPages.TryGetValue(tab, out page) || page == null)
+        {
+            page = WidgetTabsBar.CreatePage(tab);
+            _tabPages[tab] = page;
+        }
+        AddContent(page, tab, true);
+        foreach (MenuContent content in _contents)
+        {
+            if (content != null)
+            {
+                content.Destroy();
+            }
+        }
+        _contents.Clear();
+    }
+
+    /// <summary>
+    /// Shows content in place of the current one, which is destroyed when destroyPrevious is set (tab pages
+    /// are only hidden), else hidden until shown again or the tab changes.
+    /// </summary>
+    public void AddContent(MenuContent content, WidgetTabsBar.Tabs tab, bool destroyPrevious = false)
+    {
+        if (_current != null && _current != content)
+        {
+            if (destroyPrevious && _contents.Remove(_current))
+            {
+                _current.Destroy();
+            }
+            else
+            {
+                _current.ChangeVisibility(false);
+            }
+        }
+
+        _current = content;
+        if (!_tabPages.ContainsValue(content) && !_contents.Contains(content))
+        {
+            _contents.Add(content);
+        }
+        if (content.Parent != _contentZone)
+        {
+            _contentZone.Add(content);
+        }
+        content.ChangeVisibility(true);
+
+        if (tab != WidgetTabsBar.Tabs.none)
+        {
+            _tabsBar.Select(tab);
+        }
+        UpdateNavigation();
+    }
+
+    /// <summary>
+    /// Rebuilds the navigation bar from the current content.
+    /// </summary>
+    public void UpdateNavigation()
+    {
+        if (_navigation != null)
+        {
+            _navigation.Destroy();
+        }
+        _navigation = _current == null ? null : _current.Navigation();
+        if (_navigation != null)
+        {
+            _main.Insert(1, _navigation);
+        }
+        Reflow();
+    }
+
+    /// <summary>
+    /// In tutorial mode the tabs and the status bar's shortcuts don't take taps.
+    /// </summary>
+    public void SetTutorialMode(bool tutorialMode)
+    {
+        TutorialMode = tutorialMode;
+        _tabsBar.SetEnabled(!tutorialMode);
+        _statusBar.SetEnableClick(!tutorialMode);
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Shop sprite names.
+/// </summary>
+public class ShopSpriteID
+{
+	public static string ICONSHOPGOLDFREE = "iconShopGoldFree";
+	public static string ICONSHOPLIKE = "iconShopLike";
+}
