@@ -66,7 +66,7 @@ public static class Program
         return 0;
     }
 
-    static void Stop(Process server)
+    public static void Stop(Process server)
     {
         if (server != null && !server.HasExited)
         {
@@ -74,7 +74,7 @@ public static class Program
         }
     }
 
-    static string FindRoot()
+    public static string FindRoot()
     {
         foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
         {
@@ -89,7 +89,7 @@ public static class Program
         return Directory.GetCurrentDirectory();
     }
 
-    static Process StartServer(string root)
+    public static Process StartServer(string root, params string[] extra)
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -110,6 +110,10 @@ public static class Program
         }
         info.ArgumentList.Add("--port");
         info.ArgumentList.Add(port.ToString(CultureInfo.InvariantCulture));
+        foreach (string a in extra)
+        {
+            info.ArgumentList.Add(a);
+        }
         try
         {
             Process p = Process.Start(info);
@@ -175,7 +179,7 @@ public static class Program
         RunFor(Host.FrameTime);
     }
 
-    static bool Run(string line)
+    public static bool Run(string line)
     {
         string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0 || w[0].StartsWith("#"))

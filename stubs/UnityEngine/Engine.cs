@@ -517,7 +517,7 @@ namespace UnityEngine
             {
                 return v;
             }
-            object copy = Activator.CreateInstance(t, true);
+            object copy = (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null) ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             CopyFields(v, copy, map);
             return copy;
         }

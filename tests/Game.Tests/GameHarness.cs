@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the Player does (server stand-in on a loopback port, the Boot scene, the frame loop)
+/// and drives it; one at a time, since the game's singletons are static.
+/// </summary>
+public sealed class GameHarness : IDisposable
+{
+	public static readonly string Root = Program.FindRoot();
+	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	public Process Server;
+
+	public GameHarness(params string[] serverArgs)
+	{
+		Host.Reset();
+		Host.LogToConsole = false;
+		Host.Init(Path.Combine(Root, "001_ChartboostSDK", "Resources"), DataPath, 640, 960);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		Server = Program.StartServer(Root, serverArgs);
+	}
+
+	public void Boot()
+	{
+		Host.LoadScene("Boot");
+	}
+
+	/// <summary>Boots, leaves every tutorial complete with the first car in the garage, and reboots into the menu.</summary>
+	public void BootToMenu()
+	{
+		Boot();
+		Assert.True(RunUntil(() => AutoSingleton<TutorialManager>.IsCreated() || MenuContainer.IsInstantiated(), 60), "boot did not reach game init");
+		PlayerProfile profile = AutoSingleton<GameStateLocalManager>.Instance.State.Profile;
+		if (profile.CarInventory.Count == 0)
+		{
+			GameOpExecutor.Init(null);
+		}
+		profile.ExecuteTxn(() =>
+		{
+			foreach (string key in profile.TutorialStates.Keys.ToList())
+			{
+				profile.TutorialStates[key].Value = TutorialManager.TutorialState.complete.ToString();
+			}
+		});
+		App.Reboot();
+		Step(1f);
+		Assert.True(RunUntil(() => MenuContainer.IsInstantiated(), 60), "menu not shown:\n" + string.Join("\n", Host.ListScreen()));
+	}
+
+	public bool RunUntil(Func<bool> condition, float seconds)
+	{
+		return Host.RunUntil(condition, seconds, true);
+	}
+
+	public void Step(float seconds)
+	{
+		Host.RunFor(seconds, true);
+	}
+
+	public List<string> Screen()
+	{
+		return Host.ListScreen();
+	}
+
+	public bool Shows(string text)
+	{
+		return Screen().Any(l => l.StartsWith(text + " @", StringComparison.OrdinalIgnoreCase));
+	}
+
+	/// <summary>Taps where the text is shown, as the Player's `tap TEXT` does.</summary>
+	public void Tap(string text)
+	{
+		Assert.True(Shows(text) || Screen().Any(l => l.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0), "not on screen: " + text + "\n" + string.Join("\n", Screen()));
+		Program.Run("tap " + text);
+		Step(0.2f);
+	}
+
+	public void Dispose()
+	{
+		Host.Reset();
+		Program.Stop(Server);
+		try
+		{
+			Directory.Delete(DataPath, true);
+		}
+		catch (IOException)
+		{
+		}
+	}
+}
