@@ -2,6 +2,7 @@
 // starts the game server stand-in when GAME_SERVER_URL is unset, loads the "Boot" scene and runs frames in real time
 // (30 a second) while it reads commands, one a line, from the script file given as argument or from standard input:
 //   wait S | tap X Y | tap TEXT | hold S | swipe down | key NAME [S] | pause | resume | screen | quit   (EOF = quit)
+// An open native alert is modal: `screen` lists it (alert: title, message, buttons) and `tap TEXT` presses its button.
 // Data folder: env PLAYER_DATA, else ./PlayerData.
 using System;
 using System.Collections.Concurrent;
@@ -200,6 +201,17 @@ public static class Program
                 {
                     Tap(x, y);
                 }
+                else if (NativeAlert.Current != null)
+                {
+                    string button = Array.Find(NativeAlert.Current.Buttons, b => string.Equals(b, rest, StringComparison.OrdinalIgnoreCase));
+                    if (button == null)
+                    {
+                        Console.Error.WriteLine("tap: not on the alert: " + rest);
+                        break;
+                    }
+                    Frame(() => NativeAlert.Press(button));
+                    RunFor(Host.FrameTime);
+                }
                 else if (Find(rest, out x, out y))
                 {
                     Tap(x, y);
@@ -246,6 +258,15 @@ public static class Program
                 foreach (string l in Host.ListScreen())
                 {
                     Console.WriteLine(l);
+                }
+                if (NativeAlert.Current != null)
+                {
+                    Console.WriteLine("alert: " + NativeAlert.Current.Title);
+                    Console.WriteLine("alert: " + NativeAlert.Current.Message);
+                    foreach (string b in NativeAlert.Current.Buttons)
+                    {
+                        Console.WriteLine("alert button: " + b);
+                    }
                 }
                 Console.Out.Flush();
                 break;

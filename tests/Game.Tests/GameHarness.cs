@@ -77,7 +77,7 @@ public sealed class GameHarness : IDisposable
 	/// <summary>Taps where the text is shown, as the Player's `tap TEXT` does.</summary>
 	public void Tap(string text)
 	{
-		Assert.True(Shows(text) || Screen().Any(l => l.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0), "not on screen: " + text + "\n" + string.Join("\n", Screen()));
+		Assert.True(NativeAlert.Current != null || Shows(text) || Screen().Any(l => l.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0), "not on screen: " + text + "\n" + string.Join("\n", Screen()));
 		Program.Run("tap " + text);
 		Step(0.2f);
 	}
