@@ -8,6 +8,12 @@ public class Boot : MonoBehaviour
 {
     private void Start()
     {
+        // A reboot starts a new session: the handler that saw the old one end (it alerts once per instance) goes.
+        if (ConnectionErrorHandler.IsCreated())
+        {
+            DestroyImmediate(ConnectionErrorHandler.Instance.gameObject);
+        }
+
         List<FlowState> flow = new List<FlowState>()
         {
             FlowState.start,

@@ -59,6 +59,10 @@ public static class ContentCache
 	public static void Delete(string key)
 	{
 		string path = GetPath(key);
+		if (!Directory.Exists(Path.GetDirectoryName(path)))
+		{
+			return;
+		}
 		File.Delete(path);
 		File.Delete(path + ".meta");
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Road signs beside the track at the best distance each friend drove in the run's mode, with the
+/// Road signs beside the track at each friend's best on the run's main board (distance), with the
 /// friend's name. The mode is known once the game starts; signs are then put up on every curve
 /// laid so far, and on later curves as they come.
 /// </summary>
@@ -25,10 +25,9 @@ public class FriendsRoadSignManager : AutoSingleton<FriendsRoadSignManager>
 	private void OnGameStart(GameSetup setup)
 	{
 		_signs = new List<KeyValuePair<int, string>>();
-		string lbId = LeaderboardType.longestDistance.ToString();
 		foreach (Friend friend in AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Friends.Get())
 		{
-			GameModeLeaderboard ml = friend.Leaderboards.GetEntry(setup.GameModeEvent.ModeID, lbId);
+			GameModeLeaderboard ml = friend.Leaderboards.GetEntry(setup.GameModeEvent.ModeID, setup.MainScoreData.LeaderboadId);
 			if (ml != null && ml.GameInfoBestEver != null && ml.GameInfoBestEver.Score > 0)
 			{
 				_signs.Add(new KeyValuePair<int, string>(ml.GameInfoBestEver.Score, StringUtil.Trunc(SocialHelper.GetFriendsName(friend), 10)));

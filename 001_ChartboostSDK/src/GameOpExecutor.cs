@@ -19,7 +19,10 @@ public static class GameOpExecutor
 	{
 		List<Reward> rewards = null;
 		State.ExecuteTxn(() => { rewards = InitOp.Execute(); }, "init");
-		onDone(rewards);
+		if (onDone != null)
+		{
+			onDone(rewards);
+		}
 	}
 
 	public static void TutorialShop(Action<List<Reward>> onDone)

@@ -23,7 +23,7 @@ public class GroundItem : MonoBehaviour
 			
 			Bounds bounds = RendererBounds.ComputeBounds(_transform);
 			bc.size = new Vector3(bounds.size.x, bounds.size.y, 1f);
-			bc.center = new Vector3(bounds.center.x, bounds.center.y, 0f);
+			bc.center = _transform.InverseTransformPoint(new Vector3(bounds.center.x, bounds.center.y, _transform.position.z));
 
 			Collider = bc;
 		}

@@ -120,10 +120,10 @@ public class LoadingFlow : DontDestroyAutoSingleton<LoadingFlow>
             case FlowState.gameInit:
                 return Ok(AutoSingleton<TutorialManager>.Instance, AutoSingleton<MissionsManager>.Instance, AutoSingleton<PRTAnalyticsLogging>.Instance);
             case FlowState.loadMenu:
-                AutoSingleton<TutorialManager>.Instance.MaybeShowTutorial(TutorialType.game, delegate
+                AutoSingleton<TutorialManager>.Instance.MaybeShowTutorial(TutorialType.controls, c => AutoSingleton<TutorialManager>.Instance.MaybeShowTutorial(TutorialType.game, delegate
                 {
                     AutoSingleton<LoadingManager>.Instance.Load(new LoadConfigMenu(null));
-                }, false);
+                }, false), false);
                 return FlowStateResult.ok;
             case FlowState.connectionError:
                 if (enter)
@@ -218,18 +218,19 @@ public class LoadingFlow : DontDestroyAutoSingleton<LoadingFlow>
     }
 
     /// <summary>
-    /// A local state that has no owner yet is adopted by the session's account; one of another account is replaced by
-    /// that account's state from the backend.
+    /// A local state that has no owner yet is adopted by a session's account that has no saved state on the server
+    /// (no profile); otherwise it is replaced by that account's state from the backend.
     /// </summary>
     private bool IsLocalStateOfAnotherAccount()
     {
         GameStateLocalManager glm = AutoSingleton<GameStateLocalManager>.Instance;
-        string id = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity.GetValnevexId();
+        Identity identity = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity;
+        string id = identity.GetValnevexId();
         if (glm.IsCurrentIdentity(id))
         {
             return false;
         }
-        if (glm.IsCurrentIdentity(string.Empty))
+        if (glm.IsCurrentIdentity(string.Empty) && identity.Profile == null)
         {
             glm.UpdateCurrentIdentity(id);
             return false;

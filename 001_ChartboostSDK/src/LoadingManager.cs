@@ -3,10 +3,23 @@ using UnityEngine;
 
 /// <summary>
 /// Loads a scene through a LoadConfig: fades out, unloads the previous config, loads, waits for the level, then post-loads.
+/// A reboot drops the loads still under way.
 /// </summary>
 public class LoadingManager : DontDestroyAutoSingleton<LoadingManager>
 {
     private LoadConfig _current;
+
+    protected override void OnEnable()
+    {
+        SystemEvents.AppRebootEvent += StopAllCoroutines;
+        base.OnEnable();
+    }
+
+    protected override void OnDisable()
+    {
+        SystemEvents.AppRebootEvent -= StopAllCoroutines;
+        base.OnDisable();
+    }
 
     public void Load(LoadConfig config)
     {

@@ -124,9 +124,9 @@ public class MenuEvents : MenuContent
 	/// </summary>
 	IEnumerator RefreshCR()
 	{
-		AutoSingleton<GameStateRemoteSyncManager>.Instance.ForceSync();
+		AutoSingleton<GameStateRemoteSyncManager>.Instance.ForceSync(() => OnGameModeChange(null, null));
 		yield return new WaitForSeconds(Databases.KeyValueDB.Get(KeyValues.EVENTS_REWARDS_REFRESH_TIME, 10f));
-		AutoSingleton<GameStateRemoteSyncManager>.Instance.ForceSync();
+		AutoSingleton<GameStateRemoteSyncManager>.Instance.ForceSync(() => OnGameModeChange(null, null));
 	}
 
 	private MetroWidget CreateEventsSlider()

@@ -136,6 +136,14 @@ public class MetroButton : MetroWidget
 		return enabled && gameObject.activeInHierarchy && _visible;
 	}
 
+	/// <summary>
+	/// A button nobody listens to (one inside another for its looks) leaves a tap to the button under it.
+	/// </summary>
+	internal bool IsListened()
+	{
+		return OnButtonClicked != null;
+	}
+
 	internal bool SpecialKeyDown()
 	{
 		return _specialKeys.Exists(Input.GetKeyDown);

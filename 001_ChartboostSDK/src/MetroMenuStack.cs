@@ -199,7 +199,7 @@ public class MetroMenuStack : AutoSingleton<MetroMenuStack>
 				_slider = null;
 				foreach (MetroMenuPage page in InputPages())
 				{
-					_pressed = Find<MetroButton>(page, p, b => b.CanClick());
+					_pressed = Find<MetroButton>(page, p, b => b.CanClick() && b.IsListened());
 					_slider = _slider ?? Find<MetroSlider>(page, p, s => s.ScrollingEnabled);
 					if (_pressed != null)
 					{
@@ -275,7 +275,7 @@ public class MetroMenuStack : AutoSingleton<MetroMenuStack>
 			return;
 		}
 		T candidate = w as T;
-		if (candidate != null && w.WorldRect().Contains(p) && accept(candidate) && w.transform.position.z <= bestZ)
+		if (candidate != null && w.TouchRect().Contains(p) && accept(candidate) && w.transform.position.z <= bestZ)
 		{
 			best = candidate;
 			bestZ = w.transform.position.z;
@@ -295,7 +295,7 @@ public class MetroMenuStack : AutoSingleton<MetroMenuStack>
 				return false;
 			}
 		}
-		return w.WorldRect().Contains(p);
+		return w.TouchRect().Contains(p);
 	}
 
 	#endregion

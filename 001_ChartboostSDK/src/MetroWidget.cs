@@ -371,6 +371,18 @@ public class MetroWidget : MonoBehaviour
 		return new Rect(c.x - _rect.width * s.x / 2f, c.y - _rect.height * s.y / 2f, _rect.width * s.x, _rect.height * s.y);
 	}
 
+	/// <summary>
+	/// The rectangle that takes touches: the laid-out one with its padding around it, in world space.
+	/// </summary>
+	internal Rect TouchRect()
+	{
+		Rect r = WorldRect();
+		Vector3 s = transform.lossyScale;
+		float px = Mathf.Max(0f, _paddingX) * s.x;
+		float py = Mathf.Max(0f, _paddingY) * s.y;
+		return new Rect(r.x - px, r.y - py, r.width + 2f * px, r.height + 2f * py);
+	}
+
 	#endregion
 
 	#region Appearance

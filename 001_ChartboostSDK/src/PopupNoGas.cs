@@ -60,7 +60,9 @@ public class PopupNoGas : PopupBase {
             buttonEnergyRefill.OnButtonClicked += () => {
                 Action followUp = () => {
                     Action purchaseAction = () => {
-                        AutoSingleton<MetroMenuStack>.Instance.Pop(MetroAnimation.popup);
+                        if (AutoSingleton<MetroMenuStack>.Instance.Peek() == this) {
+                            AutoSingleton<MetroMenuStack>.Instance.Pop(MetroAnimation.popup);
+                        }
 
                         Action<List<Reward>> OnRewards = (rewards) => {
                             // With rewards, an interstitial naming the first reward's loot is

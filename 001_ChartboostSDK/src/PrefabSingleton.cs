@@ -4,11 +4,9 @@ using UnityEngine;
 /// A component that exists once: Instance instantiates the Resources prefab named after the type,
 /// or makes a new object with the component when there is none.
 /// </summary>
-public class PrefabSingleton<T> : MonoBehaviour where T : MonoBehaviour
+public class PrefabSingleton<T> : Singleton<T> where T : MonoBehaviour
 {
-	private static T _instance;
-
-	public static T Instance
+	public static new T Instance
 	{
 		get
 		{
@@ -27,28 +25,5 @@ public class PrefabSingleton<T> : MonoBehaviour where T : MonoBehaviour
 			}
 			return _instance;
 		}
-	}
-
-	public static bool IsCreated()
-	{
-		return _instance != null;
-	}
-
-	protected void Awake()
-	{
-		_instance = this as T;
-		OnAwake();
-	}
-
-	protected void OnDestroy()
-	{
-		if (_instance == this)
-		{
-			_instance = null;
-		}
-	}
-
-	protected virtual void OnAwake()
-	{
 	}
 }

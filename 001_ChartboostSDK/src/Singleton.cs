@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
-	private static T _instance;
+	protected static T _instance;
 
 	public static T Instance
 	{

@@ -9,7 +9,7 @@ public class WidgetTutorialPanel : MetroButton
 {
     private const float Depth = -2f;
 
-    private readonly Dictionary<MetroWidget, Rect> _places = new Dictionary<MetroWidget, Rect>();
+    private readonly Dictionary<MetroWidget, Vector3> _places = new Dictionary<MetroWidget, Vector3>();
 
     public static WidgetTutorialPanel Create()
     {
@@ -22,25 +22,28 @@ public class WidgetTutorialPanel : MetroButton
         return panel;
     }
 
+    /// <summary>
+    /// A widget laid out before keeps its size and its place relative to the panel.
+    /// </summary>
     public override MetroWidget Add(MetroWidget child)
     {
-        Rect place = child.WorldRect();
-        if (place.width > 0f && place.height > 0f)
+        if (child.Zone.width > 0f)
         {
-            _places[child] = place;
+            Vector3 d = child.transform.position - transform.position;
+            _places[child] = new Vector3(d.x, d.y, -ZStep);
         }
         return base.Add(child);
     }
 
     protected override void LayoutChilds(Rect inner)
     {
-        Vector3 p = transform.position;
         foreach (MetroWidget child in _childs)
         {
-            Rect place;
+            Vector3 place;
             if (_places.TryGetValue(child, out place))
             {
-                child.Layout(new Rect(place.x - p.x, place.y - p.y, place.width, place.height));
+                child.Reflow();
+                child.transform.localPosition = place;
             }
             else
             {

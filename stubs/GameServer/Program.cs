@@ -16,10 +16,12 @@
 //   POST   /rest/transferlinks {FromValnevexId}      -> {} (that account's device and social links move here)
 //   POST   /rest/analytics {event}                   -> {}
 // HTTP 499: unknown session. Other errors: 4xx with {Error}. Sessions live in memory only.
-// Seed (seed.json beside the program, or --seed): MinVersion; Events (permanent, or repeating every
-// DurationMinutes from EventAnchor, with seeded Group rivals and Rewards position ranges); Mail (given to
-// each new player); Players (Devices: the device ids linked to the account, so a device named by several
-// accounts starts MULTIPLE_IDENTITIES, e.g. "shared-device"; Friend: listed as a friend of new players).
+// Seed (seed.json beside the program, or --seed): MinVersion; Events (permanent, repeating every
+// DurationMinutes from EventAnchor, or once from StartsInSeconds to EndsInSeconds after the server's start;
+// with seeded Group rivals and Rewards position ranges); Mail (given to each new player; ReadyInSeconds and
+// ExpiresInSeconds after the server's start set ReadyDate and ExpirationDate); Players (Devices: the device
+// ids linked to the account, so a device named by several accounts starts MULTIPLE_IDENTITIES, e.g.
+// "shared-device"; Friend: listed as a friend of new players).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +36,7 @@ public static class Program
 	private const string REFRESH = "REFRESH_REMOTE_GAME_STATE";
 	private static readonly string[] SocialKeys = { "FacebookId", "FacebookName", "GameCenterId", "GameCenterAlias", "GoogleId", "GoogleName" };
 
+	private static readonly long _started = Now();
 	private static JsonObject _seed;
 	private static JsonObject _state;
 	private static string _statePath;
@@ -256,7 +259,10 @@ public static class Program
 		var mail = new JsonObject();
 		foreach (JsonNode message in _seed["Mail"].AsArray())
 		{
-			mail[(string)message["UID"]] = message.DeepClone();
+			JsonObject copy = message.DeepClone().AsObject();
+			if (copy["ReadyInSeconds"] != null) copy["ReadyDate"] = _started + (long)copy["ReadyInSeconds"] * 1000;
+			if (copy["ExpiresInSeconds"] != null) copy["ExpirationDate"] = _started + (long)copy["ExpiresInSeconds"] * 1000;
+			mail[(string)message["UID"]] = copy;
 		}
 		return mail;
 	}
@@ -403,13 +409,18 @@ public static class Program
 
 	/// <summary>
 	/// A seeded event with DurationMinutes repeats back to back from EventAnchor; its instance k is
-	/// "EventID-k". Without a duration it is one permanent event.
+	/// "EventID-k". One with StartsInSeconds runs once; without either it is one permanent event.
 	/// </summary>
 	private static JsonObject Instance(JsonObject e, long at = -1)
 	{
 		var instance = new JsonObject { ["GameModeID"] = (string)e["GameModeID"], ["EventID"] = (string)e["EventID"] ?? string.Empty, ["Seed"] = (int?)e["Seed"] ?? 0, ["StartTime"] = 0 };
 		long? minutes = (long?)e["DurationMinutes"];
-		if (minutes != null)
+		if (e["StartsInSeconds"] != null)
+		{
+			instance["StartTime"] = _started + (long)e["StartsInSeconds"] * 1000;
+			instance["EndTime"] = _started + (long)e["EndsInSeconds"] * 1000;
+		}
+		else if (minutes != null)
 		{
 			long period = minutes.Value * 60000;
 			long anchor = DateTimeOffset.Parse((string)_seed["EventAnchor"]).ToUnixTimeMilliseconds();

@@ -82,6 +82,19 @@ public sealed class GameHarness : IDisposable
 		Step(0.2f);
 	}
 
+	/// <summary>Stops the game server stand-in and, unless told not to, starts it again on the same port.</summary>
+	public void RestartServer(bool start, params string[] serverArgs)
+	{
+		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		Program.Stop(Server);
+		Server.WaitForExit();
+		if (start)
+		{
+			Server = Program.StartServer(Root, serverArgs.Concat(new[] { "--port", new Uri(url).Port.ToString() }).ToArray());
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+		}
+	}
+
 	public void Dispose()
 	{
 		Host.Reset();
