@@ -1,0 +1,94 @@
+using System.Linq;
+using Xunit;
+
+public class SocialTests
+{
+	[Fact]
+	public void FacebookAndGoogleLogInAsTheConfiguredUsersAndLogOut()
+	{
+		try
+		{
+			using (GameHarness game = Online.Start(null))
+			{
+				string guest = GameSocialHelper.GetLoggedUserName();
+				game.Tap("Options");
+				game.Tap("FACEBOOK");
+				Assert.True(game.RunUntil(() => game.Shows(FB.UserName.Trunc(13)) && game.Shows("Like us"), 5), Online.Dump(game));
+				Assert.False(game.Shows("FACEBOOK"));
+
+				game.Tap("Settings");
+				game.Tap("Cloud settings");
+				Assert.True(game.RunUntil(() => game.Shows("Log out") && game.Shows("Log in"), 5), Online.Dump(game));
+				game.Tap("Log in");
+				Assert.True(game.RunUntil(() => !game.Shows("Log in"), 5), Online.Dump(game));
+				Assert.True(AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().IsLoggedIn());
+				Assert.Equal(PlatformSignIn.GooglePlay.UserId, AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().GetUser().Id);
+				game.Tap("Log out");
+				Assert.True(game.RunUntil(() => game.Shows(PlatformSignIn.GooglePlay.UserName.Trunc(13)), 5), Online.Dump(game));
+				Assert.False(AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().IsLoggedIn());
+				game.Tap("Log out");
+				Assert.True(game.RunUntil(() => game.Shows(guest.Trunc(13)) && !game.Shows("Log out"), 5), Online.Dump(game));
+				Assert.Null(AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().GetUser().Id);
+			}
+		}
+		finally
+		{
+			FB.Logout();
+			PlatformSignIn.GooglePlay.Logout();
+		}
+	}
+
+	[Fact]
+	public void FacebookLoginFromTheLeaderboardHidesItsButton()
+	{
+		try
+		{
+			using (GameHarness game = Online.Start(null))
+			{
+				game.Tap("Ranking");
+				Assert.True(game.RunUntil(() => game.Shows("Log in to race your friends"), 5), Online.Dump(game));
+				game.Tap("Log in to race your friends");
+				Assert.True(game.RunUntil(() => !game.Shows("Log in to race your friends"), 5), Online.Dump(game));
+				Assert.Equal(FB.UserId, AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().GetUser().Id);
+				Assert.True(game.Shows(FB.UserName.Trunc(13)) && game.Shows("Ann") && game.Shows("Dan"), Online.Dump(game));
+			}
+		}
+		finally
+		{
+			FB.Logout();
+		}
+	}
+
+	[Fact]
+	public void SessionStartPurchaseAndRunResultsReachTheServer()
+	{
+		string state = Online.NewStateFile();
+		try
+		{
+			using (GameHarness game = Online.Start(null, "--state", state))
+			{
+				AppStore.TestPaidPurchases = true;
+				game.Tap("Shop");
+				game.Tap("Gold");
+				game.Tap("$0.99");
+				Assert.True(game.RunUntil(() => Online.Amount(LootItemFactory.LOOT_GOLD) > 0 && game.Shows("Next"), 5), Online.Dump(game));
+				game.Step(0.3f);
+				game.Tap("Next");
+				game.Tap("Garage");
+				Online.PlayRandomCar(game);
+				Online.Crash();
+				string[] expected = { "sessionActivity/sessionStart", "inAppPurchase/purchase", "gamePlay/endRunResults" };
+				Assert.True(game.RunUntil(() => expected.All(Events(state).Contains), 20), string.Join("\n", Events(state)));
+			}
+		}
+		finally
+		{
+			AppStore.TestPaidPurchases = false;
+		}
+	}
+
+	private static string[] Events(string state)
+	{
+		return Online.State(state)["Analytics"].AsArray().Select(a => (string)a["Event"]["category"] + "/" + (string)a["Event"]["action"]).ToArray();
+	}
+}
