@@ -21,6 +21,10 @@ public sealed class GameHarness : IDisposable
 	public GameHarness(params string[] serverArgs)
 	{
 		Host.Reset();
+		FB.Logout();
+		PlatformSignIn.GameCenter.Logout();
+		PlatformSignIn.GooglePlay.Logout();
+		AppStore.TestPaidPurchases = false;
 		Host.LogToConsole = false;
 		Host.Init(Path.Combine(Root, "001_ChartboostSDK", "Resources"), DataPath, 640, 960);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
