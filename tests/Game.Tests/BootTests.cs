@@ -50,7 +50,7 @@ public class BootTests
 		using (GameHarness game = new GameHarness())
 		{
 			game.Boot();
-			Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() || MetroMenuStack.Instance.Peek() is MenuTutorial || MenuContainer.IsInstantiated(), 60), "no tutorial:\n" + Dump(game));
+			Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() || MetroMenuStack.Instance.Peek() is MenuTutorial, 60), "no tutorial:\n" + Dump(game));
 			string id = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity.GetValnevexId();
 			Assert.False(string.IsNullOrEmpty(id));
 			Assert.True(AutoSingleton<BackendSessionManager>.Instance.IsSessionValid());

@@ -136,11 +136,8 @@ public class MetroTests
 	{
 		using (GameHarness game = new GameHarness())
 		{
-			GameEvents.PagePushedEvent += pg => System.IO.File.AppendAllText("/tmp/testsboot/dbg.txt", "PUSH " + pg.GetType().Name + " frame " + Time.frameCount + "\n");
-			GameEvents.PagePoppedEvent += pg => System.IO.File.AppendAllText("/tmp/testsboot/dbg.txt", "POP " + pg.GetType().Name + " frame " + Time.frameCount + "\n");
 			game.BootToMenu();
 			WidgetButtonCar car = UnityEngine.Object.FindObjectOfType<WidgetButtonCar>();
-			foreach (WidgetButtonCar c in UnityEngine.Object.FindObjectsOfType<WidgetButtonCar>()) System.IO.File.AppendAllText("/tmp/testsboot/dbg.txt", "DBG " + c.gameObject.activeInHierarchy + " " + c.transform.position + " " + PrefabSingleton<CameraGUI>.Instance.Camera.WorldToScreenPoint(c.transform.position) + " frame " + Time.frameCount + "\n");
 			TapAt(PrefabSingleton<CameraGUI>.Instance.Camera.WorldToScreenPoint(car.transform.position));
 			Assert.True(game.RunUntil(() => MenuContainer.Instance.GetCurrentContent() is MenuCarInfo && game.Shows("Sell"), 2), string.Join("\n", game.Screen()));
 

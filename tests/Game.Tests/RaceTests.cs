@@ -4,13 +4,9 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class RaceTests
 {
-	private readonly ITestOutputHelper _out;
-	public RaceTests(ITestOutputHelper o) { _out = o; }
-
 	/// <summary>From the menu, the garage's Random button plays the only car: the run's HUD is up, the car waiting for input.</summary>
 	internal static RoadTripGameManager StartRandomRun(GameHarness game)
 	{
@@ -67,12 +63,15 @@ public class RaceTests
 			Host.RunFor(1f, false);
 			Assert.False(car.IsStarted());
 			Host.Tap(320, 480);
-			Assert.True(Host.RunUntil(() => run.GameStats.GetAmount(LootItemFactory.LOOT_BUCK) > 0 && run.GameStats.Distance > 400, 60, false), "no bucks by " + run.GameStats.Distance + "m");
+			float top = 0f;
+			Assert.True(Host.RunUntil(() =>
+			{
+				top = Mathf.Max(top, car.transform.position.y);
+				return run.GameStats.GetAmount(LootItemFactory.LOOT_BUCK) > 0 && run.GameStats.Distance > 400;
+			}, 60, false), "no bucks by " + run.GameStats.Distance + "m");
 			Assert.True(car.IsStarted() && !car.IsCrashed());
+			Assert.True(top > 2f, "no hills after the flat start");
 			Assert.True(car.CarGas.GetGas01() < 1f);
-			WorldManager world = AutoSingleton<WorldManager>.Instance;
-			Assert.InRange(car.transform.position.y - world.GetHeight(car.transform.position.x), -0.5f, 3f);
-			Assert.NotEqual(0f, world.GetHeight(400f));
 			Host.RunFor(0.2f, false);
 			Assert.True(game.Shows(run.GameStats.Distance + "m"), string.Join("\n", game.Screen()));
 			Assert.True(game.Shows(run.GameStats.GetAmount(LootItemFactory.LOOT_BUCK).ToString()));
@@ -87,10 +86,11 @@ public class RaceTests
 			RoadTripGameManager run = StartRandomRun(game);
 			HoldUntilCrash(run.CarController);
 			Assert.True(Vector3.Dot(run.CarController.transform.up, Vector3.up) < 0.3f);
-			Assert.True(game.RunUntil(() => EndRunShown(game) && game.Shows(run.GameStats.Distance + " m"), 15), string.Join("\n", game.Screen()));
-			Assert.True(run.IsGameOver());
+			Assert.True(game.RunUntil(() => run.IsGameOver() && !(MetroMenuStack.Instance.Peek() is MenuHUD), 5));
 			Assert.Equal(1f, Time.timeScale);
-			Assert.True(game.Shows("Random car") && game.Shows("Menu"));
+			int distance = run.GameStats.Distance;
+			Host.RunFor(1f, false);
+			Assert.Equal(distance, run.GameStats.Distance);
 		}
 	}
 
@@ -102,14 +102,15 @@ public class RaceTests
 		{
 			RoadTripGameManager run = StartRandomRun(game);
 			PlayerProfile profile = AutoSingleton<GameStateLocalManager>.Instance.State.Profile;
-			int xp = profile.XP.Value, bucks = profile.LootInventory.Get(LootItemFactory.LOOT_BUCK).Amount;
+			profile.ExecuteTxn(() => profile.AddXP(99 - profile.XP.Value));
+			int bucks = profile.LootInventory.Get(LootItemFactory.LOOT_BUCK).Amount;
 			DriveOutOfGas(run.CarController);
 			Assert.True(game.RunUntil(() => EndRunShown(game), 15));
 			RoadTripGameStats stats = run.GameStats;
-			_out.WriteLine("d=" + stats.Distance + " bucks " + stats.GetAmount(LootItemFactory.LOOT_BUCK));
 			Assert.True(AutoSingleton<CarManager>.Instance.IsCarBroken(profile.CarInventory.Get(run.CarProfile.GetUID())));
-			Assert.Equal(xp + Mathf.RoundToInt(0.1f * stats.Distance), profile.XP.Value);
-			Assert.Equal(bucks + stats.GetAmount(LootItemFactory.LOOT_BUCK), profile.LootInventory.Get(LootItemFactory.LOOT_BUCK).Amount);
+			Assert.Equal(99 + Mathf.RoundToInt(0.1f * stats.Distance), profile.XP.Value);
+			Assert.True(game.RunUntil(() => game.Shows("Level up!"), 5), string.Join("\n", game.Screen()));
+			Assert.Equal(bucks + stats.GetAmount(LootItemFactory.LOOT_BUCK) + 250, profile.LootInventory.Get(LootItemFactory.LOOT_BUCK).Amount);
 			GameModeLeaderboard entry = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry("roadtrip", "distance");
 			Assert.Equal(stats.Distance, entry.GameInfoBestEver.Score);
 			string replayId = entry.GameInfoLatestEvent.Replay.Id;
@@ -122,6 +123,9 @@ public class RaceTests
 			Assert.Equal(run.CarController.GetComponent<ReplayRecorder>().GetReplay().GetLength(), uploaded.GetLength());
 			Assert.True(uploaded.GetLength() > 10);
 			Assert.Contains(state["Players"].AsObject(), p => (int?)p.Value["Local"]?["Leaderboards"]?["Entries"]?["roadtrip"]?["distance"]?["GameInfoBestEver"]?["Score"] == stats.Distance);
+			TapSettled(game, "Next");
+			TapSettled(game, "Menu");
+			Assert.True(game.RunUntil(() => MenuContainer.IsInstantiated() && game.Shows("Random"), 15), string.Join("\n", game.Screen()));
 		}
 	}
 
@@ -168,6 +172,7 @@ public class RaceTests
 			RoadTripGameManager run = StartRandomRun(game);
 			PlayerProfile profile = AutoSingleton<GameStateLocalManager>.Instance.State.Profile;
 			profile.ExecuteTxn(() => LootInventoryHelper.Add(new LootItemAmount(LootItemFactory.LOOT_GOLD, 20)));
+			float[] hills = Enumerable.Range(0, 30).Select(i => AutoSingleton<WorldManager>.Instance.GetHeight(i * 100f)).ToArray();
 			DriveOutOfGas(run.CarController);
 			int distance = run.GameStats.Distance;
 			Assert.True(game.RunUntil(() => EndRunShown(game) && game.Shows(distance + " m"), 15), distance + "\n" + string.Join("\n", game.Screen()));
@@ -178,13 +183,80 @@ public class RaceTests
 			TapSettled(game, "Repair");
 			Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() && RoadTripGameManager.Instance != run && game.Shows("Best: " + distance + "m"), 20), string.Join("\n", game.Screen()));
 			Assert.Equal(gold - repair, profile.LootInventory.Get(LootItemFactory.LOOT_GOLD).Amount);
+			Assert.Equal(hills, Enumerable.Range(0, 30).Select(i => AutoSingleton<WorldManager>.Instance.GetHeight(i * 100f)));
 			Assert.False(AutoSingleton<CarManager>.Instance.IsCarBroken(car));
 			Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ReplayPuppet>().Length > 0, 3));
 			ReplayPuppet ghost = UnityEngine.Object.FindObjectsOfType<ReplayPuppet>().Single();
 			Assert.Contains(UnityEngine.Object.FindObjectsOfType<WidgetGhostIndicator>(), w => w.gameObject.activeInHierarchy);
 			Host.RunFor(2f, false);
 			Assert.True(ghost.transform.position.x > 5f);
-			_out.WriteLine(string.Join("\n", game.Screen()));
+		}
+	}
+
+	[Fact]
+	public void InTheAirHoldingFlipsTheCarAndASwipeDownSlamsIt()
+	{
+		using (GameHarness game = new GameHarness())
+		{
+			RoadTripGameManager run = StartRandomRun(game);
+			CarController car = run.CarController;
+			Host.Tap(320, 480);
+			Host.RunFor(1f, false);
+			car.transform.position += new Vector3(0f, 20f, 0f);
+			Host.TouchDown(320, 480);
+			float turned = 0f, angle = car.transform.eulerAngles.z;
+			Assert.True(Host.RunUntil(() =>
+			{
+				turned += Mathf.DeltaAngle(angle, angle = car.transform.eulerAngles.z);
+				return turned > 300f;
+			}, 5, false));
+			Host.TouchUp(320, 480);
+			Assert.True(Host.RunUntil(() => run.GameStats.Stunts.Count > 0, 5, false));
+			Assert.Equal(1, run.GameStats.Stunts[StuntEvent.backFlip]);
+			Assert.False(car.IsCrashed());
+
+			Host.RunFor(1f, false);
+			car.transform.position += new Vector3(0f, 20f, 0f);
+			Host.RunFor(0.1f, false);
+			Host.TouchDown(320, 720);
+			Host.Step();
+			Host.TouchMove(320, 600);
+			Host.Step();
+			Host.TouchUp(320, 600);
+			float fastest = 0f;
+			Assert.True(Host.RunUntil(() =>
+			{
+				fastest = Mathf.Min(fastest, car.Velocity.y);
+				return run.GameStats.SlamCount == 1;
+			}, 3, false));
+			Assert.True(fastest < -24f, "no faster than a free fall from 20 m: " + fastest);
+			Assert.Equal(BoostState.megaBoost, car.CarBoost.BoostState);
+		}
+	}
+
+	[Theory]
+	[InlineData("{\"Distance\":60}", true)]
+	[InlineData("{\"Distance\":5000,\"Time\":2}", false)]
+	public void AModeLimitEndsTheRunWhichCountsOnlyPastItsDistance(string conditions, bool valid)
+	{
+		using (GameHarness game = new GameHarness())
+		{
+			game.BootToMenu();
+			GameModeConfig gmc = Databases.GameModeDB.GetConfig("roadtrip");
+			GameModeConditions limits = GameModeConditions.FromJsonData(conditions.hashtableFromJson());
+			GameModeEvent gme = AutoSingleton<GameStateRemoteSyncManager>.Instance.State.GameModeEvents.GetWithModeID("roadtrip");
+			GameSetup setup = new GameSetup(gme, limits, Databases.GameModeDB.GetScoreDatas(gmc), gmc.Visuals.LeaderboardType);
+			setup.Car = AutoSingleton<GameStateLocalManager>.Instance.State.Profile.CarInventory.First();
+			GameOpExecutor.PlayEvent(gme, setup);
+			Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() && game.Shows("0m"), 20));
+			RoadTripGameManager run = RoadTripGameManager.Instance;
+			Host.Tap(320, 480);
+			Assert.True(Host.RunUntil(run.CarController.IsCrashed, 20, false));
+			Assert.True(valid ? run.GameStats.Distance > 60 && run.GameStats.Distance < 64 : run.GameStats.TimeS > 2f && run.GameStats.TimeS < 2.2f, run.GameStats.Distance + "m " + run.GameStats.TimeS + "s");
+			Assert.True(game.RunUntil(() => EndRunShown(game), 15));
+			Assert.Equal(!valid, game.RunUntil(() => game.Shows("Failed"), 2));
+			GameModeLeaderboard entry = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry("roadtrip", "distance");
+			Assert.Equal(valid ? run.GameStats.Distance : 0, entry == null ? 0 : entry.GameInfoBestEver.Score);
 		}
 	}
 }
