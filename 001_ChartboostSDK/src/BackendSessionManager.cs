@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Holds the server session: its token and the identity of the latest session, which is kept on the
 /// device so the game knows its account before the next session starts. The device is named to the
-/// server by an id made once and kept in Preference.
+/// server by an id made once and kept in Preference, and by the social accounts signed in on it, which the
+/// server links to the account; a sign-in during a session starts a new one to link it.
 /// </summary>
 public class BackendSessionManager : DontDestroyAutoSingleton<BackendSessionManager>
 {
@@ -26,6 +27,13 @@ public class BackendSessionManager : DontDestroyAutoSingleton<BackendSessionMana
 	protected override void OnAwake()
 	{
 		_latestSessionIdentity = new Identity(Preference.GetString(PREFERENCE_IDENTITY, "{}").hashtableFromJson());
+		SocialManager.OnLoginEvent += (platform, login) =>
+		{
+			if (IsSessionValid())
+			{
+				StartSession((status, identities) => { }, error => { });
+			}
+		};
 		base.OnAwake();
 	}
 
@@ -41,6 +49,9 @@ public class BackendSessionManager : DontDestroyAutoSingleton<BackendSessionMana
 	{
 		Hashtable request = new Hashtable();
 		request["DeviceId"] = GetDeviceId();
+		AddSocialAccount(request, AutoSingleton<SocialLoginFacebook>.Instance, "FacebookId", "FacebookName");
+		AddSocialAccount(request, AutoSingleton<SocialLoginGameCenter>.Instance, "GameCenterId", "GameCenterAlias");
+		AddSocialAccount(request, AutoSingleton<SocialLoginGooglePlay>.Instance, "GoogleId", "GoogleName");
 		BackendSessionApiClient.StartSession(request, sessionStart =>
 		{
 			OnSessionStarted(sessionStart);
@@ -78,6 +89,15 @@ public class BackendSessionManager : DontDestroyAutoSingleton<BackendSessionMana
 		if (SessionIdentityUpdatedEvent != null)
 		{
 			SessionIdentityUpdatedEvent(_latestSessionIdentity);
+		}
+	}
+
+	private static void AddSocialAccount(Hashtable request, ISocialLogin login, string idKey, string nameKey)
+	{
+		if (login.IsLoggedIn())
+		{
+			request[idKey] = login.GetUser().Id;
+			request[nameKey] = login.GetUserName(login.GetUser().Id);
 		}
 	}
 

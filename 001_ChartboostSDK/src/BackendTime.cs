@@ -14,11 +14,12 @@ public class BackendTime : DontDestroyAutoSingleton<BackendTime>
 	}
 
 	/// <summary>
-	/// True once a server answer has given the time.
+	/// True once a server answer has given the time, while the server answers: offline, the device clock
+	/// the time rests on may have been changed by the player.
 	/// </summary>
 	public bool IsVerified()
 	{
-		return _isVerified;
+		return _isVerified && BackendApiClient.Instance.IsOnline();
 	}
 
 	public TimeSpan SetServerTime(long serverTimeMs)

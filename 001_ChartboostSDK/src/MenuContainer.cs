@@ -92,15 +92,22 @@ public class MenuContainer : MetroMenuPage
             page = WidgetTabsBar.CreatePage(tab);
             _tabPages[tab] = page;
         }
-        AddContent(page, tab, true);
+        // The stacked contents are left first, so what they hand back as they go (OnDisable) is back
+        // before the tab page shows.
         foreach (MenuContent content in _contents)
         {
             if (content != null)
             {
+                content.gameObject.SetActive(false);
                 content.Destroy();
             }
         }
+        if (_contents.Contains(_current))
+        {
+            _current = null;
+        }
         _contents.Clear();
+        AddContent(page, tab);
     }
 
     /// <summary>

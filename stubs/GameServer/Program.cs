@@ -3,7 +3,9 @@
 // Requests name their session with the header "Session-Token"; every answer carries "Server-Time"
 // (ms since 1970 UTC) and, when the player's events changed, "Directives: REFRESH_REMOTE_GAME_STATE".
 //   GET    /rest/version?version=V                  -> {Status: OK|UPDATE_REQUIRED}
-//   POST   /rest/sessions {DeviceId} -> {Status: OK|MULTIPLE_IDENTITIES, Token (holds the player's id), Identity, Identities}
+//   POST   /rest/sessions {DeviceId, the signed-in FacebookId/Name, GameCenterId/Alias, GoogleId/Name}
+//          -> {Status: OK|MULTIPLE_IDENTITIES, Token (holds the player's id), Identity, Identities}; the accounts of the
+//          device and those linked to the social ids are the identities; social ids nobody has are linked to the chosen one
 //          Identity = {ValnevexIdentity{ValnevexId, PublicId}, FacebookId, ..., Profile (PlayerProfile)}
 //   PUT    /rest/sessions/me/identity {ValnevexId}   -> the same, switched to that account
 //   DELETE /rest/sessions/me                         -> {}
@@ -270,14 +272,21 @@ public static class Program
 	private static JsonObject StartSession(JsonObject body)
 	{
 		string device = (string)body["DeviceId"] ?? string.Empty;
-		var candidates = Players().Where(p => p["Devices"].AsArray().Any(d => (string)d == device)).ToList();
+		var social = Enumerable.Range(0, SocialKeys.Length / 2).Select(i => SocialKeys[2 * i]).Where(k => body[k] != null).ToList();
+		var candidates = Players().Where(p => p["Devices"].AsArray().Any(d => (string)d == device) || social.Any(k => (string)p[k] == (string)body[k])).ToList();
 		string chosen = (string)_state["DeviceChoice"][device];
-		JsonObject current = candidates.FirstOrDefault(p => (string)p["ValnevexId"] == chosen) ?? candidates.FirstOrDefault();
+		JsonObject current = candidates.FirstOrDefault(p => (string)p["ValnevexId"] == chosen) ?? candidates.FirstOrDefault(p => p["Devices"].AsArray().Any(d => (string)d == device));
 		if (current == null)
 		{
 			current = NewPlayer();
 			current["Devices"].AsArray().Add(device);
 			candidates.Add(current);
+		}
+		foreach (string key in social.Where(k => !Players().Any(p => (string)p[k] == (string)body[k])))
+		{
+			string nameKey = SocialKeys[Array.IndexOf(SocialKeys, key) + 1];
+			current[key] = (string)body[key];
+			current[nameKey] = (string)body[nameKey];
 		}
 		return NewSession(device, current, candidates.Select(p => (string)p["ValnevexId"]).ToList());
 	}

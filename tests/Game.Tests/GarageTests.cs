@@ -247,6 +247,8 @@ public class GarageTests
 			Assert.Equal(new[] { target }, Profile.CarInventory.ToArray());
 			game.Tap("OK");
 			Assert.True(game.RunUntil(() => Top is MenuContainer && Content is MenuCarInfo, 3));
+			game.Tap("[iconBackArrow]");
+			Assert.True(game.RunUntil(() => Content is MenuGarage && UnityEngine.Object.FindObjectsOfType<WidgetButtonCar>().Length == 1, 3));
 		}
 	}
 

@@ -23,11 +23,13 @@ public class SocialTests
 				Assert.True(game.RunUntil(() => !game.Shows("Log in"), 5), Online.Dump(game));
 				Assert.True(AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().IsLoggedIn());
 				Assert.Equal(PlatformSignIn.GooglePlay.UserId, AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().GetUser().Id);
+				Assert.True(game.RunUntil(() => game.Shows(FB.UserName) && game.Shows(PlatformSignIn.GooglePlay.UserName), 5), Online.Dump(game));
 				game.Tap("Log out");
 				Assert.True(game.RunUntil(() => game.Shows(PlatformSignIn.GooglePlay.UserName.Trunc(13)), 5), Online.Dump(game));
 				Assert.False(AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().IsLoggedIn());
 				game.Tap("Log out");
 				Assert.True(game.RunUntil(() => game.Shows(guest.Trunc(13)) && !game.Shows("Log out"), 5), Online.Dump(game));
+				Assert.True(game.Shows(FB.UserName) && game.Shows(PlatformSignIn.GooglePlay.UserName), Online.Dump(game));
 				Assert.Null(AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().GetUser().Id);
 			}
 		}

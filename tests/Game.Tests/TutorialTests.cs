@@ -275,6 +275,35 @@ public class TutorialTests
 		}
 	}
 
+	[Fact]
+	public void OfflineWithEveryCarBrokenTheMenuTellsOnceToGoOnline()
+	{
+		using (GameHarness game = new GameHarness())
+		{
+			game.BootToMenu();
+			SetStates("active", TutorialType.online);
+			CarProfile car = Profile.CarInventory.First();
+			State.ExecuteTxn(() => car.SetBrokenTime(DateTimeExtensions.currentTimeMillis()), "endRun");
+			AutoSingleton<LoadingManager>.Instance.Load(new LoadConfigMenu(null));
+			Assert.False(game.RunUntil(() => game.Shows("Connect to the internet to play events."), 3));
+			game.RestartServer(false);
+			GameStateRemoteSyncManager.Instance.ForceSync();
+			Assert.True(game.RunUntil(() => !AutoSingleton<BackendTime>.Instance.IsVerified(), 5));
+			for (int i = 0; i < 2; i++)
+			{
+				AutoSingleton<LoadingManager>.Instance.Load(new LoadConfigMenu(null));
+				Assert.Equal(i == 0, game.RunUntil(() => game.Shows("Connect to the internet to play events."), 3));
+				if (i == 0)
+				{
+					game.Tap("OK");
+					Assert.True(game.RunUntil(() => !game.Shows("Connect to the internet to play events."), 3));
+				}
+			}
+			Assert.Equal("complete", Saved(TutorialType.online));
+			Assert.True(game.Shows("Broken") && NativeAlert.Current == null, Dump(game));
+		}
+	}
+
 	[Theory]
 	[InlineData(9, true)]
 	[InlineData(10, false)]
