@@ -13,6 +13,7 @@ public class MetroSlider : MetroWidget
 	private bool _scrollingEnabled = true;
 	private float _contentLength;
 	private float _itemLength;
+	private MetroWidget _focus;
 
 	public Transform Pivot { get { return _container; } }
 
@@ -55,6 +56,12 @@ public class MetroSlider : MetroWidget
 		float length = _direction == Direction.horizontal ? inner.width : inner.height;
 		_itemLength = _visibleItems > 0f ? length / _visibleItems : length;
 		_contentLength = MetroLayout.Stack(_childs, inner, _direction, _itemLength);
+		if (_focus != null)
+		{
+			Vector3 d = transform.position - _focus.transform.position;
+			Scroll(_direction == Direction.horizontal ? new Vector2(d.x, 0f) : new Vector2(0f, d.y));
+			_focus = null;
+		}
 	}
 
 	private float MaxScroll
@@ -92,11 +99,11 @@ public class MetroSlider : MetroWidget
 	}
 
 	/// <summary>
-	/// Scrolls so the widget (a descendant) is as near the middle as the content allows.
+	/// Scrolls so the widget (a descendant) is as near the middle as the content allows, once laid out.
 	/// </summary>
 	public void Focus(MetroWidget widget)
 	{
-		Vector3 d = transform.position - widget.transform.position;
-		Scroll(_direction == Direction.horizontal ? new Vector2(d.x, 0f) : new Vector2(0f, d.y));
+		_focus = widget;
+		SetDirty();
 	}
 }

@@ -41,7 +41,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void FacebookLoginFromTheLeaderboardHidesItsButton()
+	public void FacebookLoginFromTheLeaderboardHidesItsButtonAndRunsOfferToInviteFriends()
 	{
 		try
 		{
@@ -53,6 +53,13 @@ public class SocialTests
 				Assert.True(game.RunUntil(() => !game.Shows("Log in to race your friends"), 5), Online.Dump(game));
 				Assert.Equal(FB.UserId, AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().GetUser().Id);
 				Assert.True(game.Shows(FB.UserName.Trunc(13)) && game.Shows("Ann") && game.Shows("Dan"), Online.Dump(game));
+				game.Tap("[iconCarMenu]");
+				game.Tap("Random");
+				Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() && game.Shows("0m"), 20), Online.Dump(game));
+				RaceTests.DriveOutOfGas(RoadTripGameManager.Instance.CarController);
+				Assert.True(game.RunUntil(() => RaceTests.EndRunShown(game), 15), Online.Dump(game));
+				RaceTests.TapSettled(game, "Invite friends");
+				Assert.Equal("Come race with me!", AndroidNative.LastSharedText);
 			}
 		}
 		finally
