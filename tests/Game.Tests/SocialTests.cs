@@ -68,6 +68,35 @@ public class SocialTests
 		}
 	}
 
+	/// <summary>A login with a Facebook account that is another player's links nothing: the next start offers both accounts.</summary>
+	[Fact]
+	public void AFacebookAccountOfAnotherPlayerIsOfferedAtTheNextStart()
+	{
+		string user = FB.UserId;
+		try
+		{
+			FB.UserId = "fb-ann";
+			using (GameHarness game = Online.Start(null))
+			{
+				string mine = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity.GetValnevexId();
+				game.Tap("Options");
+				game.Tap("FACEBOOK");
+				Assert.True(game.RunUntil(() => game.Shows("Like us"), 5), Online.Dump(game));
+				Identity identity = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity;
+				Assert.True(identity.GetValnevexId() == mine && identity.FacebookId == null);
+				UnityEngine.Host.Pause(true);
+				game.Step(0.5f);
+				UnityEngine.Host.Pause(false);
+				Assert.True(game.RunUntil(() => game.Shows("Cloud save"), 30), Online.Dump(game));
+			}
+		}
+		finally
+		{
+			FB.Logout();
+			FB.UserId = user;
+		}
+	}
+
 	[Fact]
 	public void SessionStartPurchaseAndRunResultsReachTheServer()
 	{
