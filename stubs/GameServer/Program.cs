@@ -273,9 +273,10 @@ public static class Program
 	{
 		string device = (string)body["DeviceId"] ?? string.Empty;
 		var social = Enumerable.Range(0, SocialKeys.Length / 2).Select(i => SocialKeys[2 * i]).Where(k => body[k] != null).ToList();
-		var candidates = Players().Where(p => p["Devices"].AsArray().Any(d => (string)d == device) || social.Any(k => (string)p[k] == (string)body[k])).ToList();
+		Func<JsonObject, bool> onDevice = p => p["Devices"].AsArray().Any(d => (string)d == device);
+		var candidates = Players().Where(p => onDevice(p) || social.Any(k => (string)p[k] == (string)body[k])).ToList();
 		string chosen = (string)_state["DeviceChoice"][device];
-		JsonObject current = candidates.FirstOrDefault(p => (string)p["ValnevexId"] == chosen) ?? candidates.FirstOrDefault(p => p["Devices"].AsArray().Any(d => (string)d == device));
+		JsonObject current = candidates.FirstOrDefault(p => (string)p["ValnevexId"] == chosen) ?? candidates.FirstOrDefault(onDevice);
 		if (current == null)
 		{
 			current = NewPlayer();
