@@ -15,7 +15,9 @@ public class MicroTutorial : PrefabSingleton<MicroTutorial>
     public TextMesh _slamText;
     public SpriteRenderer _slamIcon;
 
-    public void Create() { }
+    public void Create()
+    {
+    }
 
     protected override void OnAwake()
     {
@@ -229,7 +231,7 @@ public class ShopTutorial : ITutorial
 		{
             Action<List<Reward>> onShopApplied = r =>
             {
-                // With no rewards no popup is shown and continuation is never called.
+                // With no rewards no popup is shown and the tutorial continues at once.
                 if (r != null && r.Count > 0)
                 {
                     var p = MetroMenuPage.Create<PopupReward>()
@@ -246,7 +248,10 @@ public class ShopTutorial : ITutorial
                             });
                     AutoSingleton<MetroMenuStack>.Instance.Push(p, MetroAnimation.popup);
                 }
-                else continuation();
+                else
+                {
+                    continuation();
+                }
             };
 
             GameOpExecutor.TutorialShop(onShopApplied);

@@ -89,12 +89,16 @@ public class MenuStatusBar : MetroWidget {
 					MenuContainer.Instance.AddContent(MenuMailbox.Create(), WidgetTabsBar.Tabs.none, true);
 				}
 			};
-			// Without buttons, a mass-6 spacer takes the same share so the rest of the bar does
-			// not shift.
+			// Without buttons, a mass-12 spacer takes the two buttons' share so the rest of the bar
+			// does not shift.
 			layout.Add(mailbox);
 			MetroButton missions = WidgetIconButtonVertical.Create(MetroStyle.Transparent, "txt_menuMissionTitle", MenuSpriteID.ICONMISSIONS, 0.5f);
 			missions.SetMass(6f);
-			missions.OnButtonClicked += () => { if (_enableClick) { MenuContainer.Instance.AddContent(MenuMissions.Create(), WidgetTabsBar.Tabs.none, true); } };
+			missions.OnButtonClicked += () => {
+				if (_enableClick) {
+					MenuContainer.Instance.AddContent(MenuMissions.Create(), WidgetTabsBar.Tabs.none, true);
+				}
+			};
 			layout.Add(missions);
 		} else {
 			// spacer

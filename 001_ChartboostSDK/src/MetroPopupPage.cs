@@ -48,11 +48,15 @@ public class MetroPopupPage : MetroMenuPage
 	}
 
 	/// <summary>
-	/// Pops this popup, then raises OnCloseButtonClicked.
+	/// Pops this popup if it is still on top (an action button may have popped it already), then
+	/// raises OnCloseButtonClicked.
 	/// </summary>
 	public void OnCloseButton()
 	{
-		AutoSingleton<MetroMenuStack>.Instance.Pop(MetroAnimation.popup);
+		if (AutoSingleton<MetroMenuStack>.Instance.Peek() == this)
+		{
+			AutoSingleton<MetroMenuStack>.Instance.Pop(MetroAnimation.popup);
+		}
 		if (OnCloseButtonClicked != null)
 		{
 			OnCloseButtonClicked();

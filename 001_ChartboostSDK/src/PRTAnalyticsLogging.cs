@@ -311,7 +311,7 @@ public class PRTAnalyticsLogging : DontDestroyAutoSingleton<PRTAnalyticsLogging>
             contextStr = context;
         }
 
-        // Statuses other than accepted or dismissed are not logged.
+        // Statuses other than taken or dismissed are not logged.
         if(status == MailMessageAction.taken)
         {
             AnalyticsEventDispatcher.OnEvent(new MessageActionTaken(contextStr));

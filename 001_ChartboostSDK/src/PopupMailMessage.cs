@@ -136,6 +136,7 @@ public class PopupMailMessage : PopupBase
                         }
                         else
                         {
+                            OnCloseButton();
                             Debug.LogWarning("PopupMailMessage can't be shown if the IAP product isn't ready");
                         }
                     }
@@ -150,6 +151,7 @@ public class PopupMailMessage : PopupBase
                     AutoSingleton<ExternalAppLauncher>.Instance.LaunchOrStoreRedirect(message.GetOpenGameData(), null);
                 }
                 else {
+                    OnCloseButton();
                 }
                 // Logged as taken for every branch, including when the product was not ready.
                 GameEvents.OnMailMessagedAction(message.UID, message.ContextId, MailMessageAction.taken);

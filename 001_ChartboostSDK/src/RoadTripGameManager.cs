@@ -328,7 +328,7 @@ public class RoadTripGameManager : Singleton<RoadTripGameManager> {
             }
         } else {
             // Friends
-            string leaderboardType = _gameSetup.MainScoreData.LeaderboadId;
+            string leaderboardType = LeaderboardType.longestDistance.ToString();
             List<Friend> friends = AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Friends.Get();
             foreach(Friend friend in friends) {
                 GameModeLeaderboard ml = friend.Leaderboards.GetEntry(_gameSetup.GameModeEvent.ModeID, leaderboardType);

@@ -80,7 +80,7 @@ public class RoadTripGameStats : MonoBehaviour {
             }
         } else if(message is EMCarSlamStateChange) {
             EMCarSlamStateChange eMCarSlamStateChange = (message as EMCarSlamStateChange);
-            // A slam counts once, when the state returns to Normal.
+            // A slam counts once, when it stops.
             if(eMCarSlamStateChange.State == SlamState.stop) {
                 SlamCount++;
                 GameEvents.OnGameStatsSlamUpdate(SlamCount);

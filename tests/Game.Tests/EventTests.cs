@@ -175,8 +175,8 @@ public class EventTests
 			Assert.Equal("googlePlay.showroomNbCars", PlayGameServices.LastShownLeaderboard);
 
 			LeaderboardsManager boards = AutoSingleton<LeaderboardsManager>.Instance;
-			Assert.Equal(new[] { "friend-ann", "friend-dan" }, boards.GetScores("roadtrip", "distance", true).Select(s => s.PlayerId));
-			Assert.Equal(new[] { "friend-dan", "friend-ann" }, boards.GetScores("roadtrip", "distance", false).Select(s => s.PlayerId));
+			Assert.Equal(new[] { "friend-ann", "friend-dan" }, boards.GetScores("roadtrip", "longestDistance", true).Select(s => s.PlayerId));
+			Assert.Equal(new[] { "friend-dan", "friend-ann" }, boards.GetScores("roadtrip", "longestDistance", false).Select(s => s.PlayerId));
 		}
 	}
 }

@@ -111,7 +111,7 @@ public class RaceTests
 			Assert.Equal(99 + Mathf.RoundToInt(0.1f * stats.Distance), profile.XP.Value);
 			Assert.True(game.RunUntil(() => game.Shows("Level up!"), 5), string.Join("\n", game.Screen()));
 			Assert.Equal(bucks + stats.GetAmount(LootItemFactory.LOOT_BUCK) + 250, profile.LootInventory.Get(LootItemFactory.LOOT_BUCK).Amount);
-			GameModeLeaderboard entry = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry("roadtrip", "distance");
+			GameModeLeaderboard entry = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry("roadtrip", "longestDistance");
 			Assert.Equal(stats.Distance, entry.GameInfoBestEver.Score);
 			string replayId = entry.GameInfoLatestEvent.Replay.Id;
 			Assert.False(string.IsNullOrEmpty(replayId));
@@ -122,7 +122,7 @@ public class RaceTests
 			Replay uploaded = Replay.FromJsonData((string)state["Replays"][replayId]);
 			Assert.Equal(run.CarController.GetComponent<ReplayRecorder>().GetReplay().GetLength(), uploaded.GetLength());
 			Assert.True(uploaded.GetLength() > 10);
-			Assert.Contains(state["Players"].AsObject(), p => (int?)p.Value["Local"]?["Leaderboards"]?["Entries"]?["roadtrip"]?["distance"]?["GameInfoBestEver"]?["Score"] == stats.Distance);
+			Assert.Contains(state["Players"].AsObject(), p => (int?)p.Value["Local"]?["Leaderboards"]?["Entries"]?["roadtrip"]?["longestDistance"]?["GameInfoBestEver"]?["Score"] == stats.Distance);
 			TapSettled(game, "Next");
 			TapSettled(game, "Menu");
 			Assert.True(game.RunUntil(() => MenuContainer.IsInstantiated() && game.Shows("Random"), 15), string.Join("\n", game.Screen()));
@@ -255,7 +255,7 @@ public class RaceTests
 			Assert.True(valid ? run.GameStats.Distance > 60 && run.GameStats.Distance < 64 : run.GameStats.TimeS > 2f && run.GameStats.TimeS < 2.2f, run.GameStats.Distance + "m " + run.GameStats.TimeS + "s");
 			Assert.True(game.RunUntil(() => EndRunShown(game), 15));
 			Assert.Equal(!valid, game.RunUntil(() => game.Shows("Failed"), 2));
-			GameModeLeaderboard entry = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry("roadtrip", "distance");
+			GameModeLeaderboard entry = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry("roadtrip", "longestDistance");
 			Assert.Equal(valid ? run.GameStats.Distance : 0, entry == null ? 0 : entry.GameInfoBestEver.Score);
 		}
 	}
