@@ -95,13 +95,13 @@ public class MenuMailbox : MenuContent
 	
 	private void OnNewMessageReady(MailMessage message)
 	{
-		//make sure it's not there
 		if(_widgets.Count == 0)
 		{
-			// only the empty label is listed: the list is filled afresh
+			// only the empty label is listed: the list is filled afresh, this message with it
 			OnMailboxUpdate();
 		}
-		else if(!_widgets.ContainsKey(message.UID))
+		//make sure it's not there
+		if(!_widgets.ContainsKey(message.UID))
 		{
 			//fresh messages first
 			MetroWidget widget = WidgetMailMessageRow.Create(message, 0).SetLayer(_viewportLayer);
