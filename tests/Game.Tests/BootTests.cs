@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 /// <summary>
 /// The boot: the loading flow from the start, the save on the device and the server, pause and resume, and the
@@ -12,16 +13,6 @@ using Xunit;
 /// </summary>
 public class BootTests
 {
-	private static PlayerProfile Profile
-	{
-		get { return AutoSingleton<GameStateLocalManager>.Instance.State.Profile; }
-	}
-
-	private static string Dump(GameHarness game)
-	{
-		return string.Join("\n", game.Screen()) + (NativeAlert.Current != null ? "\nalert: " + NativeAlert.Current.Title : string.Empty);
-	}
-
 	private static void AddGold(int amount)
 	{
 		Profile.ExecuteTxn(() => Profile.LootInventory.Add(new LootItemAmount(LootItemFactory.LOOT_GOLD, amount)));

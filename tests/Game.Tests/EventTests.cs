@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 public class EventTests
 {
@@ -17,9 +18,9 @@ public class EventTests
 		using (GameHarness game = Online.Start("events-device", "--state", Online.Copy("events-state.json")))
 		{
 			game.Tap("Events");
-			Assert.True(game.RunUntil(() => game.Shows("Finished"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Finished"), 5), Dump(game));
 			int[] y = new[] { "Rewards to collect", "Available", "Upcoming", "Finished" }.Select(t => Online.Y(game, t)).ToArray();
-			Assert.True(y[0] > y[1] && y[1] > y[2] && y[2] > y[3] && y[3] > 0, Online.Dump(game));
+			Assert.True(y[0] > y[1] && y[1] > y[2] && y[2] > y[3] && y[3] > 0, Dump(game));
 			Assert.Equal(3, game.Screen().Count(l => l.StartsWith("Desert Dash @")));
 			Assert.InRange(Online.Y(game, "Truck Rally"), y[3], y[2]);
 			Assert.InRange(Online.Y(game, "Claim"), y[1], y[0]);
@@ -36,24 +37,24 @@ public class EventTests
 			game.Tap("Events");
 			game.Tap("Desert Dash");
 			Assert.True(game.RunUntil(() => game.Shows("Register"), 5));
-			Assert.True(game.Shows("10 players") && Online.Y(game, "Ends in ") > 0, Online.Dump(game));
-			Assert.True(Online.Y(game, "1") == Online.Y(game, "50") && Online.Y(game, "2-3") == Online.Y(game, "20") && Online.Y(game, "4+") == Online.Y(game, "500"), Online.Dump(game));
+			Assert.True(game.Shows("10 players") && Online.Y(game, "Ends in ") > 0, Dump(game));
+			Assert.True(Online.Y(game, "1") == Online.Y(game, "50") && Online.Y(game, "2-3") == Online.Y(game, "20") && Online.Y(game, "4+") == Online.Y(game, "500"), Dump(game));
 
 			game.Tap("Register");
-			Assert.True(game.RunUntil(() => game.Shows("Not enough bucks"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Not enough bucks"), 5), Dump(game));
 			Program.Run("key Escape");
 			Assert.True(game.RunUntil(() => !game.Shows("Not enough bucks"), 5));
 			Assert.Empty(Online.Me(state)["Registrations"].AsObject());
 
 			Online.Give(LootItemFactory.LOOT_BUCK, 1000);
 			game.Tap("Register");
-			Assert.True(game.RunUntil(() => game.Shows("Play"), 5), Online.Dump(game));
-			Assert.Equal(800, Online.Amount(LootItemFactory.LOOT_BUCK));
+			Assert.True(game.RunUntil(() => game.Shows("Play"), 5), Dump(game));
+			Assert.Equal(800, Amount(LootItemFactory.LOOT_BUCK));
 			Assert.True(game.Shows("Ann") && game.Shows("Bob") && game.Shows("Cid"));
 			string eventId = Online.Remote.GameModeEvents.GetWithModeID("desertDash").EventID;
 			Assert.NotNull(Online.Me(state)["Registrations"][eventId]);
 			game.Tap("Events");
-			Assert.True(game.RunUntil(() => game.Shows("Registered") && !game.Shows("Available"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Registered") && !game.Shows("Available"), 5), Dump(game));
 		}
 	}
 
@@ -64,14 +65,14 @@ public class EventTests
 		{
 			game.Tap("Events");
 			game.Tap("Truck Rally");
-			Assert.True(game.RunUntil(() => game.Shows("Notify me"), 5), Online.Dump(game));
-			Assert.True(Online.Y(game, "23h ") > 0 && game.Shows("1-3"), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Notify me"), 5), Dump(game));
+			Assert.True(Online.Y(game, "23h ") > 0 && game.Shows("1-3"), Dump(game));
 			game.Tap("Notify me");
 			Assert.True(game.Shows("You will be notified"));
 			Assert.True(AutoSingleton<GameStateLocalManager>.Instance.State.Profile.WillNotifyForEventID("truckRally-1"));
 			game.Tap("Events");
 			game.Tap("Truck Rally");
-			Assert.True(game.RunUntil(() => game.Shows("You will be notified"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("You will be notified"), 5), Dump(game));
 		}
 	}
 
@@ -85,12 +86,12 @@ public class EventTests
 			game.Tap("Events");
 			game.Tap("Desert Dash");
 			game.Tap("Register");
-			Assert.True(game.RunUntil(() => game.Shows("Play"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Play"), 5), Dump(game));
 			game.Tap("Play");
 			Online.PlayRandomCar(game);
 			GameModeEvent gme = Online.Remote.GameModeEvents.GetWithModeID("desertDash");
 			int distance = Online.CrashAndEndRun(game);
-			Assert.True(game.RunUntil(() => game.Shows("You"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("You"), 5), Dump(game));
 			Assert.Equal(Online.Y(game, "You"), Online.Y(game, distance + " m"));
 			JsonNode run = Online.Me(state)["Registrations"][gme.EventID]["GameRunInfo"];
 			Assert.Equal(distance, (int)run["Score"]);
@@ -105,24 +106,24 @@ public class EventTests
 		using (GameHarness game = Online.Start("events-device", "--state", state))
 		{
 			game.Tap("Events");
-			Assert.True(game.RunUntil(() => game.Shows("Claim"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Claim"), 5), Dump(game));
 			game.Tap("Claim");
-			Assert.True(game.RunUntil(() => game.Shows("Event reward"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Event reward"), 5), Dump(game));
 			game.Step(0.3f);
-			Assert.Equal(50, Online.Amount(LootItemFactory.LOOT_GOLD));
+			Assert.Equal(50, Amount(LootItemFactory.LOOT_GOLD));
 			int[] ranks = new[] { "You", "Ann", "Bob", "Cid" }.Select(n => Online.Y(game, n)).ToArray();
-			Assert.True(ranks[0] > ranks[1] && ranks[1] > ranks[2] && ranks[2] > ranks[3] && ranks[0] == Online.Y(game, "2000 m"), Online.Dump(game));
+			Assert.True(ranks[0] > ranks[1] && ranks[1] > ranks[2] && ranks[2] > ranks[3] && ranks[0] == Online.Y(game, "2000 m"), Dump(game));
 			Assert.True((bool)Online.Me(state)["Registrations"]["desertDash-0"]["Consumed"]);
 
 			game.Tap("Claim");
-			Assert.True(game.RunUntil(() => !game.Shows("Event reward") && !game.Shows("Rewards to collect") && game.Shows("Finished"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => !game.Shows("Event reward") && !game.Shows("Rewards to collect") && game.Shows("Finished"), 5), Dump(game));
 			App.Reboot();
 			game.Step(1f);
 			Assert.True(game.RunUntil(() => MenuContainer.IsInstantiated(), 30));
 			game.Tap("Events");
 			Assert.True(game.RunUntil(() => game.Shows("Finished"), 5));
 			Assert.False(game.Shows("Claim"));
-			Assert.Equal(50, Online.Amount(LootItemFactory.LOOT_GOLD));
+			Assert.Equal(50, Amount(LootItemFactory.LOOT_GOLD));
 		}
 	}
 
@@ -135,16 +136,16 @@ public class EventTests
 			profile.ExecuteTxn(() => AutoSingleton<CarManager>.Instance.AddCar(CarProfileFactory.CreateBasedOnConfigIDs("D1")));
 			Online.Give(LootItemFactory.LOOT_GOLD, 5);
 			game.Tap("Events");
-			Assert.True(game.RunUntil(() => game.Shows("Upcoming"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Upcoming"), 5), Dump(game));
 			Assert.False(game.Shows("Available"));
-			Assert.True(game.RunUntil(() => game.Shows("Available"), 15), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Available"), 15), Dump(game));
 			Assert.False(game.Shows("Upcoming"));
 			Assert.True(Online.Y(game, "Ends in ") > 0);
 
 			game.Tap("Truck Rally");
 			game.Tap("Register");
-			Assert.True(game.RunUntil(() => game.Shows("Play"), 5), Online.Dump(game));
-			Assert.Equal(0, Online.Amount(LootItemFactory.LOOT_GOLD));
+			Assert.True(game.RunUntil(() => game.Shows("Play"), 5), Dump(game));
+			Assert.Equal(0, Amount(LootItemFactory.LOOT_GOLD));
 			game.Tap("Play");
 			Online.PlayRandomCar(game);
 			Assert.Equal(BodyCategory.truck, RoadTripGameManager.Instance.CarProfile.GetBodyConfig().Category);
@@ -157,19 +158,19 @@ public class EventTests
 		using (GameHarness game = Online.Start(null))
 		{
 			game.Tap("Ranking");
-			Assert.True(game.RunUntil(() => game.Shows("Ann"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Ann"), 5), Dump(game));
 			int garageValue = AutoSingleton<CarManager>.Instance.GetGarageSellValue().Amount;
-			Assert.True(Online.Y(game, "Ann") == Online.Y(game, "12000") && Online.Y(game, "Dan") == Online.Y(game, "4000") && Online.Y(game, "You") == Online.Y(game, garageValue.ToString()), Online.Dump(game));
+			Assert.True(Online.Y(game, "Ann") == Online.Y(game, "12000") && Online.Y(game, "Dan") == Online.Y(game, "4000") && Online.Y(game, "You") == Online.Y(game, garageValue.ToString()), Dump(game));
 			Assert.True(Online.Y(game, "Ann") > Online.Y(game, "Dan") && Online.Y(game, "Dan") > Online.Y(game, "You"));
 			game.Tap("[iconGooglePlay]");
 			Assert.Equal("googlePlay.garageValue", PlayGameServices.LastShownLeaderboard);
 			Online.TapOnRow(game, "Ann", "Garage");
-			Assert.True(game.RunUntil(() => game.Shows("ANN'S GARAGE"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("ANN'S GARAGE"), 5), Dump(game));
 
 			game.Tap("Museum");
 			game.Tap("Ranking");
-			Assert.True(game.RunUntil(() => game.Shows("Friends' museums"), 5), Online.Dump(game));
-			Assert.True(Online.Y(game, "Ann") == Online.Y(game, "9") && Online.Y(game, "Dan") == Online.Y(game, "3") && Online.Y(game, "Ann") > Online.Y(game, "Dan"), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Friends' museums"), 5), Dump(game));
+			Assert.True(Online.Y(game, "Ann") == Online.Y(game, "9") && Online.Y(game, "Dan") == Online.Y(game, "3") && Online.Y(game, "Ann") > Online.Y(game, "Dan"), Dump(game));
 			Assert.False(game.Shows("You"));
 			game.Tap("[iconGooglePlay]");
 			Assert.Equal("googlePlay.showroomNbCars", PlayGameServices.LastShownLeaderboard);
@@ -262,11 +263,6 @@ internal static class Online
 		return State(path)["Players"][AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity.GetValnevexId()];
 	}
 
-	public static int Amount(string lootId)
-	{
-		return AutoSingleton<GameStateLocalManager>.Instance.State.Profile.LootInventory.GetAmount(lootId);
-	}
-
 	public static void Give(string lootId, int amount)
 	{
 		PlayerProfile profile = AutoSingleton<GameStateLocalManager>.Instance.State.Profile;
@@ -320,11 +316,6 @@ internal static class Online
 		}
 		Assert.True(MetroMenuStack.Instance.Peek() is MenuEndRun, Dump(game));
 		return run.GameStats.Distance;
-	}
-
-	public static string Dump(GameHarness game)
-	{
-		return string.Join("\n", game.Screen());
 	}
 
 	private static IEnumerable<Match> Rows(GameHarness game)

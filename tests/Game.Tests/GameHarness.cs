@@ -99,6 +99,57 @@ public sealed class GameHarness : IDisposable
 		}
 	}
 
+	public static PlayerProfile Profile
+	{
+		get { return AutoSingleton<GameStateLocalManager>.Instance.State.Profile; }
+	}
+
+	public static int Amount(string lootId)
+	{
+		return Profile.LootInventory.GetAmount(lootId);
+	}
+
+	/// <summary>The screen's lines and the device alert's title, for a failed assertion's message.</summary>
+	public static string Dump(GameHarness game)
+	{
+		return string.Join("\n", game.Screen()) + (NativeAlert.Current != null ? "\nalert: " + NativeAlert.Current.Title : string.Empty);
+	}
+
+	/// <summary>Taps the car's button in the current menu's car grid.</summary>
+	public static void TapCar(GameHarness game, CarProfile car)
+	{
+		WidgetButtonCar button = MenuContainer.Instance.GetCurrentContent().GetComponentsInChildren<WidgetCarInventory>().Select(i => i.GetButtonCar(car)).FirstOrDefault(b => b != null && b.gameObject.activeInHierarchy);
+		Assert.True(button != null, "car not in the garage:\n" + Dump(game));
+		Vector3 p = PrefabSingleton<CameraGUI>.Instance.Camera.WorldToScreenPoint(button.transform.position);
+		Program.Run("tap " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
+		game.Step(0.3f);
+	}
+
+	/// <summary>The player leaves the game and starts it again on the same device.</summary>
+	public static void Restart(GameHarness game)
+	{
+		Host.Quit();
+		Host.Reset();
+		Host.Init(Path.Combine(Root, "001_ChartboostSDK", "Resources"), game.DataPath, 640, 960);
+		game.Boot();
+	}
+
+	/// <summary>Resources as the Player sets them, a fresh device folder, and the databases through DatabaseManager; the folder.</summary>
+	public static string LoadData()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "game-model-" + Guid.NewGuid().ToString("N"));
+		Host.Reset();
+		Host.LogToConsole = false;
+		Host.Init(Path.Combine(Root, "001_ChartboostSDK", "Resources"), path, 640, 960);
+		AutoSingleton<DatabaseManager>.Instance.Initialize();
+		return path;
+	}
+
+	public static CarProfile Car(string body, int level, params string[] addOns)
+	{
+		return CarProfileFactory.CreateBasedOnConfigIDs(body, addOns.ToList(), level, Color.red, Color.white, false);
+	}
+
 	public void Dispose()
 	{
 		Host.Reset();

@@ -5,20 +5,15 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 public class GarageTests
 {
 	#region Helpers
 
 	internal static GameStateLocal State { get { return AutoSingleton<GameStateLocalManager>.Instance.State; } }
-	internal static PlayerProfile Profile { get { return State.Profile; } }
 	internal static MetroMenuPage Top { get { return AutoSingleton<MetroMenuStack>.Instance.Peek(); } }
 	static MenuContent Content { get { return MenuContainer.Instance.GetCurrentContent(); } }
-
-	internal static int Amount(string id)
-	{
-		return Profile.LootInventory.GetAmount(id);
-	}
 
 	internal static void Give(string id, int amount)
 	{
@@ -28,14 +23,9 @@ public class GarageTests
 	/// <summary>A car with the given add-ons and level, granted as a reward grants it.</summary>
 	static CarProfile AddCar(string bodyId, int level = 1, params string[] addOns)
 	{
-		CarProfile car = NewCar(bodyId, level, addOns);
+		CarProfile car = Car(bodyId, level, addOns.Length > 0 ? addOns : new[] { "WheelBasic" });
 		RewardHelper.Redeem(new Reward(ContainerType.wood, null, null, car), Profile);
 		return car;
-	}
-
-	static CarProfile NewCar(string bodyId, int level, params string[] addOns)
-	{
-		return CarProfileFactory.CreateBasedOnConfigIDs(bodyId, addOns.Length > 0 ? addOns.ToList() : new List<string> { "WheelBasic" }, level, Color.red, Color.white, false);
 	}
 
 	internal static int Y(string line)
@@ -69,13 +59,6 @@ public class GarageTests
 		TapLine(game, l => l.StartsWith(text + " @") && !before.Contains(l));
 	}
 
-	internal static void TapCar(GameHarness game, CarProfile car)
-	{
-		WidgetButtonCar button = Content.GetComponentsInChildren<WidgetCarInventory>().Select(i => i.GetButtonCar(car)).First(b => b != null && b.gameObject.activeInHierarchy);
-		Vector3 p = PrefabSingleton<CameraGUI>.Instance.Camera.WorldToScreenPoint(button.transform.position);
-		TapAt(game, p.x, p.y);
-	}
-
 	/// <summary>A finger drawn down over the car grid, which pulls the sorting bar into view.</summary>
 	static void PullDown(GameHarness game)
 	{
@@ -96,13 +79,6 @@ public class GarageTests
 		return game.Screen().Where(l => Y(l) < 560 && Y(l) > 250).Select(l => l.Substring(0, l.LastIndexOf(" @")))
 			.Where(t => t.EndsWith(suffix) && int.TryParse(t.Substring(0, t.Length - suffix.Length), out _))
 			.Select(t => int.Parse(t.Substring(0, t.Length - suffix.Length))).ToList();
-	}
-
-	static void LoadDatabases()
-	{
-		Host.Reset();
-		Host.Init(Path.Combine(GameHarness.Root, "001_ChartboostSDK", "Resources"), Path.Combine(Path.GetTempPath(), "garage-rules"), 640, 960);
-		AutoSingleton<DatabaseManager>.Instance.Initialize();
 	}
 
 	#endregion
@@ -330,51 +306,6 @@ public class GarageTests
 			Assert.False(game.Shows("Sell"));
 		}
 		File.Delete(path);
-	}
-
-	#endregion
-
-	#region Rules
-
-	[Theory]
-	[InlineData("A1", 1, new[] { "WheelBasic" }, 120)]
-	[InlineData("A1", 5, new[] { "WheelBasic", "EngineV6" }, 252)]
-	[InlineData("C2", 1, new[] { "WheelBasic" }, 2550)]
-	public void SellPriceAddsAddOnValuesAndRisesWithLevelAndRarity(string body, int level, string[] addOns, int price)
-	{
-		LoadDatabases();
-		Assert.Equal(new LootItemAmount(LootItemFactory.LOOT_BUCK, price), SellHelper.GetSellPrice(NewCar(body, level, addOns)));
-	}
-
-	[Theory]
-	[InlineData("D2", 1, 160, 80)]
-	[InlineData("D1", 1, 60, 40)]
-	[InlineData("A1", 1, 40, 40)]
-	[InlineData("A1", 3, 80, 40)]
-	public void FuseXPFollowsTheMatchAndTheMaterialLevelAndThePriceTheBaseLevel(string material, int level, int xp, int price)
-	{
-		LoadDatabases();
-		CarProfile baseCar = NewCar("D2", 1);
-		CarProfile fused = NewCar(material, level);
-		Assert.Equal(xp, FuseHelper.GetXPValue(baseCar, fused));
-		Assert.Equal(price, FuseHelper.GetPriceAmount(baseCar, fused));
-		Assert.Equal(price * 2, FuseHelper.GetPriceAmount(NewCar("D2", 3), fused));
-	}
-
-	[Fact]
-	public void RepairPriceFallsWithTimeAndIsFreeOnceTheRepairTimeIsUp()
-	{
-		LoadDatabases();
-		RepairHelper repair = AutoSingleton<RepairHelper>.Instance;
-		CarProfile car = NewCar("D2", 1);
-		long now = DateTimeExtensions.currentTimeMillis();
-		int[] prices = new[] { 0L, 105L, 209L, 211L }.Select(s =>
-		{
-			car.SetBrokenTime(now - s * 1000L);
-			return repair.GetCurrentRepairPrice(car).Amount;
-		}).ToArray();
-		Assert.Equal(new[] { 5, 3, 1, 0 }, prices);
-		Assert.False(repair.IsBroken(car));
 	}
 
 	#endregion

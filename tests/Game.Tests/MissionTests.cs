@@ -5,21 +5,10 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 public class MissionTests
 {
-	/// <summary>Sends the app to the background (it saves to the server), kills it and starts it again on the same device.</summary>
-	private static void Restart(GameHarness game)
-	{
-		Host.Pause(true);
-		game.Step(0.5f);
-		Host.Quit();
-		Host.Reset();
-		Host.Init(Path.Combine(GameHarness.Root, "001_ChartboostSDK", "Resources"), game.DataPath, 640, 960);
-		game.Boot();
-		Assert.True(game.RunUntil(() => MenuContainer.IsInstantiated(), 60), "no menu after restart");
-	}
-
 	/// <summary>From the menu, once the first missions are out: saves these missions instead (car ones ask for the first car's category) and restarts.</summary>
 	private static void StartWithMissions(GameHarness game, params (MissionType type, float objective, float progress)[] missions)
 	{
@@ -42,7 +31,11 @@ public class MissionTests
 				profile.Missions.OnNewMission(i, m);
 			}
 		});
+		// In the background first, so that it saves to the server.
+		Host.Pause(true);
+		game.Step(0.5f);
 		Restart(game);
+		Assert.True(game.RunUntil(() => MenuContainer.IsInstantiated(), 60), "no menu after restart");
 	}
 
 	private static Mission Get(MissionType type)

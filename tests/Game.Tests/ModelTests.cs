@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 /// <summary>
 /// The car model, its orderings and the DataNode save model on the shipped data (no server).
@@ -13,22 +14,6 @@ using Xunit;
 public class ModelTests : IDisposable
 {
 	private readonly string _dataPath = LoadData();
-
-	/// <summary>Resources as the Player sets them, a fresh device folder, and the databases through DatabaseManager.</summary>
-	public static string LoadData()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "game-model-" + Guid.NewGuid().ToString("N"));
-		Host.Reset();
-		Host.LogToConsole = false;
-		Host.Init(Path.Combine(GameHarness.Root, "001_ChartboostSDK", "Resources"), path, 640, 960);
-		AutoSingleton<DatabaseManager>.Instance.Initialize();
-		return path;
-	}
-
-	public static CarProfile Car(string body, int level, params string[] addOns)
-	{
-		return CarProfileFactory.CreateBasedOnConfigIDs(body, addOns.ToList(), level, Color.red, Color.white, false);
-	}
 
 	public void Dispose()
 	{

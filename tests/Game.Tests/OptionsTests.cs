@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 public class OptionsTests
 {
@@ -13,11 +14,6 @@ public class OptionsTests
 	static MetroMenuPage Top { get { return AutoSingleton<MetroMenuStack>.Instance.Peek(); } }
 	static MenuContent Content { get { return MenuContainer.Instance.GetCurrentContent(); } }
 	static string PublicId { get { return AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity.GetPublicId(); } }
-
-	static string Dump(GameHarness game)
-	{
-		return string.Join("\n", game.Screen());
-	}
 
 	/// <summary>Taps the nth line (from the top) that starts with the text, e.g. the second toggle's ON.</summary>
 	static void TapNth(GameHarness game, string text, int n)
@@ -76,7 +72,7 @@ public class OptionsTests
 			Assert.Equal(0f, Settings.MusicVolume);
 			Assert.Equal(0f, music.volume);
 
-			TutorialTests.Restart(game);
+			Restart(game);
 			Assert.True(game.RunUntil(() => MenuContainer.IsInstantiated() && game.Shows("Garage"), 60), Dump(game));
 			game.Tap("Options");
 			Assert.Equal(2, game.Screen().Count(l => l.StartsWith("OFF @")));

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 public class PachinkoTests
 {
@@ -12,7 +13,7 @@ public class PachinkoTests
 	/// <summary>From the menu: the first car's Play, then the run ends with the tokens picked up.</summary>
 	static void RunAndCrash(GameHarness game, int tokens)
 	{
-		GarageTests.TapCar(game, GarageTests.Profile.CarInventory.First());
+		TapCar(game, Profile.CarInventory.First());
 		game.Tap("Play");
 		Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() && Top is MenuHUD, 20));
 		RoadTripGameManager run = RoadTripGameManager.Instance;
@@ -70,7 +71,7 @@ public class PachinkoTests
 			Assert.Equal(12, detected);
 			game.Step(0.5f);
 			game.Tap("+5 balls");
-			Assert.Equal(1, GarageTests.Amount(LootItemFactory.LOOT_GOLD));
+			Assert.Equal(1, Amount(LootItemFactory.LOOT_GOLD));
 			Assert.True(game.RunUntil(() => detectors.Sum(d => d.Count) == 17, 15));
 			Assert.True(game.RunUntil(() => game.Shows("+5 balls") && Offers(game, 4), 5));
 			game.Step(0.5f);

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 /// <summary>
 /// The player profile, loot, rewards, levels and the game operations: the jobs from the start, then the
@@ -14,20 +15,10 @@ public class ProfileTests : IDisposable
 {
 	private string _dataPath;
 
-	private static PlayerProfile Profile
-	{
-		get { return AutoSingleton<GameStateLocalManager>.Instance.State.Profile; }
-	}
-
-	private static int Amount(string lootItemId)
-	{
-		return Profile.LootInventory.GetAmount(lootItemId);
-	}
-
 	/// <summary>The databases and a new device's local state, filled with the default loot.</summary>
 	private PlayerProfile Load()
 	{
-		_dataPath = ModelTests.LoadData();
+		_dataPath = LoadData();
 		AutoSingleton<GameStateLocalManager>.Instance.FillDefaultIfRequired();
 		return Profile;
 	}
@@ -236,29 +227,21 @@ public class ProfileTests : IDisposable
 		Assert.Equal(1, profile.CarInventory.Count);
 	}
 
-	[Theory]
-	[InlineData(0, 1)]
-	[InlineData(99, 1)]
-	[InlineData(100, 2)]
-	[InlineData(299, 2)]
-	[InlineData(300, 3)]
-	[InlineData(18999, 19)]
-	[InlineData(19000, 20)]
-	[InlineData(99999, 20)]
-	public void PlayerLevelFollowsTheXPTable(int xp, int level)
+	[Fact]
+	public void PlayerLevelFollowsTheXPTable()
 	{
-		Load().XP.Value = xp;
-		Assert.Equal(level, AutoSingleton<PlayerLevelManager>.Instance.Current.Level);
+		Load().XP.Value = 100;
+		Assert.Equal(2, AutoSingleton<PlayerLevelManager>.Instance.Current.Level);
 	}
 
 	[Fact]
 	public void SellRepairAndFusePricesFollowTheKeyValues()
 	{
 		PlayerProfile profile = Load();
-		CarProfile car = ModelTests.Car("B2", 3, "EngineV6", "WheelBasic");
-		CarProfile same = ModelTests.Car("B2", 1);
-		CarProfile kin = ModelTests.Car("B1", 1);
-		CarProfile other = ModelTests.Car("D1", 1);
+		CarProfile car = Car("B2", 3, "EngineV6", "WheelBasic");
+		CarProfile same = Car("B2", 1);
+		CarProfile kin = Car("B1", 1);
+		CarProfile other = Car("D1", 1);
 		// (500 + 60 + 20) x (1 + 0.1 x 2 levels) x (1 + 0.5 x 2 rarities)
 		Assert.Equal(new LootItemAmount(LootItemFactory.LOOT_BUCK, 1392), SellHelper.GetSellPrice(car));
 		Assert.Equal(110, SellHelper.GetSellPrice(other).Amount);

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 /// <summary>
 /// The shop tab, soft-currency and in-app purchases, gas, special offers, from the menu by taps.
@@ -10,16 +11,6 @@ using Xunit;
 /// </summary>
 public class ShopTests
 {
-	private static PlayerProfile Profile
-	{
-		get { return AutoSingleton<GameStateLocalManager>.Instance.State.Profile; }
-	}
-
-	private static int Amount(string id)
-	{
-		return Profile.LootInventory.GetAmount(id);
-	}
-
 	private static void SetAmount(string id, int amount)
 	{
 		Profile.ExecuteTxn(() => Profile.LootInventory.Add(new LootItemAmount(id, amount - Amount(id))));

@@ -1,5 +1,6 @@
 using System.Linq;
 using Xunit;
+using static GameHarness;
 
 public class SocialTests
 {
@@ -13,23 +14,23 @@ public class SocialTests
 				string guest = GameSocialHelper.GetLoggedUserName();
 				game.Tap("Options");
 				game.Tap("FACEBOOK");
-				Assert.True(game.RunUntil(() => game.Shows(FB.UserName.Trunc(13)) && game.Shows("Like us"), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => game.Shows(FB.UserName.Trunc(13)) && game.Shows("Like us"), 5), Dump(game));
 				Assert.False(game.Shows("FACEBOOK"));
 
 				game.Tap("Settings");
 				game.Tap("Cloud settings");
-				Assert.True(game.RunUntil(() => game.Shows("Log out") && game.Shows("Log in"), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => game.Shows("Log out") && game.Shows("Log in"), 5), Dump(game));
 				game.Tap("Log in");
-				Assert.True(game.RunUntil(() => !game.Shows("Log in"), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => !game.Shows("Log in"), 5), Dump(game));
 				Assert.True(AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().IsLoggedIn());
 				Assert.Equal(PlatformSignIn.GooglePlay.UserId, AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().GetUser().Id);
-				Assert.True(game.RunUntil(() => game.Shows(FB.UserName) && game.Shows(PlatformSignIn.GooglePlay.UserName), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => game.Shows(FB.UserName) && game.Shows(PlatformSignIn.GooglePlay.UserName), 5), Dump(game));
 				game.Tap("Log out");
-				Assert.True(game.RunUntil(() => game.Shows(PlatformSignIn.GooglePlay.UserName.Trunc(13)), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => game.Shows(PlatformSignIn.GooglePlay.UserName.Trunc(13)), 5), Dump(game));
 				Assert.False(AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().IsLoggedIn());
 				game.Tap("Log out");
-				Assert.True(game.RunUntil(() => game.Shows(guest.Trunc(13)) && !game.Shows("Log out"), 5), Online.Dump(game));
-				Assert.True(game.Shows(FB.UserName) && game.Shows(PlatformSignIn.GooglePlay.UserName), Online.Dump(game));
+				Assert.True(game.RunUntil(() => game.Shows(guest.Trunc(13)) && !game.Shows("Log out"), 5), Dump(game));
+				Assert.True(game.Shows(FB.UserName) && game.Shows(PlatformSignIn.GooglePlay.UserName), Dump(game));
 				Assert.Null(AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().GetUser().Id);
 			}
 		}
@@ -48,16 +49,16 @@ public class SocialTests
 			using (GameHarness game = Online.Start(null))
 			{
 				game.Tap("Ranking");
-				Assert.True(game.RunUntil(() => game.Shows("Log in to race your friends"), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => game.Shows("Log in to race your friends"), 5), Dump(game));
 				game.Tap("Log in to race your friends");
-				Assert.True(game.RunUntil(() => !game.Shows("Log in to race your friends"), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => !game.Shows("Log in to race your friends"), 5), Dump(game));
 				Assert.Equal(FB.UserId, AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().GetUser().Id);
-				Assert.True(game.Shows(FB.UserName.Trunc(13)) && game.Shows("Ann") && game.Shows("Dan"), Online.Dump(game));
+				Assert.True(game.Shows(FB.UserName.Trunc(13)) && game.Shows("Ann") && game.Shows("Dan"), Dump(game));
 				game.Tap("[iconCarMenu]");
 				game.Tap("Random");
-				Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() && game.Shows("0m"), 20), Online.Dump(game));
+				Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() && game.Shows("0m"), 20), Dump(game));
 				RaceTests.DriveOutOfGas(RoadTripGameManager.Instance.CarController);
-				Assert.True(game.RunUntil(() => RaceTests.EndRunShown(game), 15), Online.Dump(game));
+				Assert.True(game.RunUntil(() => RaceTests.EndRunShown(game), 15), Dump(game));
 				RaceTests.TapSettled(game, "Invite friends");
 				Assert.Equal("Come race with me!", AndroidNative.LastSharedText);
 			}
@@ -81,13 +82,13 @@ public class SocialTests
 				string mine = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity.GetValnevexId();
 				game.Tap("Options");
 				game.Tap("FACEBOOK");
-				Assert.True(game.RunUntil(() => game.Shows("Like us"), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => game.Shows("Like us"), 5), Dump(game));
 				Identity identity = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity;
 				Assert.True(identity.GetValnevexId() == mine && identity.FacebookId == null);
 				UnityEngine.Host.Pause(true);
 				game.Step(0.5f);
 				UnityEngine.Host.Pause(false);
-				Assert.True(game.RunUntil(() => game.Shows("Cloud save"), 30), Online.Dump(game));
+				Assert.True(game.RunUntil(() => game.Shows("Cloud save"), 30), Dump(game));
 			}
 		}
 		finally
@@ -109,7 +110,7 @@ public class SocialTests
 				game.Tap("Shop");
 				game.Tap("Gold");
 				game.Tap("$0.99");
-				Assert.True(game.RunUntil(() => Online.Amount(LootItemFactory.LOOT_GOLD) > 0 && game.Shows("Next"), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => Amount(LootItemFactory.LOOT_GOLD) > 0 && game.Shows("Next"), 5), Dump(game));
 				game.Step(0.3f);
 				game.Tap("Next");
 				game.Tap("Garage");

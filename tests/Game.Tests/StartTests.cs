@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using Xunit;
@@ -14,7 +15,7 @@ public class StartTests
 			RedirectStandardError = true,
 			WorkingDirectory = Path.GetTempPath(),
 		};
-		info.Environment["PLAYER_DATA"] = Path.Combine(Path.GetTempPath(), "player-start-test");
+		info.Environment["PLAYER_DATA"] = Path.Combine(Path.GetTempPath(), "player-start-test-" + Guid.NewGuid().ToString("N"));
 		info.Environment["PLAYER_QUIET"] = "1";
 		info.Environment.Remove("GAME_SERVER_URL");
 		using (Process p = Process.Start(info))
@@ -25,7 +26,8 @@ public class StartTests
 			p.StandardError.ReadToEnd();
 			Assert.True(p.WaitForExit(120000));
 			Assert.Equal(0, p.ExitCode);
-			Assert.Contains(" @ (", output);
+			Assert.Contains("Touch to accelerate. Tilt in the air to flip. @ (", output);
+			Directory.Delete(info.Environment["PLAYER_DATA"], true);
 		}
 	}
 

@@ -3,13 +3,13 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 public class TutorialTests
 {
 	#region Helpers
 
 	static GameStateLocal State { get { return AutoSingleton<GameStateLocalManager>.Instance.State; } }
-	static PlayerProfile Profile { get { return State.Profile; } }
 	static MetroMenuPage Top { get { return AutoSingleton<MetroMenuStack>.Instance.Peek(); } }
 	static int Bucks { get { return Profile.LootInventory.GetAmount(LootItemFactory.LOOT_BUCK); } }
 
@@ -22,11 +22,6 @@ public class TutorialTests
 	static void SetStates(string state, params TutorialType[] types)
 	{
 		State.ExecuteTxn(() => Array.ForEach(types, t => Profile.TutorialStates[t.ToString()].Value = state), "test");
-	}
-
-	static string Dump(GameHarness game)
-	{
-		return string.Join("\n", game.Screen());
 	}
 
 	static void WaitFor(GameHarness game, string text, float seconds = 20f)
@@ -47,28 +42,11 @@ public class TutorialTests
 		return int.Parse(line.Substring(line.LastIndexOf(',') + 1).TrimEnd(')'));
 	}
 
-	static void TapCar(GameHarness game, CarProfile car)
-	{
-		WidgetButtonCar button = MenuContainer.Instance.GetCurrentContent().GetComponentsInChildren<WidgetCarInventory>().Select(i => i.GetButtonCar(car)).FirstOrDefault(b => b != null && b.gameObject.activeInHierarchy);
-		Assert.True(button != null, "car not in the garage:\n" + Dump(game));
-		Vector3 p = PrefabSingleton<CameraGUI>.Instance.Camera.WorldToScreenPoint(button.transform.position);
-		TapLine(game, "@ (" + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y) + ")");
-	}
-
 	static CarProfile AddCar(string body)
 	{
-		CarProfile car = CarProfileFactory.CreateBasedOnConfigIDs(body, new System.Collections.Generic.List<string>(), 1, Color.red, Color.white, false);
+		CarProfile car = Car(body, 1);
 		RewardHelper.Redeem(new Reward(ContainerType.wood, null, null, car), Profile);
 		return car;
-	}
-
-	/// <summary>The player leaves the game and starts it again on the same device.</summary>
-	internal static void Restart(GameHarness game)
-	{
-		Host.Quit();
-		Host.Reset();
-		Host.Init(Path.Combine(GameHarness.Root, "001_ChartboostSDK", "Resources"), game.DataPath, 640, 960);
-		game.Boot();
 	}
 
 	/// <summary>The two controls pages, then the tutorial race: the car waits for the first touch, a finger held down flips it onto its roof.</summary>
