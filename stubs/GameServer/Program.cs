@@ -302,6 +302,11 @@ public static class Program
 		_sessions.Remove(token);
 		string device = (string)session["DeviceId"];
 		_state["DeviceChoice"][device] = id;
+		foreach (JsonArray devices in candidates.Select(c => Player(c)["Devices"].AsArray()))
+		{
+			devices.Where(d => (string)d == device).ToList().ForEach(d => devices.Remove(d));
+		}
+		Player(id)["Devices"].AsArray().Add(device);
 		JsonObject start = NewSession(device, Player(id), candidates);
 		start["Status"] = "OK";
 		return start;
@@ -349,7 +354,7 @@ public static class Program
 		foreach (JsonNode device in from["Devices"].AsArray().ToList())
 		{
 			from["Devices"].AsArray().Remove(device);
-			to["Devices"].AsArray().Add(device);
+			if (!to["Devices"].AsArray().Any(d => (string)d == (string)device)) to["Devices"].AsArray().Add(device);
 		}
 		foreach (string key in SocialKeys)
 		{

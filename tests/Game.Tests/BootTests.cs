@@ -184,7 +184,7 @@ public class BootTests
 		}
 	}
 
-	/// <summary>Picking the cloud save loads it; linking it instead keeps this device's account, with its saved state.</summary>
+	/// <summary>Picking the cloud save loads it; linking it instead keeps this device's account, with its saved state; the next start asks no more.</summary>
 	[Theory]
 	[InlineData("Select", "shared-cloud", 4200, 40, "Level 9")]
 	[InlineData("Link accounts", "shared-local", 300, 5, "Level 3")]
@@ -204,6 +204,9 @@ public class BootTests
 			Assert.Equal(xp, Profile.XP.Value);
 			Assert.Equal(gold, Profile.LootInventory.GetAmount(LootItemFactory.LOOT_GOLD));
 			Assert.Equal(id, Preference.GetString(GameStateLocalManager.PREFERENCE_VALNEVEX_ID, null));
+			TutorialTests.Restart(game);
+			Assert.True(game.RunUntil(() => MenuContainer.IsInstantiated() && game.Shows(level), 30), "no menu:\n" + Dump(game));
+			Assert.False(game.Shows("Cloud save"), Dump(game));
 		}
 	}
 }
