@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Holds the server session: its token and the identity of the latest session, which is kept on the
 /// device so the game knows its account before the next session starts. The device is named to the
 /// server by an id made once and kept in Preference, and by the social accounts signed in on it, which the
-/// server links to the account; a sign-in during a session starts a new one to link it.
+/// server links to the account; a sign-in during a session starts a new one to link it, then sends the friends.
 /// </summary>
 public class BackendSessionManager : DontDestroyAutoSingleton<BackendSessionManager>
 {
@@ -31,7 +31,7 @@ public class BackendSessionManager : DontDestroyAutoSingleton<BackendSessionMana
 		{
 			if (IsSessionValid())
 			{
-				StartSession((status, identities) => { }, error => { });
+				StartSession((status, identities) => AutoSingleton<SocialManager>.Instance.UpdateFriendIds(platform), error => { });
 			}
 		};
 		base.OnAwake();

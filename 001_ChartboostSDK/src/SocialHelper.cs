@@ -15,10 +15,11 @@ public static class SocialHelper
 	}
 
 	/// <summary>
-	/// The Facebook stand-in sends no requests, so a challenge always fails.
+	/// Sends the challenge to the friend's Facebook account through Facebook's friends service.
 	/// </summary>
 	public static void ChallengeFriend(LeaderboardType type, int score, Friend friend, Action<List<string>> onSuccess, Action<string> onError)
 	{
-		onError("Challenges are not available.");
+		AutoSingleton<SocialManager>.Instance.Facebook.GetFriends().Challenge(type, score, new List<string> { friend.FacebookID },
+			FacebookSetting.InviteMessage.Localize(), onSuccess, onError);
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// The social platforms the game offers (Facebook and Google Play), and the login and logout events of
@@ -15,8 +16,8 @@ public class SocialManager : DontDestroyAutoSingleton<SocialManager>
 
 	protected override void OnAwake()
 	{
-		Facebook = new SocialServices(AutoSingleton<SocialLoginFacebook>.Instance);
-		GooglePlay = new SocialServices(AutoSingleton<SocialLoginGooglePlay>.Instance);
+		Facebook = new SocialServices(AutoSingleton<SocialLoginFacebook>.Instance, new SocialFacebook());
+		GooglePlay = new SocialServices(AutoSingleton<SocialLoginGooglePlay>.Instance, null);
 	}
 
 	/// <summary>
@@ -25,6 +26,18 @@ public class SocialManager : DontDestroyAutoSingleton<SocialManager>
 	public string GetPictureUrl(string facebookId, string gameCenterId, string googleId)
 	{
 		return !string.IsNullOrEmpty(facebookId) ? Facebook.GetPictureUrl(facebookId) : GooglePlay.GetPictureUrl(googleId);
+	}
+
+	/// <summary>
+	/// After a Facebook sign-in, tells the game server who the user's friends are; its answer (the remote state) lists
+	/// the players linked to them as the friends.
+	/// </summary>
+	public void UpdateFriendIds(SocialPlatformType platform)
+	{
+		if (platform == SocialPlatformType.facebook)
+		{
+			GameStateSyncOpExecutor.UpdateIds(Facebook.GetFriends().GetFriends().ConvertAll(u => u.Id), new List<string>(), () => { });
+		}
 	}
 
 	public static void OnLogin(ISocialLogin login)

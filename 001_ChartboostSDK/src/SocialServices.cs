@@ -1,14 +1,16 @@
 /// <summary>
-/// One platform's social services. Friends and leaderboards come from the game server rather than
-/// the platform, and the sign-in stand-ins serve no pictures.
+/// One platform's social services: its sign-in and its friends (null where the platform has none).
+/// Leaderboards come from the game server rather than the platform, and the sign-in stand-ins serve no pictures.
 /// </summary>
 public class SocialServices : ISocialServices
 {
 	private readonly ISocialLogin _login;
+	private readonly ISocialFriends _friends;
 
-	public SocialServices(ISocialLogin login)
+	public SocialServices(ISocialLogin login, ISocialFriends friends)
 	{
 		_login = login;
+		_friends = friends;
 	}
 
 	public ISocialLogin GetLogin()
@@ -18,7 +20,7 @@ public class SocialServices : ISocialServices
 
 	public ISocialFriends GetFriends()
 	{
-		return null;
+		return _friends;
 	}
 
 	public ISocialLeaderboard GetLeaderboards()

@@ -23,7 +23,7 @@
 // with seeded Group rivals and Rewards position ranges); Mail (given to each new player; ReadyInSeconds and
 // ExpiresInSeconds after the server's start set ReadyDate and ExpirationDate); Players (Devices: the device
 // ids linked to the account, so a device named by several accounts starts MULTIPLE_IDENTITIES, e.g.
-// "shared-device"; Friend: listed as a friend of new players).
+// "shared-device"). The friends of a player are those linked to the social ids of its last updateFriendIds.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -249,7 +249,7 @@ public static class Program
 			["PublicId"] = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant(),
 			["Devices"] = new JsonArray(),
 			["Mail"] = SeedMail(),
-			["Friends"] = new JsonArray(Players().Where(p => (bool?)p["Friend"] == true).Select(p => (JsonNode)(string)p["ValnevexId"]).ToArray()),
+			["Friends"] = new JsonArray(),
 			["Registrations"] = new JsonObject(),
 		};
 		_state["Players"][id] = player;

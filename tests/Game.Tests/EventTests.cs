@@ -156,11 +156,13 @@ public class EventTests
 	{
 		using (GameHarness game = Online.Start(null))
 		{
+			FB.FriendIds = new[] { "fb-ann" };
 			game.Tap("Ranking");
+			game.Tap("Log in to race your friends");
 			Assert.True(game.RunUntil(() => game.Shows("Ann"), 5), Online.Dump(game));
 			int garageValue = AutoSingleton<CarManager>.Instance.GetGarageSellValue().Amount;
-			Assert.True(Online.Y(game, "Ann") == Online.Y(game, "12000") && Online.Y(game, "Dan") == Online.Y(game, "4000") && Online.Y(game, "You") == Online.Y(game, garageValue.ToString()), Online.Dump(game));
-			Assert.True(Online.Y(game, "Ann") > Online.Y(game, "Dan") && Online.Y(game, "Dan") > Online.Y(game, "You"));
+			Assert.True(Online.Y(game, "Ann") == Online.Y(game, "12000") && Online.Y(game, "You") == Online.Y(game, garageValue.ToString()), Online.Dump(game));
+			Assert.True(Online.Y(game, "Ann") > Online.Y(game, "You"));
 			game.Tap("[iconGooglePlay]");
 			Assert.Equal("googlePlay.garageValue", PlayGameServices.LastShownLeaderboard);
 			Online.TapOnRow(game, "Ann", "Garage");
@@ -169,14 +171,15 @@ public class EventTests
 			game.Tap("Museum");
 			game.Tap("Ranking");
 			Assert.True(game.RunUntil(() => game.Shows("Friends' museums"), 5), Online.Dump(game));
-			Assert.True(Online.Y(game, "Ann") == Online.Y(game, "9") && Online.Y(game, "Dan") == Online.Y(game, "3") && Online.Y(game, "Ann") > Online.Y(game, "Dan"), Online.Dump(game));
+			Assert.True(Online.Y(game, "Ann") == Online.Y(game, "9"), Online.Dump(game));
 			Assert.False(game.Shows("You"));
 			game.Tap("[iconGooglePlay]");
 			Assert.Equal("googlePlay.showroomNbCars", PlayGameServices.LastShownLeaderboard);
 
 			LeaderboardsManager boards = AutoSingleton<LeaderboardsManager>.Instance;
-			Assert.Equal(new[] { "friend-ann", "friend-dan" }, boards.GetScores("roadtrip", "distance", true).Select(s => s.PlayerId));
-			Assert.Equal(new[] { "friend-dan", "friend-ann" }, boards.GetScores("roadtrip", "distance", false).Select(s => s.PlayerId));
+			string me = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity.GetValnevexId();
+			Assert.Equal(new[] { "friend-ann", me }, boards.GetScores(LeaderboardsManager.GLOBAL_MODE_ID, "garageValue", true).Select(s => s.PlayerId));
+			Assert.Equal(new[] { me, "friend-ann" }, boards.GetScores(LeaderboardsManager.GLOBAL_MODE_ID, "garageValue", false).Select(s => s.PlayerId));
 		}
 	}
 }

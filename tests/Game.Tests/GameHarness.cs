@@ -22,6 +22,7 @@ public sealed class GameHarness : IDisposable
 	{
 		Host.Reset();
 		FB.Logout();
+		FB.FriendIds = new string[0];
 		PlatformSignIn.GameCenter.Logout();
 		PlatformSignIn.GooglePlay.Logout();
 		AppStore.TestPaidPurchases = false;

@@ -317,7 +317,9 @@ public class GarageTests
 		using (GameHarness game = new GameHarness("--seed", path))
 		{
 			game.BootToMenu();
+			FB.FriendIds = new[] { "fb-ann" };
 			game.Tap("Ranking");
+			game.Tap("Log in to race your friends");
 			Assert.True(game.RunUntil(() => game.Shows("Ann"), 5));
 			int row = Y(game.Screen().First(l => l.StartsWith("Ann @")));
 			TapLine(game, l => l.StartsWith("Garage @") && Y(l) == row);

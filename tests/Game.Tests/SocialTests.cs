@@ -40,19 +40,22 @@ public class SocialTests
 		}
 	}
 
+	/// <summary>A guest has no friends; a Facebook sign-in from the leaderboard makes the players of the user's Facebook friends the friends.</summary>
 	[Fact]
-	public void FacebookLoginFromTheLeaderboardHidesItsButtonAndRunsOfferToInviteFriends()
+	public void FacebookLoginFromTheLeaderboardBringsTheUsersFacebookFriendsAndRunsOfferToInviteThem()
 	{
 		try
 		{
 			using (GameHarness game = Online.Start(null))
 			{
+				FB.FriendIds = new[] { "fb-ann" };
 				game.Tap("Ranking");
 				Assert.True(game.RunUntil(() => game.Shows("Log in to race your friends"), 5), Online.Dump(game));
+				Assert.False(game.Shows("Ann") || game.Shows("Dan"), Online.Dump(game));
 				game.Tap("Log in to race your friends");
-				Assert.True(game.RunUntil(() => !game.Shows("Log in to race your friends"), 5), Online.Dump(game));
+				Assert.True(game.RunUntil(() => !game.Shows("Log in to race your friends") && game.Shows("Ann"), 5), Online.Dump(game));
 				Assert.Equal(FB.UserId, AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().GetUser().Id);
-				Assert.True(game.Shows(FB.UserName.Trunc(13)) && game.Shows("Ann") && game.Shows("Dan"), Online.Dump(game));
+				Assert.True(game.Shows(FB.UserName.Trunc(13)) && !game.Shows("Dan"), Online.Dump(game));
 				game.Tap("[iconCarMenu]");
 				game.Tap("Random");
 				Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() && game.Shows("0m"), 20), Online.Dump(game));
