@@ -23,7 +23,8 @@
 // with seeded Group rivals and Rewards position ranges); Mail (given to each new player; ReadyInSeconds and
 // ExpiresInSeconds after the server's start set ReadyDate and ExpirationDate); Players (Devices: the device
 // ids linked to the account, so a device named by several accounts starts MULTIPLE_IDENTITIES, e.g.
-// "shared-device"). The friends of a player are those linked to the social ids of its last updateFriendIds.
+// "shared-device"). The friends of a player are those linked to the social ids of its last updateFriendIds; their
+// runs' replays, like a group's, carry the address they are served at.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -372,6 +373,12 @@ public static class Program
 
 	private static JsonObject Friend(JsonObject player)
 	{
+		JsonNode leaderboards = player["Local"]?["Leaderboards"]?.DeepClone();
+		foreach (JsonNode entry in leaderboards?["Entries"]?.AsObject().SelectMany(m => m.Value.AsObject().Select(b => b.Value)) ?? Enumerable.Empty<JsonNode>())
+		{
+			WithReplayUrl(entry["GameInfoBestEver"]?["Replay"]);
+			WithReplayUrl(entry["GameInfoLatestEvent"]?["Replay"]);
+		}
 		return WithoutNulls(new JsonObject
 		{
 			["ValnevexID"] = (string)player["ValnevexId"],
@@ -379,8 +386,19 @@ public static class Program
 			["GameCenterID"] = (string)player["GameCenterId"],
 			["GoogleID"] = (string)player["GoogleId"],
 			["DisplayName"] = (string)player["FacebookName"] ?? (string)player["GameCenterAlias"] ?? (string)player["GoogleName"],
-			["Leaderboards"] = player["Local"]?["Leaderboards"]?.DeepClone(),
+			["Leaderboards"] = leaderboards,
 		});
+	}
+
+	/// <summary>
+	/// A replay stored here by its id gets the address it is served at.
+	/// </summary>
+	private static void WithReplayUrl(JsonNode replay)
+	{
+		if (replay is JsonObject && (string)replay["Id"] is string id && id.Length > 0 && string.IsNullOrEmpty((string)replay["URL"]))
+		{
+			replay["URL"] = _url + "/rest/replays/" + id;
+		}
 	}
 
 	private static JsonObject RemoteState(JsonObject player)
@@ -504,11 +522,7 @@ public static class Program
 				JsonObject registration = player["Registrations"][(string)run["EventId"] ?? string.Empty]?.AsObject();
 				if (registration != null && ((double?)registration["GameRunInfo"]?["Score"] ?? double.MinValue) < ((double?)run["Score"] ?? 0))
 				{
-					JsonNode replay = run["Replay"];
-					if (replay is JsonObject && (string)replay["Id"] is string id && id.Length > 0 && string.IsNullOrEmpty((string)replay["URL"]))
-					{
-						replay["URL"] = _url + "/rest/replays/" + id;
-					}
+					WithReplayUrl(run["Replay"]);
 					registration["GameRunInfo"] = run.DeepClone();
 				}
 				break;

@@ -71,6 +71,46 @@ public class SocialTests
 		}
 	}
 
+	/// <summary>Two devices, one server: a friend's run on the other device comes with its replay's address, so the next run on that board races the friend's ghost.</summary>
+	[Fact]
+	public void ARunAfterAFriendsRunOnAnotherDeviceRacesTheFriendsGhost()
+	{
+		string state = Online.NewStateFile();
+		string user = FB.UserId;
+		try
+		{
+			using (GameHarness game = Online.Start(null, "--state", state))
+			{
+				FB.UserId = "fb-friend";
+				game.Tap("Options");
+				game.Tap("FACEBOOK");
+				Assert.True(game.RunUntil(() => game.Shows("Like us"), 5), Online.Dump(game));
+				game.Tap("Garage");
+				Online.PlayRandomCar(game);
+				RaceTests.DriveOutOfGas(RoadTripGameManager.Instance.CarController);
+				Assert.True(game.RunUntil(() => RaceTests.EndRunShown(game), 15), Online.Dump(game));
+				UnityEngine.Host.Pause(true);
+				Assert.True(game.RunUntil(() => Online.Me(state)?["Local"]?["Leaderboards"]?["Entries"]?["roadtrip"] != null, 5));
+			}
+			FB.UserId = user;
+			using (GameHarness game = Online.Start(null, "--state", state))
+			{
+				FB.FriendIds = new[] { "fb-friend" };
+				game.Tap("Options");
+				game.Tap("FACEBOOK");
+				Assert.True(game.RunUntil(() => Online.Remote.Friends.Count == 1, 5), Online.Dump(game));
+				game.Tap("Garage");
+				Online.PlayRandomCar(game);
+				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ReplayPuppet>().Length == 1, 5), Online.Dump(game));
+			}
+		}
+		finally
+		{
+			FB.Logout();
+			FB.UserId = user;
+		}
+	}
+
 	/// <summary>A login with a Facebook account that is another player's links nothing: the next start offers both accounts.</summary>
 	[Fact]
 	public void AFacebookAccountOfAnotherPlayerIsOfferedAtTheNextStart()
