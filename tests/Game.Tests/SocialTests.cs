@@ -41,19 +41,22 @@ public class SocialTests
 		}
 	}
 
+	/// <summary>A guest has no friends; a Facebook sign-in from the leaderboard makes the players of the user's Facebook friends the friends.</summary>
 	[Fact]
-	public void FacebookLoginFromTheLeaderboardHidesItsButtonAndRunsOfferToInviteFriends()
+	public void FacebookLoginFromTheLeaderboardBringsTheUsersFacebookFriendsAndRunsOfferToInviteThem()
 	{
 		try
 		{
 			using (GameHarness game = Online.Start(null))
 			{
+				FB.FriendIds = new[] { "fb-ann" };
 				game.Tap("Ranking");
 				Assert.True(game.RunUntil(() => game.Shows("Log in to race your friends"), 5), Dump(game));
+				Assert.False(game.Shows("Ann") || game.Shows("Dan"), Dump(game));
 				game.Tap("Log in to race your friends");
-				Assert.True(game.RunUntil(() => !game.Shows("Log in to race your friends"), 5), Dump(game));
+				Assert.True(game.RunUntil(() => !game.Shows("Log in to race your friends") && game.Shows("Ann"), 5), Dump(game));
 				Assert.Equal(FB.UserId, AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().GetUser().Id);
-				Assert.True(game.Shows(FB.UserName.Trunc(13)) && game.Shows("Ann") && game.Shows("Dan"), Dump(game));
+				Assert.True(game.Shows(FB.UserName.Trunc(13)) && !game.Shows("Dan"), Dump(game));
 				game.Tap("[iconCarMenu]");
 				game.Tap("Random");
 				Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() && game.Shows("0m"), 20), Dump(game));
@@ -66,6 +69,46 @@ public class SocialTests
 		finally
 		{
 			FB.Logout();
+		}
+	}
+
+	/// <summary>Two devices, one server: a friend's run on the other device comes with its replay's address, so the next run on that board races the friend's ghost.</summary>
+	[Fact]
+	public void ARunAfterAFriendsRunOnAnotherDeviceRacesTheFriendsGhost()
+	{
+		string state = Online.NewStateFile();
+		string user = FB.UserId;
+		try
+		{
+			using (GameHarness game = Online.Start(null, "--state", state))
+			{
+				FB.UserId = "fb-friend";
+				game.Tap("Options");
+				game.Tap("FACEBOOK");
+				Assert.True(game.RunUntil(() => game.Shows("Like us"), 5), Dump(game));
+				game.Tap("Garage");
+				Online.PlayRandomCar(game);
+				RaceTests.DriveOutOfGas(RoadTripGameManager.Instance.CarController);
+				Assert.True(game.RunUntil(() => RaceTests.EndRunShown(game), 15), Dump(game));
+				UnityEngine.Host.Pause(true);
+				Assert.True(game.RunUntil(() => Online.Me(state)?["Local"]?["Leaderboards"]?["Entries"]?["roadtrip"] != null, 5));
+			}
+			FB.UserId = user;
+			using (GameHarness game = Online.Start(null, "--state", state))
+			{
+				FB.FriendIds = new[] { "fb-friend" };
+				game.Tap("Options");
+				game.Tap("FACEBOOK");
+				Assert.True(game.RunUntil(() => Online.Remote.Friends.Count == 1, 5), Dump(game));
+				game.Tap("Garage");
+				Online.PlayRandomCar(game);
+				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ReplayPuppet>().Length == 1, 5), Dump(game));
+			}
+		}
+		finally
+		{
+			FB.Logout();
+			FB.UserId = user;
 		}
 	}
 
