@@ -2,8 +2,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The tabbed menu page: status bar, the current content's navigation bar, the content and the tabs bar.
-/// Each tab keeps its page while the menu lives; other contents are hidden when left and destroyed when
-/// the tab changes (or at once when AddContent is told so).
+/// The shown tab keeps its page, hidden under other contents; another tab gets its page built anew, also
+/// when a content names it. Other contents are inactive when left and destroyed when the tab changes (or
+/// at once when AddContent is told so).
 /// </summary>
 public class MenuContainer : MetroMenuPage
 {
@@ -18,7 +19,8 @@ public class MenuContainer : MetroMenuPage
     private MetroSpacer _contentZone;
     private WidgetTabsBar _tabsBar;
     private MenuContent _current;
-    private readonly Dictionary<WidgetTabsBar.Tabs, MenuContent> _tabPages = new Dictionary<WidgetTabsBar.Tabs, MenuContent>();
+    private WidgetTabsBar.Tabs _tab;
+    private MenuContent _tabPage;
     private readonly List<MenuContent> _contents = new List<MenuContent>();
 
     public bool TutorialMode { get; private set; }
@@ -82,15 +84,14 @@ public class MenuContainer : MetroMenuPage
     }
 
     /// <summary>
-    /// Shows the tab's page and destroys every other content but the tab pages.
+    /// Shows the tab's page and destroys every other content, the page of another tab too.
     /// </summary>
     public void ChangeTab(WidgetTabsBar.Tabs tab)
     {
-        MenuContent page;
-        if (!_tabPages.TryGetValue(tab, out page) || page == null)
+        if (tab != _tab && _tabPage != null)
         {
-            page = WidgetTabsBar.CreatePage(tab);
-            _tabPages[tab] = page;
+            _contents.Add(_tabPage);
+            _tabPage = null;
         }
         // The stacked contents are left first, so what they hand back as they go (OnDisable) is back
         // before the tab page shows.
@@ -102,20 +103,30 @@ public class MenuContainer : MetroMenuPage
                 content.Destroy();
             }
         }
-        if (_contents.Contains(_current))
+        if (_tabPage == null)
+        {
+            _tab = tab;
+            _tabPage = WidgetTabsBar.CreatePage(tab);
+        }
+        if (_current != _tabPage)
         {
             _current = null;
         }
         _contents.Clear();
-        AddContent(page, tab);
+        AddContent(_tabPage, tab);
     }
 
     /// <summary>
-    /// Shows content in place of the current one, which is destroyed when destroyPrevious is set (tab pages
-    /// are only hidden), else hidden until shown again or the tab changes.
+    /// Shows content in place of the current one, which is destroyed when destroyPrevious is set (the tab
+    /// page is only hidden), else left inactive until shown again or the tab changes. Content of another
+    /// tab is shown over that tab's page.
     /// </summary>
     public void AddContent(MenuContent content, WidgetTabsBar.Tabs tab, bool destroyPrevious = false)
     {
+        if (tab != WidgetTabsBar.Tabs.none && tab != _tab)
+        {
+            ChangeTab(tab);
+        }
         if (_current != null && _current != content)
         {
             if (destroyPrevious && _contents.Remove(_current))
@@ -125,11 +136,15 @@ public class MenuContainer : MetroMenuPage
             else
             {
                 _current.ChangeVisibility(false);
+                if (_current != _tabPage)
+                {
+                    _current.gameObject.SetActive(false);
+                }
             }
         }
 
         _current = content;
-        if (!_tabPages.ContainsValue(content) && !_contents.Contains(content))
+        if (content != _tabPage && !_contents.Contains(content))
         {
             _contents.Add(content);
         }
@@ -137,6 +152,7 @@ public class MenuContainer : MetroMenuPage
         {
             _contentZone.Add(content);
         }
+        content.gameObject.SetActive(true);
         content.ChangeVisibility(true);
 
         if (tab != WidgetTabsBar.Tabs.none)

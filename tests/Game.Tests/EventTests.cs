@@ -76,10 +76,10 @@ public class EventTests
 	}
 
 	[Fact]
-	public void PlayingAnEventUsesItsSeedAndPutsTheScoreOnTheGroupBoard()
+	public void PlayingAnEventPutsTheScoreOnTheGroupBoardAndItsEndTheRewardToCollect()
 	{
 		string state = Online.NewStateFile();
-		using (GameHarness game = Online.Start(null, "--state", state))
+		using (GameHarness game = Online.Start(null, "--state", state, "--seed", Online.Data("events-end-seed.json")))
 		{
 			Online.Give(LootItemFactory.LOOT_BUCK, 200);
 			game.Tap("Events");
@@ -95,6 +95,16 @@ public class EventTests
 			JsonNode run = Online.Me(state)["Registrations"][gme.EventID]["GameRunInfo"];
 			Assert.Equal(distance, (int)run["Score"]);
 			Assert.Equal(gme.Seed, (int)run["Seed"]);
+
+			// The end-of-run Events button opens the event's page, which goes back to the Events tab at the end.
+			RaceTests.TapSettled(game, "Events");
+			Assert.True(game.RunUntil(() => game.Shows("Play") && Online.Y(game, "Ends in ") > 0, 10), Online.Dump(game));
+			int bucks = Online.Amount(LootItemFactory.LOOT_BUCK);
+			Assert.True(game.RunUntil(() => game.Shows("Rewards to collect"), 60), Online.Dump(game));
+			game.Tap("Claim");
+			Assert.True(game.RunUntil(() => game.Shows("Event reward"), 5), Online.Dump(game));
+			game.Step(0.3f);
+			Assert.Equal(bucks + 500, Online.Amount(LootItemFactory.LOOT_BUCK));
 		}
 	}
 

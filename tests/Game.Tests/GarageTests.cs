@@ -253,6 +253,35 @@ public class GarageTests
 	}
 
 	[Fact]
+	public void FusingACarToItsTopLevelOffersTheMuseumOnce()
+	{
+		using (GameHarness game = new GameHarness())
+		{
+			game.BootToMenu();
+			Give(LootItemFactory.LOOT_BUCK, 1000);
+			CarProfile target = AddCar("A1", 4);
+			State.ExecuteTxn(() => target.SetXP(699), "test");
+			CarProfile material = AddCar("B1");
+			game.Step(0.5f);
+			TapCar(game, target);
+			game.Tap("Fuse");
+			Assert.True(game.RunUntil(() => Content is MenuCarFuse, 2));
+			game.Step(0.5f);
+			TapCar(game, material);
+			game.Tap("Fuse");
+			Assert.True(game.RunUntil(() => Top is PopupCarFuse, 3));
+			game.Tap("OK");
+			Assert.True(game.RunUntil(() => Top is PopupShowroom, 3) && target.IsMaxLevel());
+			TapLine(game, l => l.StartsWith("[iconClose]"));
+			Assert.True(game.RunUntil(() => Top is MenuContainer && Content is MenuCarInfo, 3));
+			game.Tap("[iconBackArrow]");
+			Assert.True(game.RunUntil(() => Content is MenuGarage, 3));
+			Assert.False(game.RunUntil(() => Top is PopupShowroom, 1));
+			Assert.Null(AutoSingleton<CarManager>.Instance.GetShowroomCar(target.GetBodyConfig()));
+		}
+	}
+
+	[Fact]
 	public void RandomCarDrawsACarThenStartsARun()
 	{
 		using (GameHarness game = new GameHarness())
