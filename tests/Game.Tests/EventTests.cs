@@ -99,13 +99,13 @@ public class EventTests
 
 			// The end-of-run Events button opens the event's page, which goes back to the Events tab at the end.
 			RaceTests.TapSettled(game, "Events");
-			Assert.True(game.RunUntil(() => game.Shows("Play") && Online.Y(game, "Ends in ") > 0, 10), Online.Dump(game));
-			int bucks = Online.Amount(LootItemFactory.LOOT_BUCK);
-			Assert.True(game.RunUntil(() => game.Shows("Rewards to collect"), 60), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Play") && Online.Y(game, "Ends in ") > 0, 10), Dump(game));
+			int bucks = Amount(LootItemFactory.LOOT_BUCK);
+			Assert.True(game.RunUntil(() => game.Shows("Rewards to collect"), 60), Dump(game));
 			game.Tap("Claim");
-			Assert.True(game.RunUntil(() => game.Shows("Event reward"), 5), Online.Dump(game));
+			Assert.True(game.RunUntil(() => game.Shows("Event reward"), 5), Dump(game));
 			game.Step(0.3f);
-			Assert.Equal(bucks + 500, Online.Amount(LootItemFactory.LOOT_BUCK));
+			Assert.Equal(bucks + 500, Amount(LootItemFactory.LOOT_BUCK));
 		}
 	}
 
