@@ -13,6 +13,7 @@ public class PachinkoTests
 	/// <summary>From the menu: the first car's Play, then the run ends with the tokens picked up.</summary>
 	static void RunAndCrash(GameHarness game, int tokens)
 	{
+		game.Step(0.5f);
 		TapCar(game, Profile.CarInventory.First());
 		game.Tap("Play");
 		Assert.True(game.RunUntil(() => RoadTripGameManager.IsCreated() && Top is MenuHUD, 20));
