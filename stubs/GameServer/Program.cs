@@ -274,7 +274,7 @@ public static class Program
 	{
 		string device = (string)body["DeviceId"] ?? string.Empty;
 		var social = Enumerable.Range(0, SocialKeys.Length / 2).Select(i => SocialKeys[2 * i]).Where(k => body[k] != null).ToList();
-		Func<JsonObject, bool> onDevice = p => p["Devices"].AsArray().Any(d => (string)d == device);
+		Func<JsonObject, bool> onDevice = p => HasDevice(p, device);
 		var candidates = Players().Where(p => onDevice(p) || social.Any(k => (string)p[k] == (string)body[k])).ToList();
 		string chosen = (string)_state["DeviceChoice"][device];
 		JsonObject current = candidates.FirstOrDefault(p => (string)p["ValnevexId"] == chosen) ?? candidates.FirstOrDefault(onDevice);
@@ -303,14 +303,19 @@ public static class Program
 		_sessions.Remove(token);
 		string device = (string)session["DeviceId"];
 		_state["DeviceChoice"][device] = id;
-		foreach (JsonArray devices in candidates.Select(c => Player(c)["Devices"].AsArray()))
+		foreach (string candidate in candidates)
 		{
-			devices.Where(d => (string)d == device).ToList().ForEach(d => devices.Remove(d));
+			Player(candidate)["Devices"].AsArray().RemoveAll(d => (string)d == device);
 		}
 		Player(id)["Devices"].AsArray().Add(device);
 		JsonObject start = NewSession(device, Player(id), candidates);
 		start["Status"] = "OK";
 		return start;
+	}
+
+	private static bool HasDevice(JsonObject player, string device)
+	{
+		return player["Devices"].AsArray().Any(d => (string)d == device);
 	}
 
 	private static JsonObject NewSession(string device, JsonObject player, List<string> candidates)
@@ -355,7 +360,7 @@ public static class Program
 		foreach (JsonNode device in from["Devices"].AsArray().ToList())
 		{
 			from["Devices"].AsArray().Remove(device);
-			if (!to["Devices"].AsArray().Any(d => (string)d == (string)device)) to["Devices"].AsArray().Add(device);
+			if (!HasDevice(to, (string)device)) to["Devices"].AsArray().Add(device);
 		}
 		foreach (string key in SocialKeys)
 		{
