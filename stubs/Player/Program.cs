@@ -1,7 +1,7 @@
 // Stand-in for the Unity player: the start. Sets the Resources folder, the screen (640x960) and the data folder,
 // starts the game server stand-in when GAME_SERVER_URL is unset, loads the "Boot" scene and runs frames in real time
 // (30 a second) while it reads commands, one a line, from the script file given as argument or from standard input:
-//   wait S | tap X Y | tap TEXT | hold S | swipe down|up | key NAME [S] | pause | resume | screen | quit   (EOF = quit)
+//   wait S | tap X Y | tap TEXT | hold S | swipe down|up [X Y] | key NAME [S] | pause | resume | screen | quit   (EOF = quit)
 // An open native alert is modal: `screen` lists it (alert: title, message, buttons) and `tap TEXT` presses its button.
 // Data folder: env PLAYER_DATA, else ./PlayerData.
 using System;
@@ -229,7 +229,7 @@ public static class Program
                 break;
             case "swipe":
                 bool up = w.Length > 1 && w[1] == "up";
-                float x0 = Screen.width / 2f, from = Screen.height * (up ? 0.25f : 0.75f), to = Screen.height * (up ? 0.75f : 0.25f);
+                float x0 = w.Length > 3 ? F(w[2]) : Screen.width / 2f, from = w.Length > 3 ? F(w[3]) : Screen.height * (up ? 0.25f : 0.75f), to = from + Screen.height * (up ? 0.5f : -0.5f);
                 Host.TouchDown(x0, from);
                 RunFor(Host.FrameTime);
                 for (int i = 1; i <= 8; i++)
