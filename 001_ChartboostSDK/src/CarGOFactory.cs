@@ -14,6 +14,9 @@ public static class CarGOFactory
 		// overwritten too.
 		GameObject go = CreateGO(carProfile, null, null);
 		
+		if (go == null)
+			return null;
+		
 		foreach(SpriteRenderer sr in go.GetComponentsInChildren<SpriteRenderer>())
 			sr.color = Color.black;
 		

@@ -96,7 +96,7 @@ public class CarProfile : CustomDataNode<CarProfile>, IComparable
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return _uid.Value.GetHashCode();
     }
 
     /// <summary>
@@ -528,6 +528,7 @@ public class CarProfile : CustomDataNode<CarProfile>, IComparable
             _xp.Value					= Databases.CarLevelDB.GetRequiredXP(GetMaxLevel());
             level						= GetMaxLevel();
         }
+        RefreshMaxSpeed();
     }
 
     public bool HasAddOnInCategory(AddOnCategory category)

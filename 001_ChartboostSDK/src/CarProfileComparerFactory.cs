@@ -106,6 +106,8 @@ public static class CarProfileComparerFactory
                 return new CarProfileComboComparer();
             case CarProfileComparerType.Level:
                 return new CarProfileCompareLevel();
+            case CarProfileComparerType.Gas:
+                return new CarProfileCompareGas();
             default:
                 Debug.LogError("Unknow Car Profile Comparer");
                 break;

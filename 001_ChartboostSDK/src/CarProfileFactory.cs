@@ -9,16 +9,20 @@ using System.Collections.Generic;
 //*******************************************************************************************
 public static class CarProfileFactory
 {
+    private static long _lastUidTicks;
+
     /// <summary>
-    /// Walks down from the requested rarity to the highest rarity that has at least one body;
-    /// rarity 3 with none at 3 tries 2, then 1.
+    /// Walks down from the requested rarity to the highest rarity that has at least one body that
+    /// allows random access; rarity 3 with none at 3 tries 2, then 1.
     /// </summary>
     public static CarProfile CreateBasedOnRarity(int bodyRarity, Dictionary<AddOnCategory, int> addOns, bool useLevelLock)
     {
         var validBodyConfigs = new List<BodyConfig>();
         for (var r = bodyRarity; r > 0; --r)
         {
-            validBodyConfigs = Databases.BodyDB.GetConfigsByRarity(r);
+            // A copy, so the filter leaves the database's own list whole.
+            validBodyConfigs = new List<BodyConfig>(Databases.BodyDB.GetConfigsByRarity(r));
+            validBodyConfigs.RemoveAll(b => !b.RandomAccessAllowed);
             if (validBodyConfigs.Count > 0)
             {
                 break;
@@ -31,9 +35,6 @@ public static class CarProfileFactory
             Debug.LogError("ERROR: No available body of rarity: " + bodyRarity);
         }
 
-        // Filtering happens after the rarity search, so a rarity whose bodies all disallow random
-        // access still stops the search and leaves the list empty.
-        validBodyConfigs.RemoveAll(b => !b.RandomAccessAllowed);
         var bc = validBodyConfigs[UnityEngine.Random.Range(0, validBodyConfigs.Count)];
         var aocs = GenerateAddOns(bc, addOns);
         return CreateBasedOnConfigs(bc, aocs, useLevelLock);
@@ -194,8 +195,8 @@ public static class CarProfileFactory
 
     private static CarProfile CreateBasedOnConfigs(BodyConfig bc, List<AddOnConfig> aocs, bool useLevelLock)
     {
-        // The UID comes from UTC ticks, so cars created within the same tick share an id.
-        var uid = System.DateTime.UtcNow.Ticks.ToString();
+        // The UID comes from UTC ticks, one past the last UID when created within the same tick.
+        var uid = (_lastUidTicks = Math.Max(System.DateTime.UtcNow.Ticks, _lastUidTicks + 1)).ToString();
         Color32 primary, secondary;
         PickColors(out primary, out secondary);
         return new CarProfile(uid, bc, aocs, primary, secondary, useLevelLock);

@@ -59,7 +59,7 @@ public class CarSuspension2D : MonoBehaviour {
 		Debug.DrawLine(origin,origin + direction * _suspensionDistance);
 		if ( hitInfo.transform != null) {
 			// we hit something, meaning we are grounded
-			float dist = Mathf.Min(0, hitInfo.point.y - _transform.position.y);
+			float dist = Mathf.Max(0, _transform.position.y - hitInfo.point.y);
 			
 			float x = _suspensionDistance - dist;
 			float vdot = Vector2.Dot( _body.velocity.normalized, direction);

@@ -173,6 +173,10 @@ public class CarThumbnailManager : AutoSingleton<CarThumbnailManager>
         {
             _generator.CreateCarThumbnail( request.CarProfile, request.ThumbnailCreatedEvent);
         }
+        if (texture != null)
+        {
+            Destroy(texture);
+        }
     }
 
     /// <summary>

@@ -89,10 +89,11 @@ public class ConnectionErrorHandler : DontDestroyAutoSingleton<ConnectionErrorHa
 		string key1 = isConnectedToInternet ? "txt_backendErrorTitle" : "txt_otherNoInternetTitle";
 		string key2 = isConnectedToInternet ? "txt_backendErrorMsg" : "txt_otherNoInternetMsg";
 
-		// The wrapper unregisters only OnAlertButtonClicked, so this wrapper stays subscribed and
-		// fires again on later alert clicks.
-		Action<string> onButtonClicked = delegate(string str)
+		// The wrapper unregisters itself, so it runs for this alert's click only.
+		Action<string> onButtonClicked = null;
+		onButtonClicked = delegate(string str)
 		{
+			UnregisterAlert(onButtonClicked);
 			OnAlertButtonClicked(str);
 			if (onError != null)
 			{

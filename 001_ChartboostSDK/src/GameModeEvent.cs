@@ -80,15 +80,15 @@ public class GameModeEvent : CustomDataNode<GameModeEvent>
 	{
         int hashCode = base.GetHashCode();
 
-        hashCode *= _startTime.Value.GetHashCode();
-        hashCode *= _endTime.Value.GetHashCode();
+        hashCode = hashCode * 31 + _startTime.Value.GetHashCode();
+        hashCode = hashCode * 31 + _endTime.Value.GetHashCode();
 
         hashCode += IsActive ? 1 : 0;
         hashCode += IsFinished ? 1 : 0;
 
         if (_group.Value != null)
         {
-            hashCode *= _group.Value.GetHashCode();
+            hashCode = hashCode * 31 + _group.Value.GetHashCode();
         }
 
         return hashCode;

@@ -186,7 +186,7 @@ public class GameStateLocalManager : DontDestroyAutoSingleton<GameStateLocalMana
 			// This guards against overwriting another player's profile.
 			if (!sessionToken.Contains(_localGameStateValnevexId))
 			{
-				SilentDebug.LogWarning("SaveToBackend() : You're probably trying to overwrite the wrong player profile!! local rid: " + _localGameStateValnevexId + ", while token is: " + sessionToken, null);
+				SilentDebug.LogWarning("SaveToBackend() : You're probably trying to overwrite the wrong player profile!! local rid: " + _localGameStateValnevexId, null);
 			}
 			else
 			{

@@ -135,6 +135,7 @@ public class MenuCarInfo : MenuContent
 		
 		if (carIsBroken)
 		{
+			if (_updateRepairButtonStatusCR != null) StopCoroutine(_updateRepairButtonStatusCR);
 			_updateRepairButtonStatusCR = UpdateRepairButtonStatusCR();
 			StartCoroutine(_updateRepairButtonStatusCR);
 			

@@ -237,10 +237,10 @@ public class MenuEndRun : MetroMenuPage {
             {
                 SkipThenAction(() =>
                 {
-                    // This branch checks _locked but never sets it, so a repeated tap can start
-                    // another load.
+                    // _locked stops a second load on a repeated tap.
                     if (!_locked)
                     {
+                        _locked = true;
                          AutoSingleton<LoadingManager>.Instance.Load(new LoadConfigMenu(() =>
                         {
                             MenuContainer.Instance.AddContent(
@@ -536,7 +536,7 @@ public class MenuEndRun : MetroMenuPage {
                 _scoreLabel.SetText(GameModeScoreData.FormatOutputString(gmsd.Category, Mathf.Lerp(0f, scoreValue, delay.Value01())));
                 if (_newBestIcon != null && !_newBestIcon.IsActive())
                 {
-                    if (scoreValue > _previousBest)
+                    if (gmsd.Category == ScoreCategory.time ? scoreValue < _previousBest : scoreValue > _previousBest)
                     {
                         _newBestIcon.SetActive(true);
                         GameEvents.OnNewRecord();

@@ -47,8 +47,11 @@ public class MenuPachinko : MetroMenuPage
         catch (System.Exception ex)
         {
             // If the failure happened before Create returned, _wpeb may still hold an already
-            // destroyed or null widget.
-            Destroy(_wpeb.gameObject);
+            // destroyed or null widget, which is left alone.
+            if (_wpeb != null)
+            {
+                Destroy(_wpeb.gameObject);
+            }
             UnityEngine.Debug.LogWarning("Something went wrong when showing the Extra Balls widget : " + ex.Message);
         }
     }
@@ -72,15 +75,20 @@ public class MenuPachinko : MetroMenuPage
     {
         if (_wpeb != null)
         {
+            WidgetPachinkoExtraBalls wpeb = _wpeb;
             // Deactivated before sliding out so the offer cannot be bought while it leaves.
             _wpeb.Deactivate();
             UnityEngine.Transform t = _wpeb.Transform;
             UnityEngine.Vector3 from = UnityEngine.Vector3.zero;
             UnityEngine.Vector3 to = new UnityEngine.Vector3(0f, -(Camera.ScreenHeight + 2f), 0f);
             yield return StartCoroutine(MoveCR(t, from, to));
+            // ShowExtraBalls may have replaced the widget during the yield; the new offer stays.
+            if (_wpeb != wpeb)
+            {
+                yield break;
+            }
             Clear();
-            // Rechecked because ShowExtraBalls may have replaced or cleared the widget during the
-            // yield.
+            // Rechecked because the widget may have been destroyed during the yield.
             if (_wpeb != null)
             {
                 Destroy(_wpeb.gameObject);

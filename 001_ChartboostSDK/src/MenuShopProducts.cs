@@ -636,7 +636,7 @@ public class MenuShopProducts : MenuContent
                 }
             }
         }
-        else if(rewards.Find((Reward r) => { return r.VariableLoot.LootItemId == LootItemFactory.LOOT_GAS && r.VariableLoot.Param == VariableLootItem.LootParam.max; }) != null)
+        else if(rewards.Find((Reward r) => { return r.VariableLoot != null && r.VariableLoot.LootItemId == LootItemFactory.LOOT_GAS && r.VariableLoot.Param == VariableLootItem.LootParam.max; }) != null)
         {
             PopupInterstitial popup = MetroMenuPage.Create<PopupInterstitial>()
                 .Setup("txt_popupRewardLootTitle", "txt_popupRewardMultiplePurchaseMsg",
@@ -715,6 +715,7 @@ public class MenuShopProducts : MenuContent
             // buttons are dropped along with the old slider.
             MetroSlider newSlider = CreateSlider();
             _slider.Replace(newSlider).Destroy();
+            _slider = newSlider;
             Reflow();
         }
 

@@ -12,6 +12,7 @@ public class MetroWidgetInventory : MetroWidget
 	private MetroWidget _layout;
 
 	private bool _trunc;
+	private bool _refresh;
 
 	public static MetroWidgetInventory Create( LootItemAmount loot, float scale, Direction dir, bool useGlue, bool trunc=false)
 	{
@@ -55,6 +56,7 @@ public class MetroWidgetInventory : MetroWidget
 	/// </summary>
 	public void EnableRefreshOnInventoryChange()
 	{
+		_refresh = true;
 		AddListener(_lootId);
 	}
 	
@@ -92,10 +94,15 @@ public class MetroWidgetInventory : MetroWidget
 	}
 	
 	/// <summary>
-	/// A listener that is already registered stays on the old id; only _lootId is updated here.
+	/// A listener that is already registered moves to the new id.
 	/// </summary>
 	public void UpdateInventory( LootItemAmount loot)
 	{
+		if (_refresh)
+		{
+			RemoveListener(_lootId);
+			AddListener(loot.LootItem.Id);
+		}
 		_lootId = loot.LootItem.Id;
 		UpdateAmount(loot.Amount);
 	}

@@ -56,8 +56,8 @@ public class MetroWidgetNotificationManager : AutoSingleton<MetroWidgetNotificat
         MetroMenuPage menu = MetroMenuStack.Instance.Peek();
         while (_isAnimationRunning || menu is MenuHUD || menu is MenuPause || menu is MetroPopupPage)
         {
-            menu = MetroMenuStack.Instance.Peek();
             yield return new WaitForSeconds(0.5f);
+            menu = MetroMenuStack.Instance.Peek();
         }
         // The flag is set only after the wait ends, so other queued coroutines keep looping until
         // this widget finishes.

@@ -129,7 +129,7 @@ public class PRTAnalyticsLogging : DontDestroyAutoSingleton<PRTAnalyticsLogging>
             // the measured gap.
             _pauseTime = System.DateTime.Now;
         }
-        else if ((System.DateTime.Now - _pauseTime).TotalSeconds >= 60)
+        else if (_pauseTime != default(DateTime) && (System.DateTime.Now - _pauseTime).TotalSeconds >= 60)
         {
             _isLongInterrupt = true;
         }

@@ -19,6 +19,12 @@ public class PlayerInputController : CarInputController
 		AutoSingleton<InputManager>.Instance.FingerEvent += OnFinger;
 	}
 
+	public void OnDestroy()
+	{
+		if (AutoSingleton<InputManager>.IsCreated())
+			AutoSingleton<InputManager>.Instance.FingerEvent -= OnFinger;
+	}
+
 	private void OnFinger(Finger finger)
 	{
 		_inputOnce = true;

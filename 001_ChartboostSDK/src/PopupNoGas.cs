@@ -46,14 +46,14 @@ public class PopupNoGas : PopupBase {
         layout.Add(buttonVideo);
 
         ProductConfig pc = Databases.ProductDB.GetConfig(energyProductId);
-        // The refill button only appears when the product database has a product for this ID.
-        if (!string.IsNullOrEmpty(pc.ProductID)) {
+        // The refill button only appears when the product database has a priced product for this
+        // ID, since its click handler buys it at Price[0].
+        if (!string.IsNullOrEmpty(pc.ProductID) && pc.Price != null && pc.Price.Count > 0) {
             MetroButton buttonEnergyRefill = MetroButton.Create(new MetroStyleMenuButton(MenuSkin.ColorButtonGreen, MenuSkin.FontBig));
             MetroLayout layoutButton = MetroLayout.Create(Direction.vertical);
             buttonEnergyRefill.Add(layoutButton);
             layoutButton.Add(MetroLabel.Create(pc.Title));
-            // The price widget is skipped when there is no price, but the click handler indexes
-            // Price[0] regardless.
+            // The price widget shows the first price, the one the click handler buys at.
             if (pc.Price != null && pc.Price.Count > 0) {
                 layoutButton.Add(MetroWidgetPrice.Create(pc.Price[0], 0.75f, 1, Direction.horizontal));
             }

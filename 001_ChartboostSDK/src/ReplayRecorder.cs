@@ -65,9 +65,10 @@ public class ReplayRecorder : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Each call replaces the previous replay with a new, empty one.
+	/// Each call replaces the previous replay with a new, empty one, and stops the previous recording.
 	/// </summary>
 	public void StartRecording() {
+		StopAllCoroutines();
 		_stop = false;
 		_replay = new Replay();
 		StartCoroutine( RecordReplayCR() );

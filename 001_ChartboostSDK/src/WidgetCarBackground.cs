@@ -40,9 +40,8 @@ public class WidgetCarBackground:MetroWidget
 				
 				foreach(string key in json.Keys)
 				{
-					// Enum.Parse throws on a key that is not a BodyCategory name, which aborts
-					// filling and leaves the map partly built but non-null.
-					BodyCategory bodyCategory = (BodyCategory)Enum.Parse(typeof(BodyCategory), key);
+					// A key that is not a BodyCategory name parses as invalid and is skipped.
+					BodyCategory bodyCategory = EnumUtil.Parse(key, BodyCategory.invalid);
 					string background = json[key] as string;
 					
 					if (bodyCategory != BodyCategory.invalid &&
@@ -78,7 +77,7 @@ public class WidgetCarBackground:MetroWidget
 				
 				foreach(string key in json.Keys)
 				{
-					BodyCategory bodyCategory = (BodyCategory)Enum.Parse(typeof(BodyCategory), key);
+					BodyCategory bodyCategory = EnumUtil.Parse(key, BodyCategory.invalid);
 					string background = json[key] as string;
 
 					if (bodyCategory != BodyCategory.invalid &&

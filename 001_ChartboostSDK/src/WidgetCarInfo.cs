@@ -194,8 +194,8 @@ public class WidgetCarInfo:MetroWidget
 	}
 
 	/// <summary>
-	/// The stat layout is only built for a real car; RefreshStats would fail on a card made from a
-	/// BodyConfig only.
+	/// The stat layout is only built for a real car, so a card made from a BodyConfig only has no
+	/// stats to refresh.
 	/// </summary>
 	private void OnCarInventoryChanged(DictDataNode<CarProfile> Inventory, object context)
 	{
@@ -206,7 +206,7 @@ public class WidgetCarInfo:MetroWidget
 			{
 				case "fuseCar":
 				{
-					RefreshStats();
+					if (_statsLayout != null) RefreshStats();
 					break;
 				}
 			}			
@@ -362,7 +362,7 @@ public class WidgetCarInfo:MetroWidget
 			
 			if (addOn.GasBonus.Increase > 0f)
 			{
-				layout.Add(MetroLabel.Create(MetroStyle.StatsValue, string.Format("txt_bonusAbsoluteGas".Localize(), BoostEff(addOn.GasBonus.Increase), category)));
+				layout.Add(MetroLabel.Create(MetroStyle.StatsValue, string.Format("txt_bonusAbsoluteGas".Localize(), GasTime(addOn.GasBonus.Increase), category)));
 			}
 		}
 		

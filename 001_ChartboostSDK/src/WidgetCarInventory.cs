@@ -234,7 +234,7 @@ public class WidgetCarInventory : MetroWidget
             {
                 // Linear search per button, so the cost is O(buttons × inventory). Active buttons
                 // whose car is no longer in _currentInventory are dropped.
-                CarProfile carProfile = _currentInventory.Find(c => c.GetUID().Equals(kvp.Key));
+                CarProfile carProfile = _currentInventory.Find(c => c != null && c.GetUID().Equals(kvp.Key));
                 if(carProfile != null) currentInventory.Add(carProfile);
             }
         }
@@ -435,9 +435,8 @@ public class WidgetCarInventory : MetroWidget
             // No empty slot: append it, adding a row when the grid is full
             if (!hasSpacer)
             {
-                // With a vertical grid of 4 columns and 2 rows, 8 children makes 8 % 2 == 0, so a
-                // row is added. The test uses _nbRows whatever the direction.
-                if (lastGrid.GetChilds().Count % _nbRows == 0)
+                // A row is added only when every cell of the grid is taken.
+                if (lastGrid.IsFull())
                 {
                     lastGrid.Setup(_nbCols, _nbRows + 1);
                     lastGrid.SetFixedSize(1.36f * lastGrid.NbRows);
@@ -639,7 +638,7 @@ public class WidgetCarInventory : MetroWidget
             // The threshold is read from the key-value DB and defaults to 1. Only cars whose fuse
             // match factor is strictly above it get a badge.
             float noMatchXPFactor = Databases.KeyValueDB.Get(KeyValues.FUSE_NO_MATCH_FACTOR, 1f);
-            if (carManager.GetFuseMatchFactor(baseCar, car) > noMatchXPFactor)
+            if (car != null && carManager.GetFuseMatchFactor(baseCar, car) > noMatchXPFactor)
             {
                 AddXPBonusBadgeOnCar(car);
             }
@@ -649,9 +648,8 @@ public class WidgetCarInventory : MetroWidget
 
     private void AddXPBonusBadgeOnCar(CarProfile car)
     {
-        // Uses the indexer with no ContainsKey check. A car in _currentInventory with no button,
-        // such as an invalid-body entry, would throw here.
-        WidgetButtonCar btn = _btns[car.GetUID()];
+        // A car in _currentInventory with no button, such as an invalid-body entry, gets no badge.
+        WidgetButtonCar btn = _btns.ContainsKey(car.GetUID()) ? _btns[car.GetUID()] : null;
         if (btn != null)
         {
             btn.AddXPBonusBadge(_viewportLayer);

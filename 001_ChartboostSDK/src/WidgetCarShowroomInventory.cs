@@ -39,12 +39,12 @@ public class WidgetCarShowroomInventory : MetroWidget
     }
 
     /// <summary>
-    /// Replaces a slot with a body button once its thumbnail exists. This also overwrites a slot
-    /// that already shows a car button, and leaves b.Car unchanged.
+    /// Replaces a body button with one that shows its thumbnail once it exists. A slot that shows
+    /// a car button or the empty placeholder is left as it is.
     /// </summary>
     private void OnBodyThumbnailCreated(BodyConfig bc)
     {
-        if(_bodies != null && _bodies.ContainsKey(bc.BodyID))
+        if(_bodies != null && _bodies.ContainsKey(bc.BodyID) && _bodies[bc.BodyID].Car == null && _bodies[bc.BodyID].Encountered)
         {
             var body = _bodies[bc.BodyID];
             var btn = CreateBodyButton(bc);
@@ -119,6 +119,7 @@ public class WidgetCarShowroomInventory : MetroWidget
                 b.Widget.Replace(btn).Destroy();
                 b.Widget = btn;
                 b.Car = null;
+                b.Encountered = true;
             }
             else if (car != null) // preordered, display button with level
             {
@@ -208,5 +209,6 @@ public class WidgetCarShowroomInventory : MetroWidget
         public BodyConfig Config;
         public MetroWidget Widget;
         public CarProfile Car;
+        public bool Encountered;
     }
 }

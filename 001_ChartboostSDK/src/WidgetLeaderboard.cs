@@ -414,7 +414,8 @@ public class WidgetLeaderboard : MetroWidget
 
     private void OnProfileDataError(string error)
     {
-
+        SystemEvents.OnBlockingSyncOpEnded();
+        ConnectionErrorHandler.OnConnectionError();
     }
 
     private MetroWidget CreateVerticalOptionButton(string caption, string buttonCaption, string icon, System.Action action)

@@ -110,6 +110,16 @@ public class BootTests
 			game.Tap("OK");
 			Assert.True(game.RunUntil(() => AutoSingleton<BackendSessionManager>.Instance.IsSessionValid() && (RoadTripGameManager.IsCreated() || MetroMenuStack.Instance.Peek() is MenuTutorial), 60), "no boot after the retry:\n" + Dump(game));
 			Assert.Null(NativeAlert.Current);
+
+			// Each alert's OK runs its own error callback once.
+			int[] calls = new int[2];
+			for (int i = 0; i < 2; i++)
+			{
+				int alert = i;
+				ConnectionErrorHandler.ShowAlertOnNoInternet(() => calls[alert]++);
+				game.Tap("OK");
+			}
+			Assert.Equal(new[] { 1, 1 }, calls);
 		}
 	}
 

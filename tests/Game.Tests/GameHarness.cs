@@ -26,6 +26,10 @@ public sealed class GameHarness : IDisposable
 		PlatformSignIn.GameCenter.Logout();
 		PlatformSignIn.GooglePlay.Logout();
 		AppStore.TestPaidPurchases = false;
+		while (ActivityWheel.IsVisible)
+		{
+			ActivityWheel.Hide();
+		}
 		Host.LogToConsole = false;
 		Host.Init(Path.Combine(Root, "001_ChartboostSDK", "Resources"), DataPath, 640, 960);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);

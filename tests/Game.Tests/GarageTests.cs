@@ -112,6 +112,8 @@ public class GarageTests
 			game.Tap("Group");
 			Assert.True(game.Shows("Racing") && game.Shows("Street"));
 			Assert.True(CarProfileOrderingState.Create("sortGarage").GroupByCategory);
+			// Each category's grid has the rows its cars need, the add-car slot in the last one's free cell.
+			Assert.All(Content.GetComponentsInChildren<MetroGrid>(), g => Assert.Equal(Mathf.CeilToInt(g.GetChilds().Count / 5f), g.NbRows));
 		}
 	}
 
@@ -335,6 +337,16 @@ public class GarageTests
 			TapAt(game, p.x, p.y);
 			Assert.True(game.RunUntil(() => Content is MenuFriendsCarInfo && game.Shows("Podium"), 3));
 			Assert.False(game.Shows("Sell"));
+
+			// With the server down the fetch fails: the wait ends on the connection alert.
+			game.Tap("[iconBackArrow]");
+			game.Tap("[iconBackArrow]");
+			Assert.True(game.RunUntil(() => game.Shows("Ann"), 5), Dump(game));
+			game.RestartServer(false);
+			TapLine(game, l => l.StartsWith("Garage @") && Y(l) == row);
+			Assert.True(game.RunUntil(() => NativeAlert.Current != null, 10), Dump(game));
+			Assert.False(ActivityWheel.IsVisible);
+			game.Tap("OK");
 		}
 		File.Delete(path);
 	}

@@ -63,8 +63,12 @@ public class ModelTests : IDisposable
 		Assert.Equal(0.5f, levels.GetLevelProgress(175), 0.001f);
 
 		CarProfile car = Car("A1", 1);
+		float speed = car.GetMaxSpeed();
 		car.AddXP(650);
 		Assert.Equal(4, car.GetLevel());
+		// The top speed follows the level.
+		Assert.True(car.GetMaxSpeed() > speed);
+		Assert.Equal(car.GetMaxSpeed(4), car.GetMaxSpeed());
 		Assert.Equal(700, car.GetNextLevelCap(4));
 		car.AddXP(5000);
 		Assert.Equal(700, car.GetXP());
@@ -128,6 +132,8 @@ public class ModelTests : IDisposable
 		{
 			Assert.NotEqual(BodyCategory.garage, CarProfileFactory.CreateBasedOnRarity(1, new Dictionary<AddOnCategory, int>(), true).GetBodyConfig().Category);
 		}
+		// The body database still lists them.
+		Assert.Contains(Databases.BodyDB.GetConfigsByRarity(1), b => b.Category == BodyCategory.garage);
 	}
 
 	[Fact]
@@ -160,6 +166,14 @@ public class ModelTests : IDisposable
 		Assert.Equal(CarProfileOrdering.Speed, loaded.Ordering);
 		Assert.Equal("DABH", sort(loaded));
 		Assert.Equal("BHAD", sort(loaded.ChangeOrderingByGroup(true)));
+
+		// A configuration may name the gas comparer too, alone or in a combo.
+		foreach (string json in new[] { "{\"ComparerType\":\"Gas\"}", "{\"ComparerType\":\"Combo\",\"ComboList\":[{\"ComparerType\":\"Gas\"}]}" })
+		{
+			List<CarProfile> cars = new List<CarProfile> { d, b, a, c };
+			cars.Sort(CarProfileComparerFactory.FromJsonData(json.hashtableFromJson()));
+			Assert.Equal(cars.Select(car => car.GetGas()).OrderBy(gas => gas), cars.Select(car => car.GetGas()));
+		}
 	}
 
 	[Fact]
@@ -187,6 +201,7 @@ public class ModelTests : IDisposable
 		Assert.True(loaded.IsValid);
 		Assert.True(JsonNode.DeepEquals(JsonNode.Parse(json), JsonNode.Parse(loaded.ToJsonHashtableData().toJson())));
 		CarProfile back = loaded.Profile.CarInventory.Get(car.GetUID());
+		Assert.Single(new HashSet<CarProfile> { car, back });
 		Assert.Equal(3, back.GetLevel());
 		Assert.Equal(new[] { "EngineV6", "WheelBasic" }, back.GetAddOnConfigs().Select(a => a.AddOnID));
 		Assert.Equal((Color32)Color.red, back.GetPrimaryColor());

@@ -149,6 +149,11 @@ public class SocialTests
 		{
 			using (GameHarness game = Online.Start(null, "--state", state))
 			{
+				// The device's resume at start comes after no pause: the next session logs no second start.
+				UnityEngine.Host.Pause(false);
+				App.Reboot();
+				game.Step(1f);
+				Assert.True(game.RunUntil(() => MenuContainer.IsInstantiated(), 60), Dump(game));
 				AppStore.TestPaidPurchases = true;
 				game.Tap("Shop");
 				game.Tap("Gold");
@@ -161,6 +166,7 @@ public class SocialTests
 				Online.Crash();
 				string[] expected = { "sessionActivity/sessionStart", "inAppPurchase/purchase", "gamePlay/endRunResults" };
 				Assert.True(game.RunUntil(() => expected.All(Events(state).Contains), 20), string.Join("\n", Events(state)));
+				Assert.Single(Events(state), e => e == expected[0]);
 			}
 		}
 		finally
