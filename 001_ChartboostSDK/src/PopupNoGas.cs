@@ -54,9 +54,7 @@ public class PopupNoGas : PopupBase {
             buttonEnergyRefill.Add(layoutButton);
             layoutButton.Add(MetroLabel.Create(pc.Title));
             // The price widget shows the first price, the one the click handler buys at.
-            if (pc.Price != null && pc.Price.Count > 0) {
-                layoutButton.Add(MetroWidgetPrice.Create(pc.Price[0], 0.75f, 1, Direction.horizontal));
-            }
+            layoutButton.Add(MetroWidgetPrice.Create(pc.Price[0], 0.75f, 1, Direction.horizontal));
             buttonEnergyRefill.OnButtonClicked += () => {
                 Action followUp = () => {
                     Action purchaseAction = () => {
