@@ -26,6 +26,10 @@ public sealed class GameHarness : IDisposable
 		PlatformSignIn.GameCenter.Logout();
 		PlatformSignIn.GooglePlay.Logout();
 		AppStore.TestPaidPurchases = false;
+		if (NativeAlert.Current != null)
+		{
+			NativeAlert.Cancel();
+		}
 		while (ActivityWheel.IsVisible)
 		{
 			ActivityWheel.Hide();
