@@ -86,8 +86,8 @@ public class ConnectionErrorHandler : DontDestroyAutoSingleton<ConnectionErrorHa
 
 		// Reachability picks the wording: a backend error when the device is online, a no-internet
 		// message when it is not.
-		string key1 = isConnectedToInternet ? "txt_backendErrorTitle" : "txt_otherNoInternetTitle";
-		string key2 = isConnectedToInternet ? "txt_backendErrorMsg" : "txt_otherNoInternetMsg";
+		string titleKey = isConnectedToInternet ? "txt_backendErrorTitle" : "txt_otherNoInternetTitle";
+		string messageKey = isConnectedToInternet ? "txt_backendErrorMsg" : "txt_otherNoInternetMsg";
 
 		// The wrapper unregisters itself, so it runs for this alert's click only.
 		Action<string> onButtonClicked = null;
@@ -103,19 +103,19 @@ public class ConnectionErrorHandler : DontDestroyAutoSingleton<ConnectionErrorHa
 
 		RegisterAlert(onButtonClicked);
 
-		NativeAlert.Show(key1, key2, "txt_ok");
+		NativeAlert.Show(titleKey, messageKey, "txt_ok");
 	}
 
 	private void ShowAlertOnSessionInvalid()
 	{
-		string key1 = "txt_backendInvalidSessionTitle";
-		string key2 = "txt_backendInvalidSessionMsg";
+		string titleKey = "txt_backendInvalidSessionTitle";
+		string messageKey = "txt_backendInvalidSessionMsg";
 		// The message is logged in localized form, while the alert receives the key itself.
-		Debug.LogWarning(key2.Localize());
+		Debug.LogWarning(messageKey.Localize());
 
 		RegisterAlert(OnRebootAlertButtonClicked);
 
-		NativeAlert.Show(key1, key2, "txt_ok");
+		NativeAlert.Show(titleKey, messageKey, "txt_ok");
 	}
 
 	private static void RegisterAlert(Action<string> callback)
