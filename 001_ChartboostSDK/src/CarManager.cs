@@ -69,11 +69,11 @@ public class CarManager : DontDestroyAutoSingleton<CarManager>
     /// </summary>
     public CarProfile GetRepairedFirstCar()
     {
-		var enumerator = new List<CarProfile>(GetCarInventory());
+		var cars = new List<CarProfile>(GetCarInventory());
 
-		if(enumerator.Count > 0)
+		if(cars.Count > 0)
         {
-	        CarProfile c = enumerator[0];
+	        CarProfile c = cars[0];
 
 	        AutoSingleton<RepairHelper>.Instance.Repair(c);
 
@@ -149,9 +149,9 @@ public class CarManager : DontDestroyAutoSingleton<CarManager>
 	/// </summary>
 	public CarProfileComparerType[] GetSpecTypes()
 	{
-		var arry = new CarProfileComparerType[_selectionSpecs.Keys.Count];
-		_selectionSpecs.Keys.CopyTo(arry, 0);
-		return arry;
+		var specTypes = new CarProfileComparerType[_selectionSpecs.Keys.Count];
+		_selectionSpecs.Keys.CopyTo(specTypes, 0);
+		return specTypes;
 	}
 
 	/// <summary>
@@ -464,14 +464,14 @@ public class CarManager : DontDestroyAutoSingleton<CarManager>
     /// </summary>
     public LootItemAmount GetRepairAllPrice()
     {
-        int i = 0;
+        int total = 0;
         foreach (CarProfile c in _carInventory)
         {
             if (IsCarBroken(c))
-                i += GetRepairPrice(c).Amount;
+                total += GetRepairPrice(c).Amount;
         }
 
-        return new LootItemAmount(LootItemFactory.LOOT_BUCK, i);
+        return new LootItemAmount(LootItemFactory.LOOT_BUCK, total);
     }
 
     public int GetFusePriceAmount(CarProfile baseCar, CarProfile fusedCar)
@@ -584,8 +584,8 @@ public class CarManager : DontDestroyAutoSingleton<CarManager>
             Reward returnReward = r;
             if (r.ContainsLoot())
             {
-                LootItemAmount reward = r.Loot;
-                returnReward = new Reward(r.ContainerType, new LootItemAmount(reward.LootItem, reward.Amount * car.GetStars()), r.VariableLoot, r.Car);
+                LootItemAmount loot = r.Loot;
+                returnReward = new Reward(r.ContainerType, new LootItemAmount(loot.LootItem, loot.Amount * car.GetStars()), r.VariableLoot, r.Car);
             }
 
             if (returnReward != null)
