@@ -53,7 +53,7 @@ public static class CarGOFactory
 			
 			if(bodyPrefab != null)
 			{
-				go = Object.Instantiate(bodyPrefab) as GameObject;
+				go = Object.Instantiate(bodyPrefab);
 			
 				if(go != null)
 				{
@@ -104,14 +104,14 @@ public static class CarGOFactory
 						
 						case AddOnCategory.boostFX:
 							
-							Vector3 p = new Vector3(0f, 0f, 1f);						
+							Vector3 boostPos = new Vector3(0f, 0f, 1f);						
 							Transform body = go.transform.Find("Pivot/Body");
 							// Puts the boost effect at the body's left bounds edge in world units;
 							// without a body renderer it stays at the pivot.
 							if(body != null && body.renderer != null)
-								p = new Vector3(body.renderer.bounds.min.x, 0, 1f);
+								boostPos = new Vector3(body.renderer.bounds.min.x, 0, 1f);
 								
-							AddFXAddOn(aoc, go, visualOnly, "Pivot", "BoostFX", p);
+							AddFXAddOn(aoc, go, visualOnly, "Pivot", "BoostFX", boostPos);
 							break;
 							
 						case AddOnCategory.trailFX:
@@ -177,7 +177,7 @@ public static class CarGOFactory
 		
 		if(decoPrefab != null)
 		{
-			GameObject decoGO = Object.Instantiate(decoPrefab) as GameObject;
+			GameObject decoGO = Object.Instantiate(decoPrefab);
 		
 			if(decoGO != null)
 			{
@@ -226,9 +226,9 @@ public static class CarGOFactory
 		
 		if(aoPrefab != null)
 		{
-			GameObject frontGO = Object.Instantiate(aoPrefab) as GameObject;
+			GameObject frontGO = Object.Instantiate(aoPrefab);
 			// One prefab gives two separate wheel instances, front and back.
-			GameObject backGO = Object.Instantiate(aoPrefab) as GameObject;
+			GameObject backGO = Object.Instantiate(aoPrefab);
 			
 			// Check addon prefab load
 			if(frontGO != null && backGO != null)
@@ -239,18 +239,18 @@ public static class CarGOFactory
 				// Check game object exists
 				if(anchorF != null && anchorR != null)
 				{
-					Transform t1 = frontGO.transform, t2 = backGO.transform;
+					Transform frontWheel = frontGO.transform, backWheel = backGO.transform;
 									
 					// Parenting
-					t1.parent = anchorF;
-					t2.parent = anchorR;
+					frontWheel.parent = anchorF;
+					backWheel.parent = anchorR;
 					
 					// Prefab local params default to zero
-					t1.localPosition = Vector3.zero;
-					t2.localPosition = Vector3.zero;
+					frontWheel.localPosition = Vector3.zero;
+					backWheel.localPosition = Vector3.zero;
 					// Scale is reset so the wheel keeps its own size under a scaled anchor.
-					t1.localScale = Vector3.one;
-					t2.localScale = Vector3.one;
+					frontWheel.localScale = Vector3.one;
+					backWheel.localScale = Vector3.one;
 					
 					if(!visualsOnly)
 					{
@@ -258,8 +258,8 @@ public static class CarGOFactory
 						backGO.AddComponent<CarWheel>();
 						
 						// Only the last wheel add-on in the list stays linked to the controller.
-						cc._frontWheel = t1;
-						cc._backWheel = t2;
+						cc._frontWheel = frontWheel;
+						cc._backWheel = backWheel;
 					}
 				}
 			}
@@ -273,7 +273,7 @@ public static class CarGOFactory
 		
 		if(aoPrefab != null)
 		{
-			GameObject addOnGO = Object.Instantiate(aoPrefab) as GameObject;
+			GameObject addOnGO = Object.Instantiate(aoPrefab);
 			
 			// Check addon prefab load
 			if(addOnGO != null)
@@ -319,7 +319,7 @@ public static class CarGOFactory
 			
 			if(aoPrefab != null)
 			{
-				GameObject addOnGO = Object.Instantiate(aoPrefab) as GameObject;
+				GameObject addOnGO = Object.Instantiate(aoPrefab);
 				
 				// Check addon prefab load
 				if(addOnGO != null)
