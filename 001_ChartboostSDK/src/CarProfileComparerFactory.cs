@@ -9,8 +9,7 @@ public static class CarProfileComparerFactory
     /// </summary>
     public static CarProfileComparer FromJsonData(Hashtable json)
     {
-        var result = ParseJsonData(json);
-        return result;
+        return ParseJsonData(json);
     }
 
 
