@@ -168,8 +168,7 @@ public class CarProfileOrderingState
     public static CarProfileOrderingState Create( string persistentDataId )
     {
         PersistentString container = new PersistentString( persistentDataId );
-        var instance = CarProfileOrderingState.FromPersistentData( container );
-        return instance;
+        return CarProfileOrderingState.FromPersistentData( container );
     }
     
     private static CarProfileOrderingState FromPersistentData ( PersistentString persistentProfile )
