@@ -32,7 +32,7 @@ public class CarThumbnailManager : AutoSingleton<CarThumbnailManager>
 
     public void CreateCarThumbnail(CarProfile car, bool forceCreation=false)
     {
-        Action<Texture2D> ac = new Action<Texture2D>(
+        Action<Texture2D> thumbnailCreatedAction = new Action<Texture2D>(
             (texture) =>
             {
                 if (texture != null)
@@ -47,13 +47,13 @@ public class CarThumbnailManager : AutoSingleton<CarThumbnailManager>
                 // that blocks the queue.
                 OnThumbnailCreated();
             });
-        AddThumbnailRequest(car, ac, forceCreation );
+        AddThumbnailRequest(car, thumbnailCreatedAction, forceCreation );
     }
 
     public void CreateCarThumbnail(BodyConfig config)
     {
         CarProfile car = CarProfileFactory.CreateBasedOnConfigIDs(config.BodyID);
-        Action<Texture2D> ac = new Action<Texture2D>(
+        Action<Texture2D> thumbnailCreatedAction = new Action<Texture2D>(
             (texture) =>
             {
                 if (texture != null)
@@ -65,7 +65,7 @@ public class CarThumbnailManager : AutoSingleton<CarThumbnailManager>
                 OnThumbnailCreated();
             });
         
-        AddThumbnailRequest(car, ac, false);
+        AddThumbnailRequest(car, thumbnailCreatedAction, false);
     }
 
     private void AddThumbnailRequest(CarProfile car, Action<Texture2D> thumbnailCreatedAction, bool force)
