@@ -33,13 +33,13 @@ public static class CarProfileHelper
     public static float GetRating(CarProfile car)
     {
         var db = Databases.KeyValueDB;
-        var bodyRating = 0f;
+        var rating = 0f;
         {
             ArrayList rarityRating = MiniJsonExtensions.arrayListFromJson(db.Get<string>(KeyValues.BODIES_RARITY_TO_RATING, string.Empty));
             var rarity = car.GetBodyConfig().Rarity;
             // The table is indexed by rarity minus one; a rarity beyond the table or below 1
             // contributes 0.
-            bodyRating = ( ( rarityRating.Count >= rarity ) && ( rarity > 0 ) ) ? JsonUtil.ToFloat(rarityRating[rarity - 1], 0f, true) : 0f;
+            rating = ( ( rarityRating.Count >= rarity ) && ( rarity > 0 ) ) ? JsonUtil.ToFloat(rarityRating[rarity - 1], 0f, true) : 0f;
         }
 
         ArrayList addOnRarityRating = MiniJsonExtensions.arrayListFromJson(db.Get<string>(KeyValues.ADDONS_RARITY_TO_RATING, string.Empty));
@@ -49,11 +49,11 @@ public static class CarProfileHelper
             if ( AddOnCategory.invalid != config.Category )
             {
                 var rarity = config.Rarity;
-                bodyRating += (addOnRarityRating.Count >= rarity && rarity > 0) ? JsonUtil.ToFloat(addOnRarityRating[rarity - 1], 0f, true) : 0f;
+                rating += (addOnRarityRating.Count >= rarity && rarity > 0) ? JsonUtil.ToFloat(addOnRarityRating[rarity - 1], 0f, true) : 0f;
             }
         }
 
-        return bodyRating;
+        return rating;
     }
 
     /// <summary>
