@@ -148,12 +148,12 @@ public class BodyDatabase : IDatabase
     /// </summary>
     public static string GetBodyCategoryString(BodyCategory category)
     {
-        string tmp = category.ToString();
-        if (!string.IsNullOrEmpty(tmp))
+        string categoryName = category.ToString();
+        if (!string.IsNullOrEmpty(categoryName))
         {
-            tmp = Char.ToUpper(tmp[0]) + tmp.Substring(1);
+            categoryName = Char.ToUpper(categoryName[0]) + categoryName.Substring(1);
         }
-        return "txt_otherBody" + tmp;
+        return "txt_otherBody" + categoryName;
     }
 
     #endregion
