@@ -50,10 +50,10 @@ public class AddOnDatabase : IDatabase
                 string strAllowedBodyIDs = data.GetString(i, "AllowedBodyIDs");
                 // A missing or non-array JSON cell yields null and leaves the list empty;
                 // non-string items are added as null.
-                ArrayList allowedBodyIDArray = strAllowedBodyIDs.arrayListFromJson();
-                if (allowedBodyIDArray != null)
+                ArrayList bodyIDArray = strAllowedBodyIDs.arrayListFromJson();
+                if (bodyIDArray != null)
                 {
-                    foreach (object json in allowedBodyIDArray)
+                    foreach (object json in bodyIDArray)
                     {
                         string item = json as string;
                         allowedBodyIDs.Add(item);
@@ -63,10 +63,10 @@ public class AddOnDatabase : IDatabase
 
                 List<string> unallowedBodyIDs = new List<string>();
                 string strUnallowedBodyIDs = data.GetString(i, "UnallowedBodyIDs");
-                allowedBodyIDArray = strUnallowedBodyIDs.arrayListFromJson();
-                if (allowedBodyIDArray != null)
+                bodyIDArray = strUnallowedBodyIDs.arrayListFromJson();
+                if (bodyIDArray != null)
                 {
-                    foreach (object json in allowedBodyIDArray)
+                    foreach (object json in bodyIDArray)
                     {
                         string item = json as string;
                         unallowedBodyIDs.Add(item);
