@@ -16,8 +16,8 @@ public static class ColorUtil
 
 	public static string ToHex(Color c)
 	{
-		Func<float, int> b = f => Mathf.RoundToInt(Mathf.Clamp01(f) * 255f);
-		return string.Format("#{0:X2}{1:X2}{2:X2}", b(c.r), b(c.g), b(c.b));
+		Func<float, int> toByte = f => Mathf.RoundToInt(Mathf.Clamp01(f) * 255f);
+		return string.Format("#{0:X2}{1:X2}{2:X2}", toByte(c.r), toByte(c.g), toByte(c.b));
 	}
 
 	/// <summary>
