@@ -3,9 +3,7 @@ using UnityEngine;
 public class AutoSizedBackground : MonoBehaviour
 {
 	void Awake() {
-		string imagePath = null;
-		
-		imagePath = "Background/SplashScreen640x960";
+		string imagePath = "Background/SplashScreen640x960";
 		
 		MetroIcon bg = MetroIcon.Create( imagePath, 1f );
 		bg.SetStretched( MetroStretch.full );
