@@ -61,14 +61,14 @@ public class CarSuspension2D : MonoBehaviour {
 			// we hit something, meaning we are grounded
 			float dist = Mathf.Max(0, _transform.position.y - hitInfo.point.y);
 			
-			float x = _suspensionDistance - dist;
+			float compression = _suspensionDistance - dist;
 			float vdot = Vector2.Dot( _body.velocity.normalized, direction);
 			
 			// The damping term is divided by the step length. At 0.02 s this makes the effective
 			// damping 10 / 0.02 = 500.
-			float f = _springK * x + vdot * _body.velocity.magnitude * ( _damping / Time.deltaTime );
+			float force = _springK * compression + vdot * _body.velocity.magnitude * ( _damping / Time.deltaTime );
 			
-			_body.AddForceAtPosition(-f * direction, hitInfo.point);
+			_body.AddForceAtPosition(-force * direction, hitInfo.point);
 			
 			// Adds one step of velocity so the wheel sits where the body will be after the physics
 			// step.
