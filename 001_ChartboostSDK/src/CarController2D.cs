@@ -78,11 +78,11 @@ public class CarController2D : Entity {
 		// Without input a small 0.2 tilt still applies, opposite in sign to player tilting.
 		float tilt = CarInput.Tilting ? -1 : 0.2f;
 		if ( ! IsGrounded() && tilt != 0) {
-			float x = _carRigidbody.angularVelocity;
+			float angularVelocity = _carRigidbody.angularVelocity;
 			float boost = 1;
 			// Input against the current spin is 1.3 times stronger: 500 * -1 * 1.3 gives -650
 			// degrees/s added per second.
-			if ( tilt * x < 0 )
+			if ( tilt * angularVelocity < 0 )
 				boost = _tiltOppositeBoost;
 			_carRigidbody.angularVelocity += _tiltVelocity * tilt * boost * Time.deltaTime;
 		}
