@@ -21,12 +21,12 @@ public class CarThumbnailGenerator : MonoBehaviour
 
         if (carIcon != null)
         {
-            Bounds bd = carIcon.GetBounds();
+            Bounds bounds = carIcon.GetBounds();
             carIcon.transform.parent = pivot;
 
             // Shifts the icon vertically by its half height so cars of different heights sit at a
             // similar position in frame.
-            float y = -0.7f * (0.2f - bd.extents.y);
+            float y = -0.7f * (0.2f - bounds.extents.y);
 
             carIcon.transform.localPosition = new Vector3(0, y, 0);
             cameraScreenshot.SaveToTexture(_thumbnailWidth, _thumbnailHeight, (texture) =>
