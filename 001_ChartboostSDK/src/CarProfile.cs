@@ -85,10 +85,10 @@ public class CarProfile : CustomDataNode<CarProfile>, IComparable
 
     public override bool Equals(object obj)
     {
-        CarProfile o = obj as CarProfile;
-        if (o != null)
+        CarProfile other = obj as CarProfile;
+        if (other != null)
         {
-            return _uid.Value.Equals(o._uid.Value);
+            return _uid.Value.Equals(other._uid.Value);
         }
 
         return false;
@@ -104,11 +104,11 @@ public class CarProfile : CustomDataNode<CarProfile>, IComparable
     /// </summary>
     public int CompareTo(object o)
     {
-        CarProfile carO							= o as CarProfile;
-        if (carO != null)
+        CarProfile other							= o as CarProfile;
+        if (other != null)
         {
             BodyConfig thisBodyConfig			= GetBodyConfig();
-            return thisBodyConfig.Rank.CompareTo(carO.GetBodyConfig().Rank);
+            return thisBodyConfig.Rank.CompareTo(other.GetBodyConfig().Rank);
         }
 
         SilentDebug.LogWarning("Can't compare CarProfile with " + ((o == null) ? "null" : o.GetType().ToString()));
