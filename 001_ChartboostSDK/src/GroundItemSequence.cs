@@ -26,7 +26,7 @@ public class GroundItemSequence : MonoBehaviour
 
 		if (prefab != null)
 		{
-			GameObject go = Instantiate(prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			if (go != null)
 			{
 				go.transform.parent = parent;

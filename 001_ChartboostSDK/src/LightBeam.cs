@@ -8,12 +8,12 @@ public class LightBeam : MonoBehaviour
 	
 	public static LightBeam Create(Vector3 pos)
 	{
-		var go = Resources.Load<GameObject>("Game/LightBeam");
-		if (go != null)
+		var prefab = Resources.Load<GameObject>("Game/LightBeam");
+		if (prefab != null)
 		{
-			var go2 = Instantiate(go, pos, Quaternion.identity) as GameObject;
-			if (go2 != null)
-				return go2.GetComponent<LightBeam>();
+			var go = Instantiate(prefab, pos, Quaternion.identity);
+			if (go != null)
+				return go.GetComponent<LightBeam>();
 		}
 
 		return null;
