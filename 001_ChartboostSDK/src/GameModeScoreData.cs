@@ -41,8 +41,7 @@ public class GameModeScoreData
         {
             case ScoreCategory.cash:
                 var li = new LootItemAmount(LootItemFactory.LOOT_BUCK, Mathf.RoundToInt(value));
-                var totalInventory1 = MetroWidgetInventory.Create(li, 0.5f, Direction.horizontal, true, false);
-                return totalInventory1;
+                return MetroWidgetInventory.Create(li, 0.5f, Direction.horizontal, true, false);
 
             case ScoreCategory.time:
                 // Time scores are divided by 1000 before formatting, which suggests milliseconds
