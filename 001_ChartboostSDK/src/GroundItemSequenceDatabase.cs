@@ -21,7 +21,7 @@ public class GroundItemSequenceDatabase : IDatabase
 			// Rows with an empty ID are skipped.
 			if (!string.IsNullOrEmpty(gisID))
 			{
-				GroundItemSequenceConfig misc = new GroundItemSequenceConfig
+				GroundItemSequenceConfig gisc = new GroundItemSequenceConfig
 				{
 					GroundItemSequenceID = gisID,
 					MinDistance = csv.GetInt(i, "MinDistance"),
@@ -29,7 +29,7 @@ public class GroundItemSequenceDatabase : IDatabase
 					Weight = csv.GetInt(i, "Weight")
 				};
 				// A duplicate ID throws here.
-				_groundItemSequenceConfigs.Add(gisID, misc);
+				_groundItemSequenceConfigs.Add(gisID, gisc);
 			}
 		}
 	}
