@@ -115,14 +115,14 @@ public static class EndRunOp
 	                                               Action continuation, Action onError)
 	{
 		//side leaderboard from GM's second score
-		List<GameModeScoreData> list = 
-			gameSetup.ScoreDatas.FindAll(delegate(GameModeScoreData obj) {
+		List<GameModeScoreData> sideScoreDatas = 
+			gameSetup.ScoreDatas.FindAll(delegate(GameModeScoreData scoreData) {
 				// Every score except the main one feeds a side leaderboard.
-				return obj != gameSetup.MainScoreData; 
+				return scoreData != gameSetup.MainScoreData; 
 			});
 		
 		Action runSideLeaderboards = () => { 
-			foreach (GameModeScoreData scoreData in list)
+			foreach (GameModeScoreData scoreData in sideScoreDatas)
 			{
 				int score = GetLeaderboardScore(scoreData, gameStats);
 				if (score != 0)
