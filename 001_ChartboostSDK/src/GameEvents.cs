@@ -292,11 +292,11 @@ public static class GameEvents
         }
     }
 
-    public static void OnGameStatsMineExplosionUpdate(int explostionCount)
+    public static void OnGameStatsMineExplosionUpdate(int explosionCount)
     {
         if(GameStatsMineExplosionUpdateEvent != null)
         {
-            GameStatsMineExplosionUpdateEvent(explostionCount);
+            GameStatsMineExplosionUpdateEvent(explosionCount);
         }
     }
 

@@ -62,12 +62,12 @@ public class GameModeConditions
         return LocationFactory.Create(Locations[UnityEngine.Random.Range(0, Locations.Count)] as string);
     }
 
-    public float GetTimeLeft(float elpasedTime)
+    public float GetTimeLeft(float elapsedTime)
     {
         if (Time > 0)
         {
             // Clamped at zero; with Time 60 and 75 s elapsed, the result is 0.
-            return Mathf.Max(Time - elpasedTime, 0);
+            return Mathf.Max(Time - elapsedTime, 0);
         }
 
         return 0;
