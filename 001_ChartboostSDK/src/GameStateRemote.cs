@@ -73,7 +73,7 @@ public class GameStateRemote : CustomDataNode<GameStateRemote>
 		return _gameModeEvents.Value.GetHashCode();
 	}
 
-	public int GetFinishedameModeEventsHashCode()
+	public int GetFinishedGameModeEventsHashCode()
 	{
 		return _finishedGameModeEvents.Value.GetHashCode();
 	}

@@ -145,7 +145,7 @@ public class MenuEvents : MenuContent
 		if (_content != null)
 		{
 			int eventsHash = AutoSingleton<GameStateRemoteSyncManager>.Instance.State.GetGameModeEventsHashCode();
-			int finishedEventsHash = AutoSingleton<GameStateRemoteSyncManager>.Instance.State.GetFinishedameModeEventsHashCode();
+			int finishedEventsHash = AutoSingleton<GameStateRemoteSyncManager>.Instance.State.GetFinishedGameModeEventsHashCode();
 
 			if (eventsHash != _cachedEventsHash || finishedEventsHash != _cachedFinishedHash || forceUpdate)
 			{
