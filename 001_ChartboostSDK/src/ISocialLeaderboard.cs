@@ -2,10 +2,10 @@ public interface ISocialLeaderboard
 {
     SocialPlatformType GetPlatformType();
 
-    void PostScore(string leaderboarId, int score);
+    void PostScore(string leaderboardId, int score);
 
     /// <summary>
     /// This returns void, so any results must arrive by some other path.
     /// </summary>
-    void GetScores(string leaderboarId);
+    void GetScores(string leaderboardId);
 }
