@@ -36,7 +36,7 @@ public class GameSpecialFXManager : PrefabSingleton<GameSpecialFXManager>
 
 	public void PlayFX(Transform fxPrefab, Vector3 position)
 	{
-		Transform fx = Instantiate(fxPrefab, position, Quaternion.identity) as Transform;
+		Transform fx = Instantiate(fxPrefab, position, Quaternion.identity);
 		Destroy(fx.gameObject, 2f);
 	}
 
