@@ -27,10 +27,10 @@ public class FriendsRoadSignManager : AutoSingleton<FriendsRoadSignManager>
 		_signs = new List<KeyValuePair<int, string>>();
 		foreach (Friend friend in AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Friends.Get())
 		{
-			GameModeLeaderboard ml = friend.Leaderboards.GetEntry(setup.GameModeEvent.ModeID, setup.MainScoreData.LeaderboadId);
-			if (ml != null && ml.GameInfoBestEver != null && ml.GameInfoBestEver.Score > 0)
+			GameModeLeaderboard entry = friend.Leaderboards.GetEntry(setup.GameModeEvent.ModeID, setup.MainScoreData.LeaderboadId);
+			if (entry != null && entry.GameInfoBestEver != null && entry.GameInfoBestEver.Score > 0)
 			{
-				_signs.Add(new KeyValuePair<int, string>(ml.GameInfoBestEver.Score, StringUtil.Trunc(SocialHelper.GetFriendsName(friend), 10)));
+				_signs.Add(new KeyValuePair<int, string>(entry.GameInfoBestEver.Score, StringUtil.Trunc(SocialHelper.GetFriendsName(friend), 10)));
 			}
 		}
 		_curves.ForEach(PutUpSigns);
