@@ -300,7 +300,7 @@ public static class GameEvents
         }
     }
 
-    public static void OnMailMessagedAction(string id, string context, MailMessageAction status)
+    public static void OnMailMessageAction(string id, string context, MailMessageAction status)
     {
         if(MailMessageActionEvent != null)
         {

@@ -154,7 +154,7 @@ public class PopupMailMessage : PopupBase
                     OnCloseButton();
                 }
                 // Logged as taken for every branch, including when the product was not ready.
-                GameEvents.OnMailMessagedAction(message.UID, message.ContextId, MailMessageAction.taken);
+                GameEvents.OnMailMessageAction(message.UID, message.ContextId, MailMessageAction.taken);
             };
             buttonLayout.Add(buttonOK);
             buttonLayout.Add(MetroSpacer.Create());
@@ -165,7 +165,7 @@ public class PopupMailMessage : PopupBase
         // dismissed.
         if (message.ShowCloseButton || string.IsNullOrEmpty(btnLabel)) {
             Action closeButtonAction = ()=> {
-                GameEvents.OnMailMessagedAction(message.UID, message.ContextId, MailMessageAction.dismissed);
+                GameEvents.OnMailMessageAction(message.UID, message.ContextId, MailMessageAction.dismissed);
             };
             AddPopupCloseButton(closeButtonAction);
         }
