@@ -85,7 +85,6 @@ public class GameModeConditions
     public bool CheckRunValidity(int distance, float seconds)
     {
         // Only the distance is checked; the time limit never makes a run invalid.
-        bool isScoreSentable = (Distance <= 0 || distance > Distance);
-        return isScoreSentable;
+        return Distance <= 0 || distance > Distance;
     }
 }
