@@ -292,15 +292,15 @@ public static class GameEvents
         }
     }
 
-    public static void OnGameStatsMineExplosionUpdate(int explostionCount)
+    public static void OnGameStatsMineExplosionUpdate(int explosionCount)
     {
         if(GameStatsMineExplosionUpdateEvent != null)
         {
-            GameStatsMineExplosionUpdateEvent(explostionCount);
+            GameStatsMineExplosionUpdateEvent(explosionCount);
         }
     }
 
-    public static void OnMailMessagedAction(string id, string context, MailMessageAction status)
+    public static void OnMailMessageAction(string id, string context, MailMessageAction status)
     {
         if(MailMessageActionEvent != null)
         {
