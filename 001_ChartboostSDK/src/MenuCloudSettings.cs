@@ -10,7 +10,7 @@ public class MenuCloudSettings : MenuContent
     public static MenuCloudSettings Create()
     {
         GameObject gameObject = new GameObject("MenuCloudSettings");
-        return (MenuCloudSettings)gameObject.AddComponent<MenuCloudSettings>().Setup();
+        return gameObject.AddComponent<MenuCloudSettings>().Setup();
     }
 
     public MenuCloudSettings Setup()
@@ -71,96 +71,96 @@ public class MenuCloudSettings : MenuContent
     {
         // Rebuilds from scratch, so repeated refreshes do not stack duplicate widgets.
         _contentPanel.Clear();
-        MetroLayout metroLayout = MetroLayout.Create(Direction.vertical);
-        _contentPanel.Add(metroLayout);
-        metroLayout.SetMass(6f);
-        metroLayout.SetPadding(1f, 0f);
+        MetroLayout accountLayout = MetroLayout.Create(Direction.vertical);
+        _contentPanel.Add(accountLayout);
+        accountLayout.SetMass(6f);
+        accountLayout.SetPadding(1f, 0f);
         Identity latestSessionIdentity = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity;
         // The anonymous flag is computed even when no identity exists, but the account block is
         // only built for a non-null identity.
-        bool flag = latestSessionIdentity == null || latestSessionIdentity.IsAnonymous();
+        bool isCurrentAccountAnonymous = latestSessionIdentity == null || latestSessionIdentity.IsAnonymous();
         if (latestSessionIdentity != null)
         {
-            metroLayout.Add(CreateAccountContent("txt_cloudCurrentIdentity", latestSessionIdentity, flag, isLocalIdentity: true));
+            accountLayout.Add(CreateAccountContent("txt_cloudCurrentIdentity", latestSessionIdentity, isCurrentAccountAnonymous, isLocalIdentity: true));
         }
 
-        metroLayout.Add(MetroSpacer.Create(1f));
-        MetroLayout metroLayout2 = MetroLayout.Create(Direction.horizontal);
-        _contentPanel.Add(metroLayout2);
-        metroLayout2.SetPadding(3f, 0.2f);
-        MetroButton w = CreateFacebookButton();
-        metroLayout2.Add(w);
-        MetroButton w2 = CreateGoogleButton();
-        metroLayout2.Add(w2);
+        accountLayout.Add(MetroSpacer.Create(1f));
+        MetroLayout loginButtonsLayout = MetroLayout.Create(Direction.horizontal);
+        _contentPanel.Add(loginButtonsLayout);
+        loginButtonsLayout.SetPadding(3f, 0.2f);
+        MetroButton facebookButton = CreateFacebookButton();
+        loginButtonsLayout.Add(facebookButton);
+        MetroButton googleButton = CreateGoogleButton();
+        loginButtonsLayout.Add(googleButton);
         // Overrides the padding set above; the final call is the one that takes effect.
-        metroLayout2.SetPadding(0.2f, 0.2f);
+        loginButtonsLayout.SetPadding(0.2f, 0.2f);
     }
 
     private MetroLayout CreateAccountContent(string title, Identity identity, bool isCurrentAccountAnonymous, bool isLocalIdentity)
     {
-        MetroLayout metroLayout = MetroLayout.Create(Direction.vertical);
-        metroLayout.SetPadding(0f, 0.5f);
-        MetroLayout metroLayout2 = MetroLayout.Create(Direction.vertical);
-        metroLayout.Add(metroLayout2);
-        MetroLabel w = MetroLabel.Create(MetroStyle.Default, StringLocalizationExtension.Localize(title).Wrap(40));
-        metroLayout2.Add(w);
-        float num = 1f;
-        float num2 = 4f;
-        float num3 = 0f;
-        float num4 = 0f;
-        float num5 = 0f;
-        MetroLayout metroLayout3 = MetroLayout.Create(MetroStyle.CloudOptions, Direction.vertical);
-        metroLayout2.Add(metroLayout3);
-        MetroLayout metroLayout4 = MetroLayout.Create(Direction.vertical);
-        metroLayout4.SetPadding(1f, 0f);
-        metroLayout3.Add(metroLayout4);
+        MetroLayout contentLayout = MetroLayout.Create(Direction.vertical);
+        contentLayout.SetPadding(0f, 0.5f);
+        MetroLayout titledLayout = MetroLayout.Create(Direction.vertical);
+        contentLayout.Add(titledLayout);
+        MetroLabel titleLabel = MetroLabel.Create(MetroStyle.Default, StringLocalizationExtension.Localize(title).Wrap(40));
+        titledLayout.Add(titleLabel);
+        float contentMass = 1f;
+        float optionsMass = 4f;
+        float facebookRows = 0f;
+        float gameCenterRows = 0f;
+        float googleRows = 0f;
+        MetroLayout optionsPanel = MetroLayout.Create(MetroStyle.CloudOptions, Direction.vertical);
+        titledLayout.Add(optionsPanel);
+        MetroLayout infoLayout = MetroLayout.Create(Direction.vertical);
+        infoLayout.SetPadding(1f, 0f);
+        optionsPanel.Add(infoLayout);
         if (identity != null)
         {
-            string w2 = ((identity.ValnevexIdentity != null) ? identity.ValnevexIdentity.PublicId : "-");
-            metroLayout4.Add(MetroLabel.Create(MetroStyle.CloudOptions, "ID: " + w2));
-            MetroWidget w3 = CreatePlayerInfo(identity);
-            w3.SetMass(3f);
-            metroLayout4.Add(w3);
-            string text = identity.FacebookId ?? string.Empty;
-            string text2 = AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().GetUserName(text);
+            string publicId = ((identity.ValnevexIdentity != null) ? identity.ValnevexIdentity.PublicId : "-");
+            infoLayout.Add(MetroLabel.Create(MetroStyle.CloudOptions, "ID: " + publicId));
+            MetroWidget playerInfo = CreatePlayerInfo(identity);
+            playerInfo.SetMass(3f);
+            infoLayout.Add(playerInfo);
+            string facebookId = identity.FacebookId ?? string.Empty;
+            string facebookName = AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().GetUserName(facebookId);
             // Prefer the name the live login reports; fall back to the name stored on the identity
             // only when the live lookup is empty.
-            text2 = ((!string.IsNullOrEmpty(text2) || string.IsNullOrEmpty(identity.FacebookName)) ? text2 : identity.FacebookName);
+            facebookName = ((!string.IsNullOrEmpty(facebookName) || string.IsNullOrEmpty(identity.FacebookName)) ? facebookName : identity.FacebookName);
             // Marks this row as the account currently signed in on the device, which changes the
             // label style.
-            bool isCurrentIdentity = text == AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().GetUser().Id;
-            MetroWidget metroWidget = CreateSocialInfoWidget(text, text2, MenuSpriteID.ICONFACEBOOK, isCurrentIdentity);
+            bool isCurrentIdentity = facebookId == AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().GetUser().Id;
+            MetroWidget metroWidget = CreateSocialInfoWidget(facebookId, facebookName, MenuSpriteID.ICONFACEBOOK, isCurrentIdentity);
             if (metroWidget != null)
             {
-                metroLayout4.Add(metroWidget);
-                num3 = 1f;
+                infoLayout.Add(metroWidget);
+                facebookRows = 1f;
             }
 
-            string text3 = identity.GameCenterId ?? string.Empty;
-            string text4 = AutoSingleton<SocialLoginGameCenter>.Instance.GetUserName(text3);
-            text4 = ((!string.IsNullOrEmpty(text4) || string.IsNullOrEmpty(identity.GameCenterAlias)) ? text4 : identity.GameCenterAlias);
-            isCurrentIdentity = text3 == AutoSingleton<SocialLoginGameCenter>.Instance.GetUser().Id;
-            metroWidget = CreateSocialInfoWidget(text3, text4, MenuSpriteID.ICONGAMECENTER, isCurrentIdentity);
+            string gameCenterId = identity.GameCenterId ?? string.Empty;
+            string gameCenterName = AutoSingleton<SocialLoginGameCenter>.Instance.GetUserName(gameCenterId);
+            gameCenterName = ((!string.IsNullOrEmpty(gameCenterName) || string.IsNullOrEmpty(identity.GameCenterAlias)) ? gameCenterName : identity.GameCenterAlias);
+            isCurrentIdentity = gameCenterId == AutoSingleton<SocialLoginGameCenter>.Instance.GetUser().Id;
+            metroWidget = CreateSocialInfoWidget(gameCenterId, gameCenterName, MenuSpriteID.ICONGAMECENTER, isCurrentIdentity);
             if (metroWidget != null)
             {
-                metroLayout4.Add(metroWidget);
-                num4 = 1f;
+                infoLayout.Add(metroWidget);
+                gameCenterRows = 1f;
             }
 
-            string text5 = identity.GoogleId ?? string.Empty;
-            string text6 = AutoSingleton<SocialLoginGooglePlay>.Instance.GetUserName(text5);
-            text6 = ((!string.IsNullOrEmpty(text6) || string.IsNullOrEmpty(identity.GoogleName)) ? text6 : identity.GoogleName);
-            isCurrentIdentity = text5 == AutoSingleton<SocialLoginGooglePlay>.Instance.GetUser().Id;
-            metroWidget = CreateSocialInfoWidget(text5, text6, MenuSpriteID.ICONGOOGLEPLAY, isCurrentIdentity);
+            string googleId = identity.GoogleId ?? string.Empty;
+            string googleName = AutoSingleton<SocialLoginGooglePlay>.Instance.GetUserName(googleId);
+            googleName = ((!string.IsNullOrEmpty(googleName) || string.IsNullOrEmpty(identity.GoogleName)) ? googleName : identity.GoogleName);
+            isCurrentIdentity = googleId == AutoSingleton<SocialLoginGooglePlay>.Instance.GetUser().Id;
+            metroWidget = CreateSocialInfoWidget(googleId, googleName, MenuSpriteID.ICONGOOGLEPLAY, isCurrentIdentity);
             if (metroWidget != null)
             {
-                metroLayout4.Add(metroWidget);
-                num5 = 1f;
+                infoLayout.Add(metroWidget);
+                googleRows = 1f;
             }
 
             // Each linked social row adds a fifth of the panel mass on top of the base 1: with two
             // of the three logins present, mass is 1 + 2/(4+1) = 1.4.
-            num += (num3 + num4 + num5) / (num2 + 1f);
+            contentMass += (facebookRows + gameCenterRows + googleRows) / (optionsMass + 1f);
         }
 
         // Only non-local identities get a transfer-links button; the current account built from
@@ -168,16 +168,15 @@ public class MenuCloudSettings : MenuContent
         if (!isLocalIdentity)
         {
             float mass = 3f;
-            MetroLayout metroLayout5 = MetroLayout.Create(Direction.horizontal);
-            metroLayout4.Add(metroLayout5);
-            metroLayout5.SetMass(mass);
-            Identity identity2 = identity;
-            metroLayout5.Add(CreateDeleteButton(identity2));
+            MetroLayout deleteButtonLayout = MetroLayout.Create(Direction.horizontal);
+            infoLayout.Add(deleteButtonLayout);
+            deleteButtonLayout.SetMass(mass);
+            deleteButtonLayout.Add(CreateDeleteButton(identity));
         }
 
-        metroLayout.SetMass(num);
-        metroLayout3.SetMass(num2);
-        return metroLayout;
+        contentLayout.SetMass(contentMass);
+        optionsPanel.SetMass(optionsMass);
+        return contentLayout;
     }
 
     private MetroWidget CreatePlayerInfo(Identity identity)
@@ -199,8 +198,8 @@ public class MenuCloudSettings : MenuContent
 
     private MetroLabel CreateXPLabel(PlayerLevel player)
     {
-        int xP = player.GetXP();
-        MetroLabel result = MetroLabel.Create(MetroStyle.CloudOptions, string.Format(StringLocalizationExtension.Localize("txt_accountTotalXP"), xP.ToString()));
+        int xp = player.GetXP();
+        MetroLabel result = MetroLabel.Create(MetroStyle.CloudOptions, string.Format(StringLocalizationExtension.Localize("txt_accountTotalXP"), xp.ToString()));
         return result;
     }
 
@@ -222,11 +221,11 @@ public class MenuCloudSettings : MenuContent
         {
             MetroGlue metroGlue = MetroGlue.Create(Direction.horizontal);
             metroGlue.SetAlignment(MetroAlign.Left);
-            MetroIcon w = MetroIcon.Create(iconName, 0.5f);
-            metroGlue.Add(w);
+            MetroIcon icon = MetroIcon.Create(iconName, 0.5f);
+            metroGlue.Add(icon);
             // Shows the username when known, otherwise the raw id.
-            MetroLabel w2 = MetroLabel.Create(new MetroStyleCloudOptions(MetroAlign.Center, isCurrentIdentity), string.IsNullOrEmpty(username) ? id : username);
-            metroGlue.Add(w2);
+            MetroLabel nameLabel = MetroLabel.Create(new MetroStyleCloudOptions(MetroAlign.Center, isCurrentIdentity), string.IsNullOrEmpty(username) ? id : username);
+            metroGlue.Add(nameLabel);
             return metroGlue;
         }
 
@@ -236,12 +235,12 @@ public class MenuCloudSettings : MenuContent
     private MetroButton CreateFacebookButton()
     {
         Action action;
-        string text;
+        string labelKey;
         // Label and action are fixed when the button is built; after login or logout the refresh
         // handlers rebuild it with the new state.
         if (AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().IsLoggedIn())
         {
-            text = "txt_menuLogout";
+            labelKey = "txt_menuLogout";
             action = delegate
             {
                 AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().Logout();
@@ -249,14 +248,14 @@ public class MenuCloudSettings : MenuContent
         }
         else
         {
-            text = "txt_menuLogin";
+            labelKey = "txt_menuLogin";
             action = delegate
             {
                 AutoSingleton<SocialManager>.Instance.Facebook.GetLogin().Login(null, null);
             };
         }
 
-        MetroButton metroButton = WidgetIconButton.Create(text, MenuSkin.ColorButtonBlue, MenuSpriteID.ICONFACEBOOK, 0.8f, MenuSkin.FontMedium);
+        MetroButton metroButton = WidgetIconButton.Create(labelKey, MenuSkin.ColorButtonBlue, MenuSpriteID.ICONFACEBOOK, 0.8f, MenuSkin.FontMedium);
         metroButton.OnButtonClicked += action;
         return metroButton;
     }
@@ -264,10 +263,10 @@ public class MenuCloudSettings : MenuContent
     private MetroButton CreateGoogleButton()
     {
         Action action;
-        string text;
+        string labelKey;
         if (AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().IsLoggedIn())
         {
-            text = "txt_menuLogout";
+            labelKey = "txt_menuLogout";
             action = delegate
             {
                 AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().Logout();
@@ -275,14 +274,14 @@ public class MenuCloudSettings : MenuContent
         }
         else
         {
-            text = "txt_menuLogin";
+            labelKey = "txt_menuLogin";
             action = delegate
             {
                 AutoSingleton<SocialManager>.Instance.GooglePlay.GetLogin().Login(null, null);
             };
         }
 
-        MetroButton metroButton = WidgetIconButton.Create(text, MenuSkin.ColorButtonRed, MenuSpriteID.ICONGOOGLEPLAY, 0.8f, MenuSkin.FontMedium);
+        MetroButton metroButton = WidgetIconButton.Create(labelKey, MenuSkin.ColorButtonRed, MenuSpriteID.ICONGOOGLEPLAY, 0.8f, MenuSkin.FontMedium);
         metroButton.OnButtonClicked += action;
         return metroButton;
     }
@@ -317,8 +316,8 @@ public class MenuCloudSettings : MenuContent
                 {
                     AutoSingleton<BackendTransferLinksManager>.Instance.DeleteLinks(identity.GetValnevexId());
                 };
-                bool flag = true;
-                if (flag)
+                bool askConfirmation = true;
+                if (askConfirmation)
                 {
                     // Alert handlers are hooked only while a confirmation is open and removed on
                     // either answer, so other screens' alerts do not trigger this action.
@@ -403,8 +402,7 @@ public class MenuCloudSettings : MenuContent
             Identity latestSessionIdentity = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity;
             // Level is only known for the account in the current session; any other identity shows
             // level 0. Assumes a session identity exists whenever identity is non-null.
-            bool flag = identity.GetValnevexId() == latestSessionIdentity.GetValnevexId();
-            if (flag)
+            if (identity.GetValnevexId() == latestSessionIdentity.GetValnevexId())
             {
                 return AutoSingleton<PlayerLevelManager>.Instance.Current;
             }
@@ -415,20 +413,19 @@ public class MenuCloudSettings : MenuContent
 
     private int GetGoldBarCount(Identity identity)
     {
-        int num = 0;
+        int goldBarCount = 0;
         if (identity != null)
         {
             LootItem lootItem = LootItemFactory.Create(LootItemFactory.LOOT_GOLD);
             Identity latestSessionIdentity = AutoSingleton<BackendSessionManager>.Instance.LatestSessionIdentity;
             // Gold is read from local inventory only for the current session's account; other
             // identities show 0.
-            bool flag = latestSessionIdentity.GetValnevexId() == identity.GetValnevexId();
-            if (flag)
+            if (latestSessionIdentity.GetValnevexId() == identity.GetValnevexId())
             {
                 return AutoSingleton<GameStateLocalManager>.Instance.State.Profile.LootInventory.GetAmount(lootItem.Id);
             }
         }
 
-        return num;
+        return goldBarCount;
     }
 }
