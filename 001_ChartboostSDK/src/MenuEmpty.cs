@@ -5,7 +5,7 @@ public class MenuEmpty : MenuContent
     public static MenuEmpty Create()
     {
         GameObject gameObject = new GameObject("MenuEmpty");
-        return (MenuEmpty)gameObject.AddComponent<MenuEmpty>().Setup();
+        return gameObject.AddComponent<MenuEmpty>().Setup();
     }
 
     public override MetroWidget Navigation()
