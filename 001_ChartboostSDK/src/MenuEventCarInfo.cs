@@ -14,9 +14,9 @@ public class MenuEventCarInfo : MenuCarInfo
     }
     public static MenuEventCarInfo Create(CarProfile car, GameModeEvent gme, GameModeConfig gmc, MenuEventGarage eventGarageMenu)
     {
-        var obj = new GameObject("MenuEventCarInfo");
+        var go = new GameObject("MenuEventCarInfo");
         
-        var menuCarInfo = obj.AddComponent<MenuEventCarInfo>();
+        var menuCarInfo = go.AddComponent<MenuEventCarInfo>();
         menuCarInfo._eventGarageMenu = eventGarageMenu;
         menuCarInfo._gme = gme;
         menuCarInfo._gmc = gmc;
