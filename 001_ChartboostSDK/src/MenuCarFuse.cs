@@ -201,9 +201,9 @@ public class MenuCarFuse : MenuContent
 
     private MetroWidget CreatePreviewPanel()
     {
-        MetroLayout actionsGroup = MetroLayout.Create(Direction.horizontal);
-        actionsGroup.AddBackground(new MetroBackgroundSlice9(MenuSkin.Slice9PopupFrame));
-        actionsGroup.SetPadding(0.1f, 0f);
+        MetroLayout previewPanel = MetroLayout.Create(Direction.horizontal);
+        previewPanel.AddBackground(new MetroBackgroundSlice9(MenuSkin.Slice9PopupFrame));
+        previewPanel.SetPadding(0.1f, 0f);
 
         WidgetButtonCar widgetCarButton = WidgetButtonCar.Create(_car);
         widgetCarButton.ClearOverlay();
@@ -211,10 +211,10 @@ public class MenuCarFuse : MenuContent
         widgetCarButton.SetPadding(0.3f);
         widgetCarButton.enabled = false;
         widgetCarButton.ShowBottomInfo(WidgetCar.BottomInfo.Level);
-        actionsGroup.Add(widgetCarButton);
+        previewPanel.Add(widgetCarButton);
 
         MetroLayout xpLayout = MetroLayout.Create(Direction.vertical);
-        actionsGroup.Add(xpLayout);
+        previewPanel.Add(xpLayout);
 
         _xpLabel = MetroLabel.Create(string.Empty);
         xpLayout.Add(_xpLabel);
@@ -222,7 +222,7 @@ public class MenuCarFuse : MenuContent
         _previewLevelLabel = MetroLabel.Create(string.Empty);
         xpLayout.Add(_previewLevelLabel);
 
-        return actionsGroup;
+        return previewPanel;
     }
 
     private MetroWidget CreateFusePanel()
