@@ -107,26 +107,26 @@ public class MenuEndRun : MetroMenuPage {
 
     private MetroWidget CreateMiddleLayout(GameModeScoreData gmsd)
     {
-        MetroLayout vtl1 = MetroLayout.Create(Direction.vertical);
-        MetroLayout vtl2 = MetroLayout.Create(Direction.vertical);
-        vtl2.SetFixedSize(2f);
-        vtl2.SetPadding(1f, 0.2f);
-        vtl1.Add(vtl2);
+        MetroLayout middleLayout = MetroLayout.Create(Direction.vertical);
+        MetroLayout scoreLayout = MetroLayout.Create(Direction.vertical);
+        scoreLayout.SetFixedSize(2f);
+        scoreLayout.SetPadding(1f, 0.2f);
+        middleLayout.Add(scoreLayout);
 
 
         MetroIcon leftIcon = MetroIcon.Create(GameSpriteID.ENDFRAME1, 1f);
-        vtl2.Add(leftIcon);
+        scoreLayout.Add(leftIcon);
         leftIcon.transform.localScale = new Vector3(1.2f, 1f, 1f);
 
         _scoreLabel = GameModeScoreData.CreateOutputWidget(gmsd.Category, 0f) as MetroLabel;
         _scoreLabel.SetFont(MenuSkin.FontHuge);
         _scoreLabel.SetMass(1f);
 
-        vtl2.Add(_scoreLabel);
-        vtl2.Add(MetroSpacer.Create());
+        scoreLayout.Add(_scoreLabel);
+        scoreLayout.Add(MetroSpacer.Create());
 
         MetroIcon rightIcon = MetroIcon.Create(GameSpriteID.ENDFRAME2, 1f);
-        vtl2.Add(rightIcon);
+        scoreLayout.Add(rightIcon);
         rightIcon.transform.localScale = new Vector3(1.2f, 1f, 1f);
 
         MetroPivot franklin = MetroPivot.Create(new Vector3(0f, 0.2f, 0f));
@@ -160,7 +160,7 @@ public class MenuEndRun : MetroMenuPage {
         }
 
         _leaderboardPivot = MetroPivot.Create(new Vector3(0f, 0f, -2f));
-        vtl1.Add(_leaderboardPivot);
+        middleLayout.Add(_leaderboardPivot);
 
         WidgetLeaderboard lb = WidgetLeaderboard.Create(
             _gameSetup.GameModeEvent, 
@@ -174,7 +174,7 @@ public class MenuEndRun : MetroMenuPage {
 
         this._widgetCar = WidgetAnimationBrokenCar.Create(this._gameSetup.Car);
         this._widgetCar.SetFixedSize(2f);
-        vtl1.Add(this._widgetCar);
+        middleLayout.Add(this._widgetCar);
 
         // Only grouped events have a timer. When it expires, it is swapped for an "event ended"
         // label.
@@ -186,10 +186,10 @@ public class MenuEndRun : MetroMenuPage {
             {
                 OnEventExpiration(timer);
             };
-            vtl1.Add(timer);
+            middleLayout.Add(timer);
         }
 
-        return vtl1;
+        return middleLayout;
     }
 
     private MetroWidget CreateBottomLayout()
