@@ -83,20 +83,20 @@ public class MenuEventInfo : MenuContent
 		_layout.Add(widgetHeader);
 
 		//Payout / Leaderboard Toggle
-		MetroLayout LayoutTabs = MetroLayout.Create(Direction.horizontal);
-		LayoutTabs.SetFixedSize(1f);
-		_layout.Add(LayoutTabs);
+		MetroLayout tabsLayout = MetroLayout.Create(Direction.horizontal);
+		tabsLayout.SetFixedSize(1f);
+		_layout.Add(tabsLayout);
 		_payoutTab = MetroButton.Create("txt_menuEventInfoPayout");
 		_payoutTab.SetPadding(0.2f);
 		_payoutTab.OnButtonClicked += () => { ChangeContent(false); };
-		LayoutTabs.Add(_payoutTab);
+		tabsLayout.Add(_payoutTab);
 		_leaderboardTab = MetroButton.Create("txt_menuEventInfoLeaderboard");
 		_leaderboardTab.SetPadding(0.2f);
 		// Starts as a disabled placeholder; UpdateContent swaps in a live button once the player
 		// is registered.
 		_leaderboardTab.enabled = false;
 		_leaderboardTab.ChangeStyle(MetroStyle.ButtonDisabled);
-		LayoutTabs.Add(_leaderboardTab);
+		tabsLayout.Add(_leaderboardTab);
 
 		_content = MetroSpacer.Create();
 		_layout.Add(_content);
@@ -254,7 +254,7 @@ public class MenuEventInfo : MenuContent
 
 		// The icon URL is cached for 604800 seconds (7 days), falling back to the unknown-icon
 		// sprite.
-		MetroPng logo = MetroPng.CreateFromUrl(_gmc.Visuals.IconURL, 604800L, MenuSpriteID.ICONUNKNOWN);
+		MetroPng logo = MetroPng.CreateFromUrl(_gmc.Visuals.IconURL, GameModeVisuals.ICON_CACHE_TTL_IN_SECONDS, MenuSpriteID.ICONUNKNOWN);
 		logo.SetPadding(0.1f);
 		logo.SetStretched(MetroStretch.fullRatio);
 		logo.SetMass(2f);
@@ -265,11 +265,11 @@ public class MenuEventInfo : MenuContent
 		labels.SetMass(8f);
 		layout.Add(labels);
 
-		MetroLabel carName = MetroLabel.Create("<color=yellow>" + _gmc.Visuals.SubTitle.Localize() + "</color>");
-		carName.SetAlignment(MetroAlign.Left);
-		carName.SetFont(MenuSkin.FontSmall);
+		MetroLabel subtitle = MetroLabel.Create("<color=yellow>" + _gmc.Visuals.SubTitle.Localize() + "</color>");
+		subtitle.SetAlignment(MetroAlign.Left);
+		subtitle.SetFont(MenuSkin.FontSmall);
 
-		labels.Add(carName);
+		labels.Add(subtitle);
 		// The description is wrapped at 46 characters per line to fit the header width.
 		MetroLabel description = MetroLabel.Create(_gmc.Visuals.Description.Localize().Wrap(46));
 		description.SetFont(MenuSkin.FontSmall);
