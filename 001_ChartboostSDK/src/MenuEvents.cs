@@ -177,10 +177,10 @@ public class MenuEvents : MenuContent
 	{
 		MetroSlider slider = MetroSlider.Create(Direction.vertical, 8.5f, false);
 		MetroLayout pendingLayout = MetroLayout.Create(Direction.vertical);
-		List<GameModeEvent> fminabled = new List<GameModeEvent>(AutoSingleton<GameStateRemoteSyncManager>.Instance.State.FinishedGameModeEvents.Values);
+		List<GameModeEvent> finishedEvents = new List<GameModeEvent>(AutoSingleton<GameStateRemoteSyncManager>.Instance.State.FinishedGameModeEvents.Values);
 		// Finished events are sorted newest end time first.
-		fminabled.Sort((x, y) => y.EndTime.CompareTo(x.EndTime));
-		foreach (GameModeEvent eventInfo in fminabled)
+		finishedEvents.Sort((x, y) => y.EndTime.CompareTo(x.EndTime));
+		foreach (GameModeEvent eventInfo in finishedEvents)
 		{
 			if (eventInfo.Group != null && AutoSingleton<GameStateRemoteSyncManager>.Instance.State.FinishedGameModeEvents.GetPendingReward(eventInfo.EventID) != null)
 			{
@@ -197,13 +197,13 @@ public class MenuEvents : MenuContent
 			slider.Add(CreateEventSection(pendingLayout, "txt_menuEventRewards"));
 		}
 
-		MetroLayout joinedgsection = MetroLayout.Create(Direction.vertical);
+		MetroLayout joinedSection = MetroLayout.Create(Direction.vertical);
 		MetroLayout joinableSection = MetroLayout.Create(Direction.vertical);
 		MetroLayout newSection = MetroLayout.Create(Direction.vertical);
-		List<GameModeEvent> sminabled = new List<GameModeEvent>(AutoSingleton<GameStateRemoteSyncManager>.Instance.State.GameModeEvents.Dictionary);
+		List<GameModeEvent> currentEvents = new List<GameModeEvent>(AutoSingleton<GameStateRemoteSyncManager>.Instance.State.GameModeEvents.Dictionary);
 		// Two upcoming events order by start time; every other pair orders by time left before the
 		// end, soonest first.
-		sminabled.Sort((x, y) =>
+		currentEvents.Sort((x, y) =>
 		{
 			System.DateTime currentTime = AutoSingleton<BackendTime>.Instance.GetUtcTime();
 			if (x.StartTime > currentTime && y.StartTime > currentTime)
@@ -218,7 +218,7 @@ public class MenuEvents : MenuContent
 				return remainingX.CompareTo(remainingY);
 			}
 		});
-		foreach (GameModeEvent eventInfo in sminabled)
+		foreach (GameModeEvent eventInfo in currentEvents)
 		{
 			if (eventInfo.Group != null)
 			{
@@ -234,7 +234,7 @@ public class MenuEvents : MenuContent
 						{
 							if (eventInfo.Group.IsPlayerRegistered)
 							{
-								joinedgsection.Add(win);
+								joinedSection.Add(win);
 							}
 							else
 							{
@@ -249,9 +249,9 @@ public class MenuEvents : MenuContent
 				}
 			}
 		}
-		if (joinedgsection.GetChilds().Count > 0)
+		if (joinedSection.GetChilds().Count > 0)
 		{
-			slider.Add(CreateEventSection(joinedgsection, "txt_menuEventRegistered"));
+			slider.Add(CreateEventSection(joinedSection, "txt_menuEventRegistered"));
 		}
 		if (joinableSection.GetChilds().Count > 0)
 		{
@@ -263,7 +263,7 @@ public class MenuEvents : MenuContent
 		}
 
 		MetroLayout finishedSection = MetroLayout.Create(Direction.vertical);
-		foreach (GameModeEvent eventInfo in fminabled)
+		foreach (GameModeEvent eventInfo in finishedEvents)
 		{
 			// Same filters as the pending section, with the reward test reversed, so each finished
 			// event appears in only one of the two.
@@ -291,14 +291,14 @@ public class MenuEvents : MenuContent
 		MetroLayout noEventsLayout = MetroLayout.Create(MetroStyle.FramedLayout, Direction.vertical);
 		noEventsLayout.Add(MetroSpacer.Create());
 
-		MetroLabel noEventsHeader = MetroLabel.Create((MetroStyle)new MetroStyleCarButtonOverlay(), "txt_menuEventsNoEvents");
+		MetroLabel noEventsHeader = MetroLabel.Create(new MetroStyleCarButtonOverlay(), "txt_menuEventsNoEvents");
 		noEventsHeader.SetFont(MenuSkin.FontBig);
 		noEventsHeader.SetFixedSize(1f);
 		noEventsHeader.SetPadding(1.5f, 0f);
 		noEventsHeader.AddBackground(new MetroBackgroundSlice9(MenuSkin.Slice9TextTag));
 		noEventsLayout.Add(noEventsHeader);
 
-		MetroLabel noEventsText = MetroLabel.Create((MetroStyle)new MetroStyleCarButtonOverlay(), "txt_menuEventsNoEventsDescr".Localize().Wrap(32));
+		MetroLabel noEventsText = MetroLabel.Create(new MetroStyleCarButtonOverlay(), "txt_menuEventsNoEventsDescr".Localize().Wrap(32));
 		noEventsText.SetPadding(1.5f, 0f);
 		noEventsText.SetFixedSize(1.5f);
 		noEventsText.SetFont(MenuSkin.FontDefault);
