@@ -417,8 +417,8 @@ public class MenuGarage : MenuContent
         layout.SetPadding(1f, 0.1f);
         _rating.Add(layout);
 
-        MetroWidget btn = MetroLabel.Create("txt_menuGarageValue").SetFont(MenuSkin.FontSmall);
-        layout.Add(btn);
+        MetroWidget valueLabel = MetroLabel.Create("txt_menuGarageValue").SetFont(MenuSkin.FontSmall);
+        layout.Add(valueLabel);
 
         layout.Add(MetroWidgetInventory.Create(AutoSingleton<CarManager>.Instance.GetGarageSellValue(), .4f, Direction.horizontal, MenuSkin.FontSmall, false));
 
