@@ -76,9 +76,9 @@ public class MenuHUD : MetroMenuPage
 		topLayout.Add(CreatePauseButton());
 		topLayout.Add(MetroSpacer.Create(4.0f));
 
-		// CreatePreformanceLayout reads _bestScoreCategory, so the category must be stored before
+		// CreatePerformanceLayout reads _bestScoreCategory, so the category must be stored before
 		// this call.
-		topLayout.Add(CreatePreformanceLayout(best));
+		topLayout.Add(CreatePerformanceLayout(best));
 		
 		MetroLayout middleLayout = MetroLayout.Create(Direction.horizontal);
 		rootLayout.Add(middleLayout);
@@ -111,7 +111,7 @@ public class MenuHUD : MetroMenuPage
 		return this;
 	}
 	
-	private MetroWidget CreatePreformanceLayout (int best)
+	private MetroWidget CreatePerformanceLayout (int best)
 	{
 		MetroLayout middleLayout = MetroLayout.Create (Direction.vertical);
 		
@@ -274,10 +274,9 @@ public class MenuHUD : MetroMenuPage
 		// bests never update during the race.
 		if(_bestScoreCategory == ScoreCategory.distance)
 		{
-			int currentDistance = distance;
-			if(currentDistance > _cachedBest)
+			if(distance > _cachedBest)
 			{
-				_cachedBest = currentDistance;
+				_cachedBest = distance;
 				_bestLabel.SetText(CreateDistanceString("txt_menuHUDbest", _cachedBest));
 				_bestLabel.SetColor(MenuSkin.ColorGold);
 			}
