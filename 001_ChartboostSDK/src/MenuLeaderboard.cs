@@ -93,16 +93,16 @@ public class MenuLeaderboard : MenuContent
 		
 		
 		//Google Play button
-		MetroButton pgs = MetroButton.Create(MetroStyle.Transparent);
-		pgs.SetConstraint(MetroConstraint.Square);
-		pgs.Add(MetroIcon.Create(MenuSpriteID.ICONGOOGLEPLAY));
-		pgs.OnButtonClicked += () =>
+		MetroButton googlePlayBtn = MetroButton.Create(MetroStyle.Transparent);
+		googlePlayBtn.SetConstraint(MetroConstraint.Square);
+		googlePlayBtn.Add(MetroIcon.Create(MenuSpriteID.ICONGOOGLEPLAY));
+		googlePlayBtn.OnButtonClicked += () =>
 		{
 			// Opens the native Play Games board for the same leaderboard type over the all-time
 			// scope.
 			PlayGameServices.showLeaderboard(LeaderboardsManager.GetId (SocialPlatformType.googlePlay, type), GPGLeaderboardTimeScope.AllTime);
 		};
-		buttonsLayout.Add (pgs);
+		buttonsLayout.Add (googlePlayBtn);
 		
 		bg.Add (MetroSpacer.Create().SetFixedSize(0.1f));
 		return this;
