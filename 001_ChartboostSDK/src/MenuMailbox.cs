@@ -75,7 +75,7 @@ public class MenuMailbox : MenuContent
 	private void OnEnable()
 	{
 		AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.Messages.AddInsertListener(OnMessagesAdded);
-		AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.Messages.AddDeleteListener(OnMessagseDeleted);
+		AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.Messages.AddDeleteListener(OnMessagesDeleted);
 		AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.AddExpirationListener(OnMessageExpired);
 		AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.AddMessageReadyListener(OnNewMessageReady);
 	}
@@ -87,7 +87,7 @@ public class MenuMailbox : MenuContent
 		if(AutoSingleton<GameStateRemoteSyncManager>.IsCreated())
 		{
 			AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.Messages.RemoveInsertListener(OnMessagesAdded);
-			AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.Messages.RemoveDeleteListener(OnMessagseDeleted);
+			AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.Messages.RemoveDeleteListener(OnMessagesDeleted);
 			AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.RemoveExpirationListener(OnMessageExpired);
 			AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.RemoveMessageReadyListener(OnNewMessageReady);
 		}
@@ -111,7 +111,7 @@ public class MenuMailbox : MenuContent
 			_slider.Insert(0, widget);
 			_widgets[message.UID] = widget;
 			
-			UpdateLadyoutStyles();
+			UpdateLayoutStyles();
 			
 			_slider.Reflow();
 		}
@@ -136,7 +136,7 @@ public class MenuMailbox : MenuContent
 		RefreshVisibility();
 	}
 	
-	private void OnMessagseDeleted(Dictionary<string, MailMessage> removedMessages)
+	private void OnMessagesDeleted(Dictionary<string, MailMessage> removedMessages)
 	{
 		if(AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Mailbox.IsEmpty())
 		{
@@ -157,7 +157,7 @@ public class MenuMailbox : MenuContent
 		Dictionary<string, MailMessage> removedMessages = new Dictionary<string, MailMessage>();
 		removedMessages.Add(message.UID, message);
 		
-		this.OnMessagseDeleted(removedMessages);
+		this.OnMessagesDeleted(removedMessages);
 		
 		RefreshVisibility();
 	}
@@ -170,7 +170,7 @@ public class MenuMailbox : MenuContent
 		_slider.Reflow ();
 	}
 	
-	private void UpdateLadyoutStyles()
+	private void UpdateLayoutStyles()
 	{
 		int count = 0;
 		
