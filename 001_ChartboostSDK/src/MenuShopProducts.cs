@@ -41,14 +41,14 @@ public class MenuShopProducts : MenuContent
         _shopID = shopID;
         _onSuccess = onSuccess;
 
-        MetroLayout horLayout = MetroLayout.Create(Direction.vertical);
-        Add(horLayout);
+        MetroLayout mainLayout = MetroLayout.Create(Direction.vertical);
+        Add(mainLayout);
 
         MetroLayout vertLayout = MetroLayout.Create(MetroStyle.FramedLayout, Direction.vertical);
-        horLayout.Add(vertLayout);
+        mainLayout.Add(vertLayout);
 
         MetroWidget spacer = MetroSpacer.Create().SetFixedSize(0.1f);
-        horLayout.Add(spacer);
+        mainLayout.Add(spacer);
 
         MetroViewport viewport = MetroViewport.Create(12);
         viewport.SetPadding(-0.3f, 0.075f);
@@ -80,7 +80,7 @@ public class MenuShopProducts : MenuContent
             MetroWidget watchVideo = CreateWatchVideoWidget();
             if (watchVideo != null)
             {
-                watchVideo.SetFixedSize(1.4f);
+                watchVideo.SetFixedSize(MenuSkin.FixedSliderItemHeight);
                 loSlider.Add(watchVideo);
             }
 
@@ -98,7 +98,7 @@ public class MenuShopProducts : MenuContent
                 _facebookLike = CreateFacebookLikeButton();
                 if (_facebookLike != null)
                 {
-                    _facebookLike.SetFixedSize(1.4f);
+                    _facebookLike.SetFixedSize(MenuSkin.FixedSliderItemHeight);
                     loSlider.Add(_facebookLike);
                 }              
             }
@@ -109,10 +109,8 @@ public class MenuShopProducts : MenuContent
         _productButtons = new Dictionary<string, MetroButton>();
         foreach (ProductConfig pc in sortedProducts)
         {
-            // A fresh local for each iteration, so any closure captures that iteration's product.
-            ProductConfig temp = pc;
-            MetroWidget product = CreateProductItem(temp);
-            product.SetFixedSize(1.4f);
+            MetroWidget product = CreateProductItem(pc);
+            product.SetFixedSize(MenuSkin.FixedSliderItemHeight);
             loSlider.Add(product);
         }
 
@@ -120,11 +118,11 @@ public class MenuShopProducts : MenuContent
         if(_shopID == "gold" 
             && AutoSingleton<GameTapjoyManager>.Instance.IsTapjoySupported())
         {
-            MetroWidget watchVideo2 = CreateTapjoyButton();
-            if (watchVideo2 != null)
+            MetroWidget tapjoyButton = CreateTapjoyButton();
+            if (tapjoyButton != null)
             {
-                watchVideo2.SetFixedSize(1.4f);
-                loSlider.Add(watchVideo2);
+                tapjoyButton.SetFixedSize(MenuSkin.FixedSliderItemHeight);
+                loSlider.Add(tapjoyButton);
             }
         }
 
