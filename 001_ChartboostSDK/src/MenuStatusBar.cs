@@ -54,26 +54,26 @@ public class MenuStatusBar : MetroWidget {
 
 		playerInfoLayout.Add(_userPictureWidget);
 
-		MetroLayout layout2 = MetroLayout.Create(Direction.vertical);
+		MetroLayout textColumn = MetroLayout.Create(Direction.vertical);
 		// Mass 4 gives the text column most of the row beside the fixed-size picture.
-		layout2.SetMass(4f);
-		playerInfoLayout.Add(layout2);
+		textColumn.SetMass(4f);
+		playerInfoLayout.Add(textColumn);
 
 		// Player level widget
 		XPWidget = WidgetPlayerXP.Create(level);
 		XPWidget.SetPadding(0f, 0.05f);
 		// XP 15, name 8 and spacer 2 give XP 60% of the column height and the name 32%.
 		XPWidget.SetMass(15f);
-		layout2.Add(XPWidget);
+		textColumn.Add(XPWidget);
 
 		// Username
 		_usernameLabel = MetroLabel.Create(GetUsername());
-		layout2.Add(_usernameLabel);
+		textColumn.Add(_usernameLabel);
 		_usernameLabel.SetAlignment(MetroAlign.Left).SetMass(8f);
 
 		// Add a little spacer, the spacer is taller than the username
 		// Such that it's aligned with the bottom of the username
-		layout2.Add(MetroSpacer.Create(2f));
+		textColumn.Add(MetroSpacer.Create(2f));
 		
 
 		// Extra button
