@@ -100,10 +100,10 @@ public class MenuShowroom : MenuContent {
 		// Garage-category bodies are not counted toward the museum total.
 		cars.RemoveAll(delegate(BodyConfig b) { return b.Category == BodyCategory.garage; });
 
-		MetroLabel label1 = MetroLabel.Create(string.Format("txt_menuShowroomNbCars".Localize(), AutoSingleton<CarManager>.Instance.GetShowroomInventoryCount(),
+		MetroLabel countLabel = MetroLabel.Create(string.Format("txt_menuShowroomNbCars".Localize(), AutoSingleton<CarManager>.Instance.GetShowroomInventoryCount(),
 		                                                    cars.Count));
-		label1.SetFont(MenuSkin.FontMedium);
-		layout.Add(label1);
+		countLabel.SetFont(MenuSkin.FontMedium);
+		layout.Add(countLabel);
 		_progress.Reflow();
 		_progress.RefreshVisibility();
 	}
