@@ -69,8 +69,8 @@ public class MenuSettings : MenuContent
 			pm.GhostEnabled = state;
 			return MenuOptions.CreateOnOffButtonLayout(state, state ? "txt_menuOptionsON" : "txt_menuOptionsOFF");
 		};
-		MetroLayout layoutOnOffToggle = MenuOptions.CreateToggleWidget(MenuSpriteID.ICONGHOSTS, MenuSpriteID.ICONGHOSTSOFF, "txt_menuOptionsGhost", pm.GhostEnabled, true, onGhostToggle);
-		slider.Add(layoutOnOffToggle);
+		MetroLayout layoutGhostToggle = MenuOptions.CreateToggleWidget(MenuSpriteID.ICONGHOSTS, MenuSpriteID.ICONGHOSTSOFF, "txt_menuOptionsGhost", pm.GhostEnabled, true, onGhostToggle);
+		slider.Add(layoutGhostToggle);
 
 		// Language switcher, reloads the menu in the new language
 		System.Func<bool,bool,MetroWidget> onLanguageToggle = delegate(bool on, bool english)
