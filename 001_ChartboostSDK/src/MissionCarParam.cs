@@ -87,9 +87,9 @@ public struct MissionCarParam
             break;
             case 1:
                 // The keys are copied into a list so one can be picked by index.
-                var colorDB = new List<string>(Databases.ColorDB.GetAllConfigs().Keys);
-                if (colorDB.Count > 0) {
-                    color = colorDB[Random.Range(0, colorDB.Count)];
+                var colorIds = new List<string>(Databases.ColorDB.GetAllConfigs().Keys);
+                if (colorIds.Count > 0) {
+                    color = colorIds[Random.Range(0, colorIds.Count)];
                 }
             break;
         }
