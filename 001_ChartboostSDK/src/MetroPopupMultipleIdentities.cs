@@ -79,12 +79,12 @@ public class MetroPopupMultipleIdentities : MetroPopupPage
 
             // Null ids become empty so the comparison with the logged-in user id below is a plain
             // string compare.
-            string FacebookId = identity.FacebookId ?? string.Empty;
-            string username = AutoSingleton<SocialLoginFacebook>.Instance.GetUserName(FacebookId);
+            string facebookId = identity.FacebookId ?? string.Empty;
+            string username = AutoSingleton<SocialLoginFacebook>.Instance.GetUserName(facebookId);
             // Falls back to the name stored on the identity when the social service returns no
             // name for that id.
             username = string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(identity.FacebookName) ? identity.FacebookName : username;
-            bool isCurrentIdentity = FacebookId == AutoSingleton<SocialLoginFacebook>.Instance.GetUser().Id;
+            bool isCurrentIdentity = facebookId == AutoSingleton<SocialLoginFacebook>.Instance.GetUser().Id;
             MetroWidget socialInfoWidget = CreateSocialInfoWidget(username, MenuSpriteID.ICONFACEBOOK, isCurrentIdentity);
             if (socialInfoWidget != null)
             {
@@ -92,10 +92,10 @@ public class MetroPopupMultipleIdentities : MetroPopupPage
             }
 
             // Game center
-            string GameCenterId = identity.GameCenterId ?? string.Empty;
-            string alias = AutoSingleton<SocialLoginGameCenter>.Instance.GetUserName(GameCenterId);
+            string gameCenterId = identity.GameCenterId ?? string.Empty;
+            string alias = AutoSingleton<SocialLoginGameCenter>.Instance.GetUserName(gameCenterId);
             alias = string.IsNullOrEmpty(alias) && !string.IsNullOrEmpty(identity.GameCenterAlias) ? identity.GameCenterAlias : alias;
-            isCurrentIdentity = GameCenterId == AutoSingleton<SocialLoginGameCenter>.Instance.GetUser().Id;
+            isCurrentIdentity = gameCenterId == AutoSingleton<SocialLoginGameCenter>.Instance.GetUser().Id;
             socialInfoWidget = CreateSocialInfoWidget(alias, MenuSpriteID.ICONGAMECENTER, isCurrentIdentity);
             if (socialInfoWidget != null)
             {
@@ -103,10 +103,10 @@ public class MetroPopupMultipleIdentities : MetroPopupPage
             }
 
             //Google Play
-            string GoogleId = identity.GoogleId ?? string.Empty;
-            string googleName = AutoSingleton<SocialLoginGooglePlay>.Instance.GetUserName(GoogleId);
+            string googleId = identity.GoogleId ?? string.Empty;
+            string googleName = AutoSingleton<SocialLoginGooglePlay>.Instance.GetUserName(googleId);
             googleName = string.IsNullOrEmpty(googleName) && !string.IsNullOrEmpty(identity.GoogleName) ? identity.GoogleName : googleName;
-            isCurrentIdentity = GoogleId == AutoSingleton<SocialLoginGooglePlay>.Instance.GetUser().Id;
+            isCurrentIdentity = googleId == AutoSingleton<SocialLoginGooglePlay>.Instance.GetUser().Id;
             socialInfoWidget = CreateSocialInfoWidget(googleName, MenuSpriteID.ICONGOOGLEPLAY, isCurrentIdentity);
             if (socialInfoWidget != null)
             {
@@ -127,8 +127,8 @@ public class MetroPopupMultipleIdentities : MetroPopupPage
             PlayerLevel playerLevel = new PlayerLevel(currentXP);
 
             string text = string.Format("txt_accountLevel".Localize(), playerLevel.Level.ToString());
-            MetroLabel labelLevelR = MetroLabel.Create(MetroStyle.MultipleIdentities, text);
-            statsGlue.Add(labelLevelR);
+            MetroLabel labelLevel = MetroLabel.Create(MetroStyle.MultipleIdentities, text);
+            statsGlue.Add(labelLevel);
 
             text = string.Format("txt_accountTotalXP".Localize(), playerLevel.GetXP().ToString());
             MetroLabel labelTotalXP = MetroLabel.Create(MetroStyle.MultipleIdentities, text);
@@ -184,8 +184,7 @@ public class MetroPopupMultipleIdentities : MetroPopupPage
 
                 // Confirmation is asked only when picking a cloud account while an anonymous
                 // account is also listed; otherwise the choice applies at once.
-                bool showConflictNotif = iCopy.IsAnonymous() == false && isAnonymousAccountPresent;
-                if (showConflictNotif)
+                if (iCopy.IsAnonymous() == false && isAnonymousAccountPresent)
                 {
                     RegisterAlert();
                     NativeAlert.Show("txt_cloudConflictConfirmationTitle", "txt_cloudConflictConfirmationMsg", "txt_cloudConflictConfirmationButtonPositive", "txt_cloudConflictConfirmationButtonNegative");
