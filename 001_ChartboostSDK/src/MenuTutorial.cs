@@ -44,7 +44,7 @@ public class MenuTutorial : MetroMenuPage
 
     private void ShowStep()
     {
-        GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>(Steps[_step]));
+        GameObject go = Instantiate(Resources.Load<GameObject>(Steps[_step]));
         TutorialVisual visual = go.GetComponent<TutorialVisual>();
         _title.SetText(visual.GetTitle());
         _description.SetText(StringWrappingExtension.Wrap(visual.GetDescription().Localize(), 36));
