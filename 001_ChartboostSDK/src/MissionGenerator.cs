@@ -201,26 +201,24 @@ public class MissionGenerator : AutoSingleton<MissionGenerator>
         var missionConfigs = Databases.MissionDB.GetConfigs();
         var missionCount = missionConfigs.Count;
         // Select a random index to start at
-        var tmpMissionConfigIndex = Random.Range(0, missionCount);
+        var configIndex = Random.Range(0, missionCount);
         // Loop through all the mission list, or if the current mission list is of maximum size, break.
         for (int i = 0; i < missionCount && !IsCurrentMissionListFull(currentMissions); i++) {
-            var missionConfig = missionConfigs[tmpMissionConfigIndex];
+            var missionConfig = missionConfigs[configIndex];
             // A type is blocked only by an incomplete mission of that type. Completed ones do not
             // block it.
-            var containsMissionType = IsCurrentListContainsMissionType(currentMissions, missionConfig.Type);
-            if (!containsMissionType) {
-                MissionConfig missionToAdd = missionConfig;
+            if (!IsCurrentListContainsMissionType(currentMissions, missionConfig.Type)) {
                 // Any mission with the same id blocks the config, completed or not, until it is
                 // removed from the list.
-                var mission = currentMissions.FindAll((m) => {
-                    return m.ID == missionToAdd.ID;
+                var sameIdMissions = currentMissions.FindAll((m) => {
+                    return m.ID == missionConfig.ID;
                 });
-                if (mission.Count == 0) { // make sure there is no mission of the same id left.
-                    return missionToAdd;
+                if (sameIdMissions.Count == 0) { // make sure there is no mission of the same id left.
+                    return missionConfig;
                 }
             }
 
-            tmpMissionConfigIndex = (tmpMissionConfigIndex + 1) % missionCount; // Increment loop
+            configIndex = (configIndex + 1) % missionCount; // Increment loop
         }
         // Returned when the list is full or every config is blocked.
         return MissionConfig.Invalid;

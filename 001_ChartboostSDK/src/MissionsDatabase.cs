@@ -28,7 +28,7 @@ public class MissionsDatabase : IDatabase
             if(type != string.Empty)
             {
                 // An unknown GroupID parses to MissionType.invalid.
-                MissionConfig config2 = new MissionConfig()
+                MissionConfig missionConfig = new MissionConfig()
                 {
                     Type = type,
                     Title = csv.GetString(i, "Title"),
@@ -42,7 +42,7 @@ public class MissionsDatabase : IDatabase
                 };
                 // Keyed by GroupID: Add throws on a duplicate key, so two rows sharing a GroupID
                 // fail the parse.
-                _missions.Add(config2.ID, config2);
+                _missions.Add(missionConfig.ID, missionConfig);
             }
         }
     }
@@ -53,13 +53,13 @@ public class MissionsDatabase : IDatabase
     /// </summary>
     List<string> GetRewardIds(System.Collections.ArrayList rewardsArray)
     {
-        List<string> list = new List<string>();
+        List<string> ids = new List<string>();
         if (rewardsArray != null)
         {
             foreach (var entry in rewardsArray)
             {
                 string id = entry as string;
-                list.Add(id);
+                ids.Add(id);
             }
         }
         else
@@ -67,7 +67,7 @@ public class MissionsDatabase : IDatabase
             UnityEngine.Debug.LogWarning("Missins database error with RewardId column");
         }
 
-        return list;
+        return ids;
     }
 
     public List<MissionConfig> GetConfigs()
