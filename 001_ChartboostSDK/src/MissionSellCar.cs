@@ -28,7 +28,7 @@ public class MissionSellCar : MissionNonInGame
     /// <summary>
     /// Only sold cars matching the mission's car parameter count, one per sale.
     /// </summary>
-    private void OnCarSold(LootItemAmount lia, CarProfile car)
+    private void OnCarSold(LootItemAmount income, CarProfile car)
     {
         if (_param.IsMatching(car))
         {

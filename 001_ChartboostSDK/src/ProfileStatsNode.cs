@@ -13,7 +13,7 @@ public class ProfileStatsNode : CustomDataNode<ProfileStatsNode>
         _carSoldCount = AddChild("CarSoldCount", new IntDataNode(0, true));
         _carFusedCount = AddChild("CarFusedCount", new IntDataNode(0, true));
 
-        // The handlers are subscribed here and are never unsubscribed in the code shown, so every
+        // The handlers are subscribed here and are never unsubscribed, so every
         // instance built keeps counting.
         GameEvents.CarSoldEvent += OnCarSold;
         GameEvents.CarFusedEvent += OnCarFused;
@@ -29,7 +29,7 @@ public class ProfileStatsNode : CustomDataNode<ProfileStatsNode>
         get { return _carFusedCount; }
     }
 
-    void OnCarSold(LootItemAmount lia, CarProfile car)
+    void OnCarSold(LootItemAmount income, CarProfile car)
     {
         _carSoldCount.Value++;
     }
