@@ -401,8 +401,7 @@ public static class PRTAnalyticsUtil
         string car = GetBodyId(reward);
         int amount = GetAmount(reward);
 
-        ValnevexEventData data = ValnevexAnalyticsManager.ToData(category, action.ToString(), id, car, paramString3, amount, paramInt2, paramInt3);
-        return data;
+        return ValnevexAnalyticsManager.ToData(category, action.ToString(), id, car, paramString3, amount, paramInt2, paramInt3);
     }
 
     public static string GetId(Reward reward)
@@ -419,12 +418,12 @@ public static class PRTAnalyticsUtil
         }
         else if (reward.ContainsVariableLoot())
         {
-            string lootId = reward.VariableLoot.Param.ToString();
-            if (!string.IsNullOrEmpty(lootId))
+            string param = reward.VariableLoot.Param.ToString();
+            if (!string.IsNullOrEmpty(param))
             {
                 // Appends the parameter with its first letter capitalised. For example, an id of
                 // "gold" with a parameter of "daily" gives "goldDaily".
-                return reward.VariableLoot.LootItemId + StringUtil.UppercaseFirst(lootId);
+                return reward.VariableLoot.LootItemId + StringUtil.UppercaseFirst(param);
             }
             // A variable-loot reward whose parameter is empty is logged with an empty id.
             return string.Empty;
