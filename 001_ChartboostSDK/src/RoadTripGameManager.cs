@@ -77,9 +77,9 @@ public class RoadTripGameManager : Singleton<RoadTripGameManager> {
             _bestScore = 0;
 
             // The best score shown on the HUD stays 0 when this mode has no leaderboard entry.
-            GameModeLeaderboard ml = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry(_gameSetup.GameModeEvent.ModeID,_gameSetup.MainScoreData.LeaderboadId);
-            if(ml != null) {
-                _bestScore = ml.GameInfoBestEver.Score;
+            GameModeLeaderboard modeLeaderboard = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry(_gameSetup.GameModeEvent.ModeID,_gameSetup.MainScoreData.LeaderboadId);
+            if(modeLeaderboard != null) {
+                _bestScore = modeLeaderboard.GameInfoBestEver.Score;
             }
 
             GameModeConfig config = Databases.GameModeDB.GetConfig(_gameSetup.GameModeEvent.ModeID);
@@ -129,9 +129,7 @@ public class RoadTripGameManager : Singleton<RoadTripGameManager> {
     private void OnMessage(EntityMessage em) {
         // Only the crash position is kept. It later places the bonus game on screen.
         if(em is EMCarCrash) {
-            EMCarCrash emCC = (em as EMCarCrash);
-            Entity entity = emCC.From;
-            _carCrashPosition = entity.Position;
+            _carCrashPosition = em.From.Position;
         }
     }
 
@@ -267,9 +265,7 @@ public class RoadTripGameManager : Singleton<RoadTripGameManager> {
             for(int i = 0; i < rewardCount; ++i) {
                 PachinkoConfig config = Databases.PachinkoDB.Pick();
                 pachinkoConfigs.Add(config);
-                List<Reward> rewardList = RewardFactory.Create(config.RewardId);
-                Reward reward = rewardList[0];
-                rewards.Add(reward);
+                rewards.Add(RewardFactory.Create(config.RewardId)[0]);
             }
 
             // Won rewards are redeemed in one transaction and shown in a popup, and closing it
@@ -331,9 +327,9 @@ public class RoadTripGameManager : Singleton<RoadTripGameManager> {
             string leaderboardType = LeaderboardType.longestDistance.ToString();
             List<Friend> friends = AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Friends.Get();
             foreach(Friend friend in friends) {
-                GameModeLeaderboard ml = friend.Leaderboards.GetEntry(_gameSetup.GameModeEvent.ModeID, leaderboardType);
-                if(ml != null) {
-                    GameRunInfo runInfo = ml.GameInfoLatestEvent;
+                GameModeLeaderboard modeLeaderboard = friend.Leaderboards.GetEntry(_gameSetup.GameModeEvent.ModeID, leaderboardType);
+                if(modeLeaderboard != null) {
+                    GameRunInfo runInfo = modeLeaderboard.GameInfoLatestEvent;
                     string name = StringUtil.Trunc(SocialHelper.GetFriendsName(friend), 10);
                     string pictureUrl = AutoSingleton<SocialManager>.Instance.GetPictureUrl(friend.FacebookID, friend.GameCenterID, friend.GoogleID);
                     ReplayPuppet replayPuppet = CreateReplayPuppet(runInfo, name, pictureUrl);
@@ -344,9 +340,9 @@ public class RoadTripGameManager : Singleton<RoadTripGameManager> {
             }
 
             // Self
-            GameModeLeaderboard localMl = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry(_gameSetup.GameModeEvent.ModeID, leaderboardType);
-            if(localMl != null) {
-                GameRunInfo runInfo = localMl.GameInfoLatestEvent;
+            GameModeLeaderboard localLeaderboard = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry(_gameSetup.GameModeEvent.ModeID, leaderboardType);
+            if(localLeaderboard != null) {
+                GameRunInfo runInfo = localLeaderboard.GameInfoLatestEvent;
                 ReplayPuppet replayPuppet = CreateReplayPuppet(runInfo, StringLocalizationExtension.Localize("txt_otherYou"), GameSocialHelper.GetLoggedUserPictureUrl());
                 if(replayPuppet != null) {
                     replayPuppets.Add(replayPuppet);

@@ -63,11 +63,11 @@ public class RoadTripGameStats : MonoBehaviour {
 
     private void OnEntityMessage(EntityMessage message) {
         if(message is EMCarLandingStunt) {
-            EMCarLandingStunt eMCarLandingStunt = (message as EMCarLandingStunt);
+            EMCarLandingStunt landingStunt = (message as EMCarLandingStunt);
             // The best stunt score is the largest number of stunt events in one landing, not a
             // points total.
-            if(eMCarLandingStunt.StuntEvents.Count > BestStuntScore) { BestStuntScore = eMCarLandingStunt.StuntEvents.Count; }
-            StuntEvent[] stuntEvents = eMCarLandingStunt.StuntEvents.ToArray();
+            if(landingStunt.StuntEvents.Count > BestStuntScore) { BestStuntScore = landingStunt.StuntEvents.Count; }
+            StuntEvent[] stuntEvents = landingStunt.StuntEvents.ToArray();
             if(stuntEvents != null) {
                 for(int i = 0; i < stuntEvents.Length; ++i) {
                     StuntEvent stuntEvent = stuntEvents[i];
@@ -79,15 +79,15 @@ public class RoadTripGameStats : MonoBehaviour {
                 LandingEvents.Add(lastEvent);
             }
         } else if(message is EMCarSlamStateChange) {
-            EMCarSlamStateChange eMCarSlamStateChange = (message as EMCarSlamStateChange);
+            EMCarSlamStateChange slamChange = (message as EMCarSlamStateChange);
             // A slam counts once, when it stops.
-            if(eMCarSlamStateChange.State == SlamState.stop) {
+            if(slamChange.State == SlamState.stop) {
                 SlamCount++;
                 GameEvents.OnGameStatsSlamUpdate(SlamCount);
             }
         } else if(message is EMCarMineExplosion) {
-            EMCarMineExplosion eM = message as EMCarMineExplosion;
-            if(eM.Trigger) {
+            EMCarMineExplosion mineExplosion = message as EMCarMineExplosion;
+            if(mineExplosion.Trigger) {
                 MineExplosionCount++;
                 GameEvents.OnGameStatsMineExplosionUpdate(MineExplosionCount);
             }
