@@ -67,14 +67,13 @@ public class PachinkoMachine : MonoBehaviour
 
     private Transform MakeBackground()
     {
-        Transform tr = (Transform)Instantiate(_background);
-        return tr;
+        return Instantiate(_background);
     }
 
     private void CreateBackground()
     {
         MetroQuad mask = MetroQuad.Create(null);
-        mask.gameObject.layer = 5;
+        mask.gameObject.layer = MetroWidget.GuiLayer;
         mask.name = "BackgroundMask";
         mask.transform.parent = transform;
         mask.transform.localPosition = new Vector3(0.0f, Camera.orthographicSize, 1.0f);
@@ -84,15 +83,15 @@ public class PachinkoMachine : MonoBehaviour
 
     private Transform MakeRod()
     {
-        Transform tr = (Transform)Instantiate(_rod);
+        Transform tr = Instantiate(_rod);
         // The scale is computed once from the first instance and reused. Rods are scaled so a rod
         // spans one spacing of 1.25.
         if (_rodScaleRef == 0.0f)
         {
             Bounds bounds = tr.GetComponentInChildren<SpriteRenderer>().bounds;
 
-            float bumperSize = bounds.size.x;
-            _rodScaleRef = BumperSpacing / bumperSize;
+            float spriteWidth = bounds.size.x;
+            _rodScaleRef = BumperSpacing / spriteWidth;
             _rodHeight = bounds.size.y * _rodScaleRef;
         }
         tr.localScale *= _rodScaleRef;
@@ -101,13 +100,13 @@ public class PachinkoMachine : MonoBehaviour
 
     private Transform MakeBumper()
     {
-        Transform tr = (Transform)Instantiate(_bumper);
+        Transform tr = Instantiate(_bumper);
         if (_bumperScaleRef == 0.0f)
         {
             Bounds bounds = tr.GetComponentInChildren<SpriteRenderer>().bounds;
             
-            float bumperSize = bounds.size.x;
-            _bumperScaleRef = BumperSize / bumperSize;
+            float spriteWidth = bounds.size.x;
+            _bumperScaleRef = BumperSize / spriteWidth;
         }
         tr.localScale *= _bumperScaleRef;
         return tr;
@@ -149,8 +148,7 @@ public class PachinkoMachine : MonoBehaviour
 
     private Transform MakeSide()
     {
-        Transform tr = (Transform)Instantiate(_side);
-        return tr;
+        return Instantiate(_side);
     }
 
     public float SideWidth
@@ -183,7 +181,7 @@ public class PachinkoMachine : MonoBehaviour
 
     private PachinkoDetector MakeDetector(Vector3 position)
     {
-        Transform tr = (Transform)Instantiate(_detector, position, Quaternion.identity);
+        Transform tr = Instantiate(_detector, position, Quaternion.identity);
         return tr.GetComponent<PachinkoDetector>();
     }
 
@@ -207,16 +205,16 @@ public class PachinkoMachine : MonoBehaviour
 
     private PachinkoToken MakeToken()
     {
-        PachinkoToken tr = (PachinkoToken)Instantiate(_token);
+        PachinkoToken token = Instantiate(_token);
         if (_tokenScaleRef == 0.0f)
         {
-            Bounds bounds = tr.GetComponentInChildren<SpriteRenderer>().bounds;
+            Bounds bounds = token.GetComponentInChildren<SpriteRenderer>().bounds;
 
-            float bumperSize = bounds.size.x;
-            _tokenScaleRef = TokenSize / bumperSize;
+            float spriteWidth = bounds.size.x;
+            _tokenScaleRef = TokenSize / spriteWidth;
         }
-        tr.transform.localScale *= _tokenScaleRef;
-        return tr;
+        token.transform.localScale *= _tokenScaleRef;
+        return token;
     }
 
     public void Spawn(Vector3 position, Vector2 velocity)

@@ -43,14 +43,14 @@ public class PachinkoManager : AutoSingleton<PachinkoManager>
         // of 1, the value is ceil(20/25)=1, so 5 extra balls.
         int extra = BURST_COUNT * Mathf.CeilToInt(factor * tokenCount / (_detectors.Count * BURST_COUNT));
 
-        ArrayList pricesAL = MiniJsonExtensions.arrayListFromJson(kvdb.Get(KeyValues.PACHINKO_EXTRA_BALLS_PRICES, string.Empty));
+        ArrayList prices = MiniJsonExtensions.arrayListFromJson(kvdb.Get(KeyValues.PACHINKO_EXTRA_BALLS_PRICES, string.Empty));
         float time = kvdb.Get(KeyValues.PACHINKO_EXTRA_BALLS_TIME, 2.0f);
         // One offer per price entry. The entry used is picked by the number of offers already
         // bought, so once the price list runs out there are no more offers.
-        if (extra > 0 && pricesAL != null && pricesAL.Count > _extraBallsOfferCount)
+        if (extra > 0 && prices != null && prices.Count > _extraBallsOfferCount)
         {
             LootItemAmount price = new LootItemAmount();
-            Hashtable priceJson = pricesAL[_extraBallsOfferCount] as Hashtable;
+            Hashtable priceJson = prices[_extraBallsOfferCount] as Hashtable;
             price.ApplyJsonData(priceJson);
 
             _ui.ShowExtraBalls(extra, price, time, delegate() {
@@ -164,12 +164,12 @@ public class PachinkoManager : AutoSingleton<PachinkoManager>
         float boost = _machine.SideHeight * 3.0f;
         for (int i=0;i<count;i++)
         {
-            float posX = Random.Range(-speed * 0.5f, speed * 0.5f);
+            float velocityX = Random.Range(-speed * 0.5f, speed * 0.5f);
             // Launch speed scales with the board size. For example, a side height of 10 gives an
             // upward speed between 32 and 35.
-            float posY = Random.Range(boost + 2.0f, boost + 5.0f) * yBoost;
+            float velocityY = Random.Range(boost + 2.0f, boost + 5.0f) * yBoost;
 
-            _machine.Spawn(fromPosition, new Vector2(posX, posY));
+            _machine.Spawn(fromPosition, new Vector2(velocityX, velocityY));
         }
     }
 
