@@ -87,13 +87,13 @@ public abstract class PopupBase : MetroPopupPage
         MetroSpacer topSpacer  = MetroSpacer.Create();
         buttonsZone.Add(topSpacer);
 
-        var v = MetroLayout.Create(Direction.vertical);
-        v.SetFixedSize(1f);
-        buttonsZone.Add(v);
+        var buttonColumn = MetroLayout.Create(Direction.vertical);
+        buttonColumn.SetFixedSize(1f);
+        buttonsZone.Add(buttonColumn);
 
         MetroPivot pivot = MetroPivot.Create(new Vector3(0f, 0f, -1f));
         pivot.SetFixedSize(1f);
-        v.Add(pivot);
+        buttonColumn.Add(pivot);
 
         _buttonClose = MetroButton.Create();
         _buttonClose.AddBackground(new MetroBackgroundSlice9(MenuSkin.Slice9Button));
@@ -103,7 +103,7 @@ public abstract class PopupBase : MetroPopupPage
         _buttonClose.Add(MetroIcon.Create(MenuSpriteID.ICONCLOSE, 1f));
         _buttonClose.AddSpecialKey(KeyCode.Escape);
         pivot.Add(_buttonClose);
-        v.Add(MetroSpacer.Create());
+        buttonColumn.Add(MetroSpacer.Create());
 
         _buttonClose.OnButtonClicked += () => 
         {

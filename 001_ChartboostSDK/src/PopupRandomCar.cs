@@ -11,12 +11,12 @@ public class PopupRandomCar : MetroPopupPage {
     public PopupRandomCar Setup(CarProfile baseCar, CarProfileComparerType spec, Action onComplete) {
         AddBackground(new MetroBackgroundSolid(MetroSkin.DarkMask));
 
-        MetroLayout a = MetroLayout.Create(Direction.vertical);
-        Add(a);
+        MetroLayout main = MetroLayout.Create(Direction.vertical);
+        Add(main);
         
         // Create the Test Layout
-        MetroLayout b = MetroLayout.Create(Direction.horizontal);
-        a.Add(b);
+        MetroLayout testLayout = MetroLayout.Create(Direction.horizontal);
+        main.Add(testLayout);
 
         _randomCarAnimation = WidgetAnimationRandomCar.Create(baseCar);
 		// onComplete fires when the reveal animation finishes, which only starts when
@@ -24,9 +24,9 @@ public class PopupRandomCar : MetroPopupPage {
 		_randomCarAnimation.AnimationCompletedEvent += onComplete;
         _randomCarAnimation.SetText(spec);
         // Add it to the Layout
-        a.Add(_randomCarAnimation);
+        main.Add(_randomCarAnimation);
 
-        a.Add(MetroSpacer.Create(1));
+        main.Add(MetroSpacer.Create(1));
 
         return this;
     }
