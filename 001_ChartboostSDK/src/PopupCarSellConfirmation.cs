@@ -40,17 +40,17 @@ public class PopupCarSellConfirmation : PopupBase
             carWidget.SetConstraint(MetroConstraint.Square);
             _content.Add(carWidget);
 
-            MetroGlue gl = MetroGlue.Create(Direction.horizontal);
-            gl.SetPadding(0.5f);
-            _content.Add(gl);
+            MetroGlue priceRow = MetroGlue.Create(Direction.horizontal);
+            priceRow.SetPadding(0.5f);
+            _content.Add(priceRow);
 
             MetroLabel message = MetroLabel.Create(_message);
             message.SetFont(MenuSkin.FontMedium);
-            gl.Add(message);
+            priceRow.Add(message);
 
             LootItemAmount price = SellHelper.GetSellPrice(_car);
             MetroWidgetInventory inv = MetroWidgetInventory.Create(price, 0.5f, Direction.horizontal, MenuSkin.FontMedium, true,false);
-            gl.Add(inv);
+            priceRow.Add(inv);
 
             MetroLayout bottom = MetroLayout.Create(Direction.horizontal);
             bottom.SetFixedSize(BTN_FIXED_HEIGHT);

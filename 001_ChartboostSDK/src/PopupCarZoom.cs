@@ -77,7 +77,7 @@ public class PopupCarZoom : PopupBase
         CarTwitterSceneGenerator carSceneGenerator = go.GetComponent<CarTwitterSceneGenerator>();
 
         // The scene prefab is destroyed after the callback, once the texture has been handed on.
-        Action<Texture2D> onsceneTextureCreated = texture  =>
+        Action<Texture2D> onSceneTextureCreated = texture  =>
         {
             if (textureCreatedEvent != null)
             {
@@ -87,6 +87,6 @@ public class PopupCarZoom : PopupBase
             Destroy(go);
         };
 
-        carSceneGenerator.CreateTwitterScene(car, onsceneTextureCreated);
+        carSceneGenerator.CreateTwitterScene(car, onSceneTextureCreated);
     }
 }

@@ -25,11 +25,9 @@ public class PopupDelayedMessage : PopupBase
 
         if (!string.IsNullOrEmpty(message))
         {
-            string msg = message;
-
             // The message is localized here and wrapped at 36 characters; a null or empty message
             // is replaced by a spacer of the same mass 4.
-            string wrapped = msg.Localize().Wrap(36);
+            string wrapped = message.Localize().Wrap(36);
             MetroLabel content = MetroLabel.Create(new MetroStyleParagraph(Color.white), wrapped);
             content.SetMass(4f);
             _content.Add(content);

@@ -41,12 +41,12 @@ public class PopupEventReward : PopupReward
     /// </summary>
     protected override MetroWidget MakeNextButton(string caption, System.Action onDismiss)
     {
-        MetroWidget obj = base.MakeNextButton(caption, onDismiss);
-        MetroButton button = obj.GetComponentInChildren<MetroButton>();
+        MetroWidget nextButton = base.MakeNextButton(caption, onDismiss);
+        MetroButton button = nextButton.GetComponentInChildren<MetroButton>();
         if (button != null)
         {
             button.OnButtonClicked += GameEvents.OnEventRewardClaimed;
         }
-        return obj;
+        return nextButton;
     }
 }

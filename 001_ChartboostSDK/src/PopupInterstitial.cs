@@ -37,9 +37,9 @@ public class PopupInterstitial : PopupBase
         // The sub-message is always localized and added, so it must not be null.
         localized = subMessage.Localize();
         wrapped = localized.Wrap(36);
-        MetroLabel lbl = MetroLabel.Create(wrapped);
-        lbl.SetMass(2f);
-        _content.Add(lbl);
+        MetroLabel subMessageLabel = MetroLabel.Create(wrapped);
+        subMessageLabel.SetMass(2f);
+        _content.Add(subMessageLabel);
 
         MetroButton dismiss = MetroButton.Create(new MetroStyleMenuButton(MenuSkin.ColorButtonRed, MenuSkin.FontBig), string.IsNullOrEmpty(buttonLabel) ? "txt_ok" : buttonLabel);
         dismiss.SetPadding(2f, 0.2f);

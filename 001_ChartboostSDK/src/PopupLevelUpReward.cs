@@ -4,7 +4,7 @@ using UnityEngine;
 /// Replaces the text title with the level-up animation; both title strings are ignored.
 /// </summary>
 public class PopupLevelUpReward : PopupReward {
-    protected override MetroWidget CreateTitle(string str, string subtitleStr)
+    protected override MetroWidget CreateTitle(string titleStr, string subtitleStr)
     {
         MetroSpacer layout = MetroSpacer.Create();
         GameObject go = Instantiate(Resources.Load("Animations/LevelUpAnimPrefab")) as GameObject;

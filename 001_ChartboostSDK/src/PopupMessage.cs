@@ -21,9 +21,8 @@ public class PopupMessage : PopupBase {
         label.SetFixedSize(TITLE_FIXED_HEIGHT);
         _content.Add(label);
 
-        string outMessage = message;
         // Message is localized then wrapped at 36 characters per line.
-        var msg = StringWrappingExtension.Wrap(outMessage.Localize(), 36);
+        var msg = StringWrappingExtension.Wrap(message.Localize(), 36);
 
         label = MetroLabel.Create(new MetroStyleParagraph(UnityEngine.Color.white), msg);
         label.SetMass(5);
