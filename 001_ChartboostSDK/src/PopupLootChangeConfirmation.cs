@@ -21,20 +21,20 @@ public class PopupLootChangeConfirmation : PopupBase {
     /// Live-price variant: the price is polled once a second and the popup closes itself when it
     /// runs out.
     /// </summary>
-    public PopupLootChangeConfirmation Setup(string message, System.Func<LootItemAmount> GetPrice, System.Action onAccept, System.Action onExpire, bool expense) {
+    public PopupLootChangeConfirmation Setup(string message, System.Func<LootItemAmount> getPrice, System.Action onAccept, System.Action onExpire, bool expense) {
         Setup(0.5f, 3.75f);
 
         _onAccept = onAccept;
         _message = message;
         // Read once up front so the Yes button is built with a price before the first poll runs.
-        _price = GetPrice();
+        _price = getPrice();
         _expense = expense;
         _iconName = string.Empty;
         _iconScale = 1;
         // Started before CreateLayout, but the label it updates is only set there; Unity runs the
         // coroutine body up to its first yield immediately, and the null check on _amountLabel
         // covers that first pass.
-        StartCoroutine(UpdatePriceCR(GetPrice, onExpire));
+        StartCoroutine(UpdatePriceCR(getPrice, onExpire));
 
         CreateLayout();
 
@@ -159,12 +159,12 @@ public class PopupLootChangeConfirmation : PopupBase {
 
     // Private methods
     // -----------------------------
-    private IEnumerator UpdatePriceCR(System.Func<LootItemAmount> GetPrice, System.Action onExpire)
+    private IEnumerator UpdatePriceCR(System.Func<LootItemAmount> getPrice, System.Action onExpire)
     {
         // Loops until the object is gone or the price expires; the check runs once per second.
         while (gameObject != null)
         {
-            LootItemAmount newPrice = GetPrice();
+            LootItemAmount newPrice = getPrice();
             // A null or non-positive price counts as expired, e.g. an offer whose amount has
             // dropped to 0.
             if(newPrice == null || newPrice.Amount <= 0)

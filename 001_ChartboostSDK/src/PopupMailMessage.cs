@@ -7,7 +7,7 @@ public class PopupMailMessage : PopupBase
 {
     // Const
     // -----------------------------
-    private const int CONTENT_MESSAGE_WARP = 34;
+    private const int CONTENT_MESSAGE_WRAP = 34;
 
     // Properties
     // -----------------------------
@@ -199,7 +199,7 @@ public class PopupMailMessage : PopupBase
     }
 
     private MetroWidget CreateContentMessage() {        
-        string wrappedMsg = StringWrappingExtension.Wrap(StringLocalizationExtension.Localize(_message.Content), CONTENT_MESSAGE_WARP);
+        string wrappedMsg = StringWrappingExtension.Wrap(StringLocalizationExtension.Localize(_message.Content), CONTENT_MESSAGE_WRAP);
         if(!string.IsNullOrEmpty(wrappedMsg))
         {
             MetroLabel message = MetroLabel.Create(new MetroStyleParagraph(Color.white), wrappedMsg);

@@ -45,16 +45,16 @@ public class PopupNoGas : PopupBase {
         };
         layout.Add(buttonVideo);
 
-        ProductConfig pc = Databases.ProductDB.GetConfig(energyProductId);
+        ProductConfig product = Databases.ProductDB.GetConfig(energyProductId);
         // The refill button only appears when the product database has a priced product for this
         // ID, since its click handler buys it at Price[0].
-        if (!string.IsNullOrEmpty(pc.ProductID) && pc.Price != null && pc.Price.Count > 0) {
+        if (!string.IsNullOrEmpty(product.ProductID) && product.Price != null && product.Price.Count > 0) {
             MetroButton buttonEnergyRefill = MetroButton.Create(new MetroStyleMenuButton(MenuSkin.ColorButtonGreen, MenuSkin.FontBig));
             MetroLayout layoutButton = MetroLayout.Create(Direction.vertical);
             buttonEnergyRefill.Add(layoutButton);
-            layoutButton.Add(MetroLabel.Create(pc.Title));
+            layoutButton.Add(MetroLabel.Create(product.Title));
             // The price widget shows the first price, the one the click handler buys at.
-            layoutButton.Add(MetroWidgetPrice.Create(pc.Price[0], 0.75f, 1, Direction.horizontal));
+            layoutButton.Add(MetroWidgetPrice.Create(product.Price[0], 0.75f, 1, Direction.horizontal));
             buttonEnergyRefill.OnButtonClicked += () => {
                 Action followUp = () => {
                     Action purchaseAction = () => {
@@ -62,7 +62,7 @@ public class PopupNoGas : PopupBase {
                             AutoSingleton<MetroMenuStack>.Instance.Pop(MetroAnimation.popup);
                         }
 
-                        Action<List<Reward>> OnRewards = (rewards) => {
+                        Action<List<Reward>> onRewards = (rewards) => {
                             // With rewards, an interstitial naming the first reward's loot is
                             // shown and _onSuccess waits for Continue; with none, _onSuccess runs
                             // at once.
@@ -73,8 +73,8 @@ public class PopupNoGas : PopupBase {
                                         _onSuccess();
                                     }
                                 };
-                                var rew = rewards[0];
-                                PopupInterstitial next = MetroMenuPage.Create<PopupInterstitial>().Setup("txt_popupRewardVariableLootRefillTitle", string.Format(StringLocalizationExtension.Localize("txt_popupRewardVariableLootRefillMsg"), StringLocalizationExtension.Localize(rew.VariableLoot.LootItem.Label)), 
+                                var reward = rewards[0];
+                                PopupInterstitial next = MetroMenuPage.Create<PopupInterstitial>().Setup("txt_popupRewardVariableLootRefillTitle", string.Format(StringLocalizationExtension.Localize("txt_popupRewardVariableLootRefillMsg"), StringLocalizationExtension.Localize(reward.VariableLoot.LootItem.Label)), 
                                                                                                          "txt_gasRefilled", "iconFullRefillGasTank", .5f, "txt_continue", continueAction);
                                 AutoSingleton<MetroMenuStack>.Instance.Push(next, MetroAnimation.popup);
                             }
@@ -84,23 +84,23 @@ public class PopupNoGas : PopupBase {
                                 }
                             }
                         };
-                        GameOpExecutor.ShopPurchase(pc, OnRewards);
+                        GameOpExecutor.ShopPurchase(product, onRewards);
                     };
 
                     // expense is false because affordability was already checked before this
                     // confirmation opens.
-                    PopupLootChangeConfirmation popupConfirmation = MetroMenuPage.Create<PopupLootChangeConfirmation>().Setup("txt_popupConfirmationRefillGas", pc.Price[0], purchaseAction, false);
+                    PopupLootChangeConfirmation popupConfirmation = MetroMenuPage.Create<PopupLootChangeConfirmation>().Setup("txt_popupConfirmationRefillGas", product.Price[0], purchaseAction, false);
                     AutoSingleton<MetroMenuStack>.Instance.Push(popupConfirmation, MetroAnimation.popup);
                 };
 
-                if (AutoSingleton<GameStateLocalManager>.Instance.State.Profile.LootInventory.CanAfford(pc.Price[0])) {
+                if (AutoSingleton<GameStateLocalManager>.Instance.State.Profile.LootInventory.CanAfford(product.Price[0])) {
                     followUp();
                 }
                 else {
                     // This popup is closed before the can't-afford flow; followUp opens the
                     // confirmation if it succeeds.
                     AutoSingleton<MetroMenuStack>.Instance.Pop(MetroAnimation.popup);
-                    MenuShopHelper.HandleCantAfford(pc.Price[0], followUp);
+                    MenuShopHelper.HandleCantAfford(product.Price[0], followUp);
                 }
             };
             layout.Add(buttonEnergyRefill);

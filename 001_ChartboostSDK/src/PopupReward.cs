@@ -76,11 +76,11 @@ public class PopupReward : PopupBase {
             index++;
             // Cell size shrinks with the grid's rows and columns, e.g. 2 rows and 2 columns give 1
             // - 0.25 - 0.3 = 0.45.
-            float tw = 1 - numRow * ROW_MARGIN - numCol * COL_MARGIN;
-            float th = (reward.ContainsCar() ? 1 : BTN_FIXED_HEIGHT) - numRow * ROW_MARGIN - numCol * COL_MARGIN;
-            MetroWidget widget = RewardFactory.CreateWidget(reward, onReward, tw, th);
+            float widgetWidth = 1 - numRow * ROW_MARGIN - numCol * COL_MARGIN;
+            float widgetHeight = (reward.ContainsCar() ? 1 : BTN_FIXED_HEIGHT) - numRow * ROW_MARGIN - numCol * COL_MARGIN;
+            MetroWidget widget = RewardFactory.CreateWidget(reward, onReward, widgetWidth, widgetHeight);
 
-            if (rewardCount > 1 && rewardCount % 2 == 1 && index == rewards.Count) {
+            if (hasOdd && index == rewards.Count) {
                 cont.Add(widget.SetPadding(0.2f));
             } else {
                 grid.Add(widget);
