@@ -114,9 +114,7 @@ public class NewEndRun : MetroMenuPage
             PachinkoConfig config = Databases.PachinkoDB.Pick();
             pachinkoConfigs.Add(config);
 
-            List<Reward> rewardList = RewardFactory.Create("randomCrate", false);
-            Reward reward = rewardList[0];
-            rewards.Add(reward);
+            rewards.Add(RewardFactory.Create("randomCrate", false)[0]);
         }
 
         // Rewards won are redeemed into the local profile before the reward popup shows them; the

@@ -12,8 +12,8 @@ public class Pickup : GroundItem
 		if (_picked)
 			yield break;
 
-		CarController cc = other.transform.root.GetComponent<CarController>();
-		if (cc == null || cc.IsCrashed())
+		CarController carController = other.transform.root.GetComponent<CarController>();
+		if (carController == null || carController.IsCrashed())
 			yield break;
 		
 		_picked = true;
@@ -22,9 +22,9 @@ public class Pickup : GroundItem
 		Vector3 from = Position;
 		// Over 0.1 s it follows the car's current position and shrinks from scale 1 to 0.5. It
 		// stops early if the car crashes or is destroyed.
-		while (!delay.IsDone() && cc != null && !cc.IsCrashed())
+		while (!delay.IsDone() && carController != null && !carController.IsCrashed())
 		{
-			Vector3 to = cc.Position;
+			Vector3 to = carController.Position;
 			float value01 = delay.Value01();
 			
 			Position = Vector3.Lerp(from, to, value01);

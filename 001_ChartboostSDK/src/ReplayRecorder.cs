@@ -22,8 +22,8 @@ public class ReplayRecorder : MonoBehaviour {
 
 	private void OnEntityMessage(EntityMessage message) { 
 		if ( message is EMCarBoostStateChange) {
-			EMCarBoostStateChange bs = message as EMCarBoostStateChange;
-			OnBoostStateChanged(bs.PreviousBS,bs.NewBS);
+			EMCarBoostStateChange boostChange = message as EMCarBoostStateChange;
+			OnBoostStateChanged(boostChange.PreviousBS,boostChange.NewBS);
 		}
 		else if ( message is EMCarStunt || message is EMCarLandingStunt) {
 		}
@@ -31,8 +31,8 @@ public class ReplayRecorder : MonoBehaviour {
 			OnCrash();
 		}
 		else if (message is EMCarSlamStateChange) {
-			EMCarSlamStateChange s = message as EMCarSlamStateChange;
-			OnSlammingStateChanged(s.State == SlamState.start); 
+			EMCarSlamStateChange slamChange = message as EMCarSlamStateChange;
+			OnSlammingStateChanged(slamChange.State == SlamState.start); 
 		}
 	}
 
@@ -80,23 +80,23 @@ public class ReplayRecorder : MonoBehaviour {
 	private IEnumerator RecordReplayCR() {
 		int rate = _replay.Rate();
 
-		int fixedUpdaterate = Device.GetFixedUpdateRate();
+		int fixedUpdateRate = Device.GetFixedUpdateRate();
 		// Fixed steps between samples, using integer division: 50 fixed updates per second at rate
 		// 10 gives 5, and at rate 15 gives 3.
-		int interval = fixedUpdaterate / rate;
+		int interval = fixedUpdateRate / rate;
 
 		// Bodies are collected once, so ones added or activated later are not recorded. Each
 		// sample is keyed by the transform's path.
-		Dictionary<Transform,string> _transforms = new Dictionary<Transform, string>();
-		foreach (Rigidbody r in gameObject.GetComponentsInChildren<Rigidbody>(false)) {
-			Transform t = r.transform;
-			_transforms.Add(t,t.GetPath());
+		Dictionary<Transform,string> paths = new Dictionary<Transform, string>();
+		foreach (Rigidbody body in gameObject.GetComponentsInChildren<Rigidbody>(false)) {
+			Transform t = body.transform;
+			paths.Add(t,t.GetPath());
 		}
 
 		while ( ! _stop ) {
 
-			foreach (Transform t in _transforms.Keys) {
-				_replay.AddSample(_transforms[t], new ReplayFrame(t));
+			foreach (Transform t in paths.Keys) {
+				_replay.AddSample(paths[t], new ReplayFrame(t));
 			}
 
 			// Checking _stop here ends recording within one fixed step instead of after a full

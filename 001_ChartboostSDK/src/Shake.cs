@@ -31,10 +31,10 @@ public class Shake : MonoBehaviour
 		
 		RealtimeDuration delay = new RealtimeDuration( 0.2f );
 		
-		float range = UnityEngine.Random.Range( -5f, 5f );
+		float angle = UnityEngine.Random.Range( -5f, 5f );
 		// Pushes the angle away from zero: magnitude 7 to 12 degrees, e.g. -2 becomes -9. Zero
 		// becomes 7 because Mathf.Sign(0) is 1.
-		range = range + 7f*Mathf.Sign( range );
+		angle = angle + 7f*Mathf.Sign( angle );
 		
 		while( !delay.IsDone() && !_stopShake )
 		{
@@ -42,7 +42,7 @@ public class Shake : MonoBehaviour
 			
 			float decay = Mathf.InverseLerp( 1f, 0f, delay.Value01() );
 			// Three full cosine cycles over 0.2 seconds, scaled by decay, which falls from 1 to 0.
-			t.localRotation = Quaternion.Euler( 0f, 0f, range*Mathf.Cos( delay.Value01() * Mathf.PI * 6f )*decay );
+			t.localRotation = Quaternion.Euler( 0f, 0f, angle*Mathf.Cos( delay.Value01() * Mathf.PI * 6f )*decay );
 			
 			yield return null;
 		}
