@@ -93,15 +93,15 @@ public class PachinkoDetector : Entity
     /// <summary>
     /// Setup calls Tick, so the label shows 0/objective straight away.
     /// </summary>
-    public void Setup(Reward r, int objective)
+    public void Setup(Reward reward, int objective)
     {
-        _reward = r;
+        _reward = reward;
         _objective = objective;
 
         // setup visual state
         SetVisualState(false);
 
-        MetroWidget icon = WidgetContainer.CreateContainerIcon(r.ContainerType, 0.175f);
+        MetroWidget icon = WidgetContainer.CreateContainerIcon(reward.ContainerType, 0.175f);
         icon.transform.parent = transform;
         icon.transform.localPosition = new Vector3(0.0f, 0.0f, -2.0f);
 
