@@ -15,7 +15,7 @@ public class PrefabSingleton<T> : Singleton<T> where T : MonoBehaviour
 				GameObject prefab = Resources.Load(typeof(T).Name) as GameObject;
 				if (prefab != null)
 				{
-					GameObject go = (GameObject)Instantiate(prefab);
+					GameObject go = Instantiate(prefab);
 					_instance = go.GetComponent<T>();
 				}
 				else
