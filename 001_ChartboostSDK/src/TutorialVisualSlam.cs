@@ -73,13 +73,13 @@ public class TutorialVisualSlam : TutorialVisual
 			
 			// Slam Down
 			delay = new Duration( 0.2f );
-			Vector3 from2 = _car.localPosition;
+			Vector3 slamFrom = _car.localPosition;
 			target = _slamTarget.localPosition;
 			
 			_slammingFX.Play();
 			while( !delay.IsDone() && _isAnimating ) {	
-				float x = Mathf.Lerp( from2.x, target.x, delay.Value01() );
-				float y = Mathf.Lerp( from2.y, target.y, delay.Value01() );
+				float x = Mathf.Lerp( slamFrom.x, target.x, delay.Value01() );
+				float y = Mathf.Lerp( slamFrom.y, target.y, delay.Value01() );
 				_car.localPosition = new Vector3( x, y, _car.localPosition.z );
 				yield return null;
 			}
@@ -90,11 +90,11 @@ public class TutorialVisualSlam : TutorialVisual
 			// Super boost
 			_megaBoostFX.Play();
 			delay = new Duration( 0.4f );
-			Vector3 from3 = _car.localPosition;
+			Vector3 boostFrom = _car.localPosition;
 			target = _boostTarget.localPosition;
 			while( !delay.IsDone() && _isAnimating ) {
-				float x = Mathf.Lerp( from3.x, target.x, delay.Value01() );
-				float y = from3.y;
+				float x = Mathf.Lerp( boostFrom.x, target.x, delay.Value01() );
+				float y = boostFrom.y;
 				_car.localRotation = Quaternion.Euler( 0f, 0f, Mathf.Lerp( 0f, 5f, delay.Value01() ) );
 				_car.localPosition = new Vector3( x, y, _car.localPosition.z  );
 				yield return null;
@@ -110,17 +110,17 @@ public class TutorialVisualSlam : TutorialVisual
 	/// Both effects are created before base.Awake starts AnimCR, which plays them.
 	/// </summary>
 	protected override void Awake() {
-		Transform slamFX = Instantiate( _slammingFXPrefab, Vector3.zero, Quaternion.identity ) as Transform;
+		Transform slamFX = Instantiate( _slammingFXPrefab, Vector3.zero, Quaternion.identity );
 		// Layer 5 is Unity's built-in UI layer.
-		slamFX.gameObject.layer = 5;
+		slamFX.gameObject.layer = MetroWidget.GuiLayer;
 		slamFX.parent = _car;
 		slamFX.localPosition = new Vector3( 0f, 2f, 0.03f ); 
 		slamFX.localRotation = Quaternion.Euler( new Vector3( -90f, 0f, 0f ) );
 		slamFX.localScale = Vector3.one;
 		_slammingFX = slamFX.GetComponent<ParticleSystem>(); 
 		
-		Transform boostFX = Instantiate( _megaBoostFXPrefab, Vector3.zero, Quaternion.identity ) as Transform;
-		boostFX.gameObject.layer = 5;
+		Transform boostFX = Instantiate( _megaBoostFXPrefab, Vector3.zero, Quaternion.identity );
+		boostFX.gameObject.layer = MetroWidget.GuiLayer;
 		boostFX.parent = _car;
 		boostFX.localPosition = new Vector3( -1.75f, 0f, 0.03f ); 
 		boostFX.localRotation = Quaternion.Euler( new Vector3( 0f, -90f, 0f ) );
