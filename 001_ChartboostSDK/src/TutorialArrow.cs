@@ -9,8 +9,8 @@ public class TutorialArrow : MonoBehaviour
 {
 	public static TutorialArrow Create( Transform parent, Vector3 localPos ) {
 		GameObject prefab = Resources.Load<GameObject>(TutorialSpriteID.ICONTUTORIALARROW);
-		GameObject obj = Object.Instantiate( prefab ) as GameObject;
-		TutorialArrow ta = obj.GetComponent<TutorialArrow>();
+		GameObject go = Object.Instantiate( prefab );
+		TutorialArrow ta = go.GetComponent<TutorialArrow>();
 		
 		if( ta != null ) ta.Setup( parent, localPos );
 		return ta;
