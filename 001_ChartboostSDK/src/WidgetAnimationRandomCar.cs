@@ -58,10 +58,10 @@ public class WidgetAnimationRandomCar : WidgetAnimation
             nextSlotMachineLabel = _nextSlotText.gameObject;
 
             Transform trBaseCar = baseCar.transform.FindChild("Pivot");
-            Transform t = trBaseCar.transform.FindChild("WheelBack");
+            Transform wheelBack = trBaseCar.transform.FindChild("WheelBack");
             // Places the wheel fire effect below the back wheel by 35% of that wheel's rendered
             // height, e.g. a wheel 1.0 tall puts it 0.35 under the wheel's pivot.
-            wheelFireFX.transform.position = t.position + new Vector3(0, -0.35f * RendererBounds.ComputeBounds(t.transform).size.y, 0);
+            wheelFireFX.transform.position = wheelBack.position + new Vector3(0, -0.35f * RendererBounds.ComputeBounds(wheelBack.transform).size.y, 0);
 
             MetroLabel carNameMetroLabel = MetroLabel.Create(carProfile.GetDisplayName());
             carNameMetroLabel.SetFont(MenuSkin.FontBig);
@@ -85,22 +85,22 @@ public class WidgetAnimationRandomCar : WidgetAnimation
         CarProfileComparerType[] specTypes = carManager.GetSpecTypes();
         // When the spec is not in the list, the middle slot is still labelled with it but the
         // neighbours are taken around index 0.
-        int prevIndex = 0;
+        int specIndex = 0;
         for (int i = 0; i < specTypes.Length; i++)
         {
             if (specTypes[i] == spec)
             {
-                prevIndex = i;
+                specIndex = i;
                 break;
             }
         }
 
         // Adding Length before the second modulo keeps the result non-negative, since C# % keeps
         // the sign; with 5 specs and index 0, (-1 % 5 + 5) % 5 = 4.
-        int index = ((prevIndex - 1) % specTypes.Length + specTypes.Length) % specTypes.Length;
-        int nextIndex = (prevIndex + 1) % specTypes.Length;
+        int previousIndex = ((specIndex - 1) % specTypes.Length + specTypes.Length) % specTypes.Length;
+        int nextIndex = (specIndex + 1) % specTypes.Length;
 
-        CarProfileComparerType previousSlot = specTypes[index];
+        CarProfileComparerType previousSlot = specTypes[previousIndex];
         CarProfileComparerType nextSlot = specTypes[nextIndex];
 
         _previousSlotText.SetText(carManager.GetCompareSpecName(previousSlot).Localize().ToUpper());
