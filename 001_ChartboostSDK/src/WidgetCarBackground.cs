@@ -78,12 +78,12 @@ public class WidgetCarBackground:MetroWidget
 				foreach(string key in json.Keys)
 				{
 					BodyCategory bodyCategory = EnumUtil.Parse(key, BodyCategory.invalid);
-					string background = json[key] as string;
+					string colorHex = json[key] as string;
 
 					if (bodyCategory != BodyCategory.invalid &&
-					    !String.IsNullOrEmpty(background))
+					    !String.IsNullOrEmpty(colorHex))
 					{
-						_carBackgroundColors.Add(bodyCategory, ColorUtil.FromHex(background));
+						_carBackgroundColors.Add(bodyCategory, ColorUtil.FromHex(colorHex));
 					}
 				}
 			}
