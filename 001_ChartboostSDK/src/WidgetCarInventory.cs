@@ -74,8 +74,8 @@ public class WidgetCarInventory : MetroWidget
         bool addCarShown = false)
     {
         GameObject go = new GameObject(typeof(WidgetCarInventory).ToString());
-        WidgetCarInventory m = go.AddComponent<WidgetCarInventory>();
-        return m.Setup(cars, direction, layer, minCols, minRows, useSorting, sortingDataId, overflowColorize, addCarShown);
+        WidgetCarInventory widget = go.AddComponent<WidgetCarInventory>();
+        return widget.Setup(cars, direction, layer, minCols, minRows, useSorting, sortingDataId, overflowColorize, addCarShown);
     }
 
     /// <summary>
@@ -332,7 +332,7 @@ public class WidgetCarInventory : MetroWidget
 
             // One pass per category index 0 to 9, cast to BodyCategory. Cars whose category value
             // is outside 0..9 are never shown when grouped.
-            if(byCategory) nbCategories = 10;
+            if(byCategory) nbCategories = (int)BodyCategory.count;
         }
 
         for (int catIndex = 0; catIndex < nbCategories; catIndex++)
@@ -348,8 +348,7 @@ public class WidgetCarInventory : MetroWidget
                     if (byCategory && ((int) c.GetBodyConfig().Category != catIndex))
                         continue;
 
-                    CarProfile captured = c;
-                    WidgetButtonCar wbc = CreateButtonCar(captured);
+                    WidgetButtonCar wbc = CreateButtonCar(c);
                     UpdateBottomInfo(wbc);
                     wbc.SetPadding(0.050f);
                     wbc.SetLayer(_viewportLayer);
@@ -402,7 +401,7 @@ public class WidgetCarInventory : MetroWidget
 
                 _slider.Add(grid);
                 // Each row takes 1.36 units, the same row height used by the showroom grid.
-                grid.SetFixedSize(1.36f * grid.NbRows);
+                grid.SetFixedSize(MenuSkin.CarWidgetFixedHeight * grid.NbRows);
             }
             else
             {
@@ -439,7 +438,7 @@ public class WidgetCarInventory : MetroWidget
                 if (lastGrid.IsFull())
                 {
                     lastGrid.Setup(_nbCols, _nbRows + 1);
-                    lastGrid.SetFixedSize(1.36f * lastGrid.NbRows);
+                    lastGrid.SetFixedSize(MenuSkin.CarWidgetFixedHeight * lastGrid.NbRows);
                 }
                 lastGrid.Add(CreateAddCarButton());
             }
@@ -500,19 +499,19 @@ public class WidgetCarInventory : MetroWidget
         }
     }
 
-    private void SetRowsAndCols(bool sortByCategory, int count)
+    private void SetRowsAndCols(bool byCategory, int count)
     {
         if (_direction == Direction.vertical)
         {
             _nbCols = _minCols;
             // When grouped, a category grid shrinks to the rows it needs, at least 1. Otherwise
             // _minRows sets the floor. With 5 cars and 3 columns this gives max(_minRows, 2).
-            _nbRows = Mathf.Max(sortByCategory ? 1 : _minRows, Mathf.CeilToInt((float)count / _nbCols));
+            _nbRows = Mathf.Max(byCategory ? 1 : _minRows, Mathf.CeilToInt((float)count / _nbCols));
         }
         else
         {
             _nbRows = _minRows;
-            _nbCols = Mathf.Max(sortByCategory ? 1 : _minCols, Mathf.CeilToInt((float)count / _nbRows));
+            _nbCols = Mathf.Max(byCategory ? 1 : _minCols, Mathf.CeilToInt((float)count / _nbRows));
         }
     }
 
