@@ -72,7 +72,7 @@ public class WidgetCarShowroomInventory : MetroWidget
         viewport.Add(slider);
 
         var grid = MetroGrid.Create(nbCols, nbRows);
-        grid.SetFixedSize(1.36f * nbRows);
+        grid.SetFixedSize(MenuSkin.CarWidgetFixedHeight * nbRows);
         slider.Add(grid);
 
         foreach (var bc in configs)
