@@ -34,23 +34,23 @@ public class WidgetLeaderboardScore : MetroWidget
 		MetroLayout topLayout = MetroLayout.Create(Direction.horizontal);
 		ml.Add(topLayout);
 		
-        MetroLabel p = MetroLabel.Create(position.ToString());
-		p.SetFont(MenuSkin.FontSmall);
-		p.SetFixedSize(0.3f);
-        topLayout.Add(p);
+        MetroLabel positionLbl = MetroLabel.Create(position.ToString());
+		positionLbl.SetFont(MenuSkin.FontSmall);
+		positionLbl.SetFixedSize(0.3f);
+        topLayout.Add(positionLbl);
 		
-        MetroWidget pp = WidgetPlayerPicture.Create(pictureUrl, MetroStretch.fullRatio);
-        pp.SetConstraint(MetroConstraint.Square);
-        pp.SetFixedSize(0.5f);
-        topLayout.Add(pp);
+        MetroWidget picture = WidgetPlayerPicture.Create(pictureUrl, MetroStretch.fullRatio);
+        picture.SetConstraint(MetroConstraint.Square);
+        picture.SetFixedSize(0.5f);
+        topLayout.Add(picture);
 
         // Names are cut to 10 characters to fit the narrow column.
-        MetroLabel n = MetroLabel.Create(StringUtil.Trunc(name, 10));
-		n.SetFont(MenuSkin.FontSmall);
-        topLayout.Add(n);
+        MetroLabel nameLbl = MetroLabel.Create(StringUtil.Trunc(name, 10));
+		nameLbl.SetFont(MenuSkin.FontSmall);
+        topLayout.Add(nameLbl);
 		
-		MetroWidget sv = GameModeScoreData.CreateOutputWidget(category, score.Score.GetScoreValue());
-        ml.Add(sv);
+		MetroWidget scoreWidget = GameModeScoreData.CreateOutputWidget(category, score.Score.GetScoreValue());
+        ml.Add(scoreWidget);
 
         // Your own row never gets the action button; a spacer takes its place so row heights
         // match.
@@ -76,20 +76,20 @@ public class WidgetLeaderboardScore : MetroWidget
         MetroWidget ml = MetroLayout.Create(Direction.horizontal);
         ml.AddBackground(new MetroBackgroundSlice9(isYou ? MenuSkin.Slice9HeaderRed : MenuSkin.Slice9HeaderWhite));
 		
-        MetroLabel p = MetroLabel.Create(position.ToString());
-        p.SetFont(MenuSkin.FontMedium);
-        ml.Add(p);
+        MetroLabel positionLbl = MetroLabel.Create(position.ToString());
+        positionLbl.SetFont(MenuSkin.FontMedium);
+        ml.Add(positionLbl);
 
-        MetroWidget pp = WidgetPlayerPicture.Create(pictureUrl, MetroStretch.fullRatio);
-        ml.Add(pp);
+        MetroWidget picture = WidgetPlayerPicture.Create(pictureUrl, MetroStretch.fullRatio);
+        ml.Add(picture);
 
-        MetroLabel n = MetroLabel.Create(StringUtil.Trunc(name, 10));
-        n.SetAlignment(MetroAlign.Left);
-        n.AlignmentOffset = .1f;
+        MetroLabel nameLbl = MetroLabel.Create(StringUtil.Trunc(name, 10));
+        nameLbl.SetAlignment(MetroAlign.Left);
+        nameLbl.AlignmentOffset = .1f;
         // Name column shrinks to mass 2 only when a text button follows it; otherwise it takes 4.5
         // to fill the space a button or car icon would use.
-        n.SetMass((btnClick != null && score.Car == null) ? 2 : 4.5f);
-        ml.Add(n);
+        nameLbl.SetMass((btnClick != null && score.Car == null) ? 2 : 4.5f);
+        ml.Add(nameLbl);
 
         if (score.Car != null)
         {
@@ -121,11 +121,11 @@ public class WidgetLeaderboardScore : MetroWidget
             ml.Add(MetroSpacer.Create());
         }
 
-		MetroWidget sv = GameModeScoreData.CreateOutputWidget(category, score.Score.GetScoreValue());
-		sv.SetMass(3f);
-		sv.AlignmentOffset = -.1f;
-        sv.SetAlignment(MetroAlign.Right);
-		ml.Add(sv);
+		MetroWidget scoreWidget = GameModeScoreData.CreateOutputWidget(category, score.Score.GetScoreValue());
+		scoreWidget.SetMass(3f);
+		scoreWidget.AlignmentOffset = -.1f;
+        scoreWidget.SetAlignment(MetroAlign.Right);
+		ml.Add(scoreWidget);
 		
 		ml.Add(MetroSpacer.Create(0.5f));
         if (btnClick != null)
