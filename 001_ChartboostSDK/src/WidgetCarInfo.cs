@@ -273,23 +273,23 @@ public class WidgetCarInfo:MetroWidget
 	private void AddStatsText(int level)
 	{
 		int rating = Mathf.RoundToInt(_car.GetRating());
-		_statsLayout.Add(AddStat("txt_carStatRarity", rating + " " + GetRarityString(rating).Localize(), string.Empty, false));
-		_statsLayout.Add(AddStat("txt_carStatType", BodyDatabase.GetBodyCategoryString(_car.GetBodyConfig().Category), string.Empty, false));
+		_statsLayout.Add(CreateStat("txt_carStatRarity", rating + " " + GetRarityString(rating).Localize(), string.Empty, false));
+		_statsLayout.Add(CreateStat("txt_carStatType", BodyDatabase.GetBodyCategoryString(_car.GetBodyConfig().Category), string.Empty, false));
 		
 		_statsLayout.Add(MetroSpacer.Create(0.5f));
 
-		_statsLayout.Add(AddStat("txt_carStatTopSpeed", TopSpeed(_car.GetMaxSpeed(level)), " km/h", _car.DoesStatHasBonus(Stats.maxSpeed)));
-		_statsLayout.Add(AddStat("txt_carStatPower", MaxPower(_car.GetAcceleration(level), _car.GetBodyConfig().Mass), " HP", _car.DoesStatHasBonus(Stats.acceleration)));
-		_statsLayout.Add(AddStat("txt_carStatBoost", BoostEff(_car.GetBoost(level)), "x", _car.DoesStatHasBonus(Stats.boost)));
-		_statsLayout.Add(AddStat("txt_carStatSpin", SpinRPM(_car.GetSpin(level)), " RPM", _car.DoesStatHasBonus(Stats.spin)));
-		_statsLayout.Add(AddStat("txt_carStatGas", GasTime(_car.GetGas(level)), "s", _car.DoesStatHasBonus(Stats.gas)));
+		_statsLayout.Add(CreateStat("txt_carStatTopSpeed", TopSpeed(_car.GetMaxSpeed(level)), " km/h", _car.DoesStatHasBonus(Stats.maxSpeed)));
+		_statsLayout.Add(CreateStat("txt_carStatPower", MaxPower(_car.GetAcceleration(level), _car.GetBodyConfig().Mass), " HP", _car.DoesStatHasBonus(Stats.acceleration)));
+		_statsLayout.Add(CreateStat("txt_carStatBoost", BoostEff(_car.GetBoost(level)), "x", _car.DoesStatHasBonus(Stats.boost)));
+		_statsLayout.Add(CreateStat("txt_carStatSpin", SpinRPM(_car.GetSpin(level)), " RPM", _car.DoesStatHasBonus(Stats.spin)));
+		_statsLayout.Add(CreateStat("txt_carStatGas", GasTime(_car.GetGas(level)), "s", _car.DoesStatHasBonus(Stats.gas)));
 		
 		_statsLayout.Add(MetroSpacer.Create());
 
 		_statsLayout.Add(CreateAttributes().SetMass(5f));
 	}
 	
-	private MetroWidget AddStat(string label, string text, string unit, bool hasBonus)
+	private MetroWidget CreateStat(string label, string text, string unit, bool hasBonus)
 	{
 		MetroGlue glue = MetroGlue.Create(Direction.horizontal);
 		glue.SetAlignment(MetroAlign.Left);
