@@ -44,14 +44,14 @@ public class WidgetIconButton : MetroButton
 	{
 		ChangeStyle(style);
 
-		MetroLayout ly = MetroLayout.Create(Direction.vertical);		
+		MetroLayout layout = MetroLayout.Create(Direction.vertical);		
 		
-		this.Add(ly);
+		this.Add(layout);
 
 		// A priced button gets a small top spacer so the content sits higher above the price.
 		if(price!=null)
 		{
-			ly.Add(MetroSpacer.Create( 0.1f )); // hack because it looks too low
+			layout.Add(MetroSpacer.Create( 0.1f )); // hack because it looks too low
 		}
 		
 		MetroWidget buttonContentGlue = null;
@@ -66,7 +66,7 @@ public class WidgetIconButton : MetroButton
 			buttonContentGlue.SetPadding(1.0f, 0.0f);
 		}
 		
-		ly.Add(buttonContentGlue);
+		layout.Add(buttonContentGlue);
 
 		bool hasIcon = !string.IsNullOrEmpty(iconName);
 		
@@ -101,7 +101,7 @@ public class WidgetIconButton : MetroButton
 		{
 			_priceScale = priceScale;
 			_costWidget = MetroWidgetInventory.Create(price, _priceScale, Direction.horizontal, true, false);
-			ly.Add(_costWidget);
+			layout.Add(_costWidget);
 		}
 
 		return this;
