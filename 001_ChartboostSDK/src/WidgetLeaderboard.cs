@@ -81,9 +81,9 @@ public class WidgetLeaderboard : MetroWidget
             MetroIcon icon = MetroIcon.Create(GameSpriteID.ENDGAMEHEADER, 1f);
             icon.SetFixedSize(0.47F);
             layout.Add(icon);
-            MetroLabel t = MetroLabel.Create(title);
-            t.SetFont(font);
-            icon.Add(t);
+            MetroLabel titleLbl = MetroLabel.Create(title);
+            titleLbl.SetFont(font);
+            icon.Add(titleLbl);
         }
 
         MetroSpacer spacer = MetroSpacer.Create();
