@@ -22,10 +22,10 @@ public class TutorialManager : DontDestroyAutoSingleton<TutorialManager>
 			// Add any that are not in the player profile (in case we've added tutorials)
 			foreach( TutorialType t in Enum.GetValues(typeof(TutorialType) ) ) {
 				if( t != TutorialType.invalid ) {
-					string str = t.ToString();
+					string key = t.ToString();
 					
-					if( !states.ContainsKey( str ) ) {
-						states.Add( str, new StringDataNode( TutorialState.unactivated.ToString(), false ) );
+					if( !states.ContainsKey( key ) ) {
+						states.Add( key, new StringDataNode( TutorialState.unactivated.ToString(), false ) );
 					}
 				}
 			}
