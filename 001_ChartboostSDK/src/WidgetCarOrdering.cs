@@ -20,9 +20,9 @@ public class WidgetCarOrdering : MetroWidget
     {
         GameObject go = new GameObject(typeof(WidgetCarOrdering).ToString());
         go.transform.localPosition = Vector3.zero;
-        WidgetCarOrdering m = go.AddComponent<WidgetCarOrdering>();
+        WidgetCarOrdering widget = go.AddComponent<WidgetCarOrdering>();
 
-        return m.Setup(sortingState, options, onUpdateSortingState, offerGrouping);
+        return widget.Setup(sortingState, options, onUpdateSortingState, offerGrouping);
     }
 
     public WidgetCarOrdering Setup(CarProfileOrderingState sortingState, List<CarProfileOrdering> options,

@@ -26,9 +26,9 @@ public class WidgetCarOrderingButton : MetroButton
     {
         GameObject go = new GameObject(typeof(WidgetCarOrderingButton).ToString());
         go.transform.localPosition = Vector3.zero;
-        WidgetCarOrderingButton m = go.AddComponent<WidgetCarOrderingButton>();
+        WidgetCarOrderingButton button = go.AddComponent<WidgetCarOrderingButton>();
 
-        return m.Setup(sortingWidget, ordering, sortingState);
+        return button.Setup(sortingWidget, ordering, sortingState);
     }
 
     public WidgetCarOrderingButton Setup(WidgetCarOrdering sortingWidget, CarProfileOrdering ordering, CarProfileOrderingState sortingState)
