@@ -28,9 +28,8 @@ public class WidgetTabsBar : MetroLayout
         bar.ChangeStyle(MetroStyle.Default);
         foreach (Tabs tab in Order)
         {
-            Tabs t = tab;
             MetroButton button = WidgetIconButtonVertical.Create(MetroStyle.Tab, "txt_navigation" + StringUtil.UppercaseFirst(tab.ToString()), Icon(tab), 1f);
-            button.OnButtonClicked += () => onTabClicked(t);
+            button.OnButtonClicked += () => onTabClicked(tab);
             bar.Add(button);
             bar._buttons[tab] = button;
         }
