@@ -164,11 +164,11 @@ public class WidgetCarInfo:MetroWidget
 		xpLayout.Add(_rankLbl);
 		_rankLbl.SetAlignment(MetroAlign.Right);
 		
-		MetroLabel last = MetroLabel.Create("/" +  maxLevel);
-		last.SetMass(0.45f);
-		last.SetAlignment(MetroAlign.Left);
-		last.SetFont(MenuSkin.FontSmall);
-		xpLayout.Add(last);
+		MetroLabel maxLevelLbl = MetroLabel.Create("/" +  maxLevel);
+		maxLevelLbl.SetMass(0.45f);
+		maxLevelLbl.SetAlignment(MetroAlign.Left);
+		maxLevelLbl.SetFont(MenuSkin.FontSmall);
+		xpLayout.Add(maxLevelLbl);
 		
 		return xpLayout;
 	}
@@ -389,28 +389,28 @@ public class WidgetCarInfo:MetroWidget
 	private string GetAddOnCategoryString(AddOnCategory category)
 	{
 		// Unknown categories yield an empty string, leaving the category blank in bonus lines.
-		string str = string.Empty;
+		string key = string.Empty;
 		switch (category)
 		{
 			case AddOnCategory.engine:
 			{		
-				str = "txt_menuCarInfoEngine";
+				key = "txt_menuCarInfoEngine";
 				break;
 			}
 			
 			case AddOnCategory.spoiler:
 			{		
-				str = "txt_menuCarInfoSpoiler";
+				key = "txt_menuCarInfoSpoiler";
 				break;
 			}
 			
 			case AddOnCategory.wheel:
 			{		
-				str = "txt_menuCarInfoWheels";
+				key = "txt_menuCarInfoWheels";
 				break;
 			}
 		}
 
-		return str;
+		return key;
 	}
 }
