@@ -57,15 +57,15 @@ public class WidgetIconCar : MetroIcon
 	public override Bounds GetBounds()
 	{
 		Bounds b = new Bounds();
-		bool passed = false;
+		bool hasBounds = false;
 		foreach(SpriteRenderer sr in _pivot.GetComponentsInChildren<SpriteRenderer>(true))
 		{
 			if(sr.name == "Body" || sr.name.Contains("Wheel"))
 			{
-				if(!passed)
+				if(!hasBounds)
 				{
 					b = sr.bounds;
-					passed = true;
+					hasBounds = true;
 				}
 				else
 				{
@@ -75,7 +75,7 @@ public class WidgetIconCar : MetroIcon
 		}
 		// With no matching sprites the result is a zero-size box at the pivot rather than the
 		// default box at the origin.
-		if(!passed)
+		if(!hasBounds)
 		{
 			b = new Bounds(_pivot.position, Vector3.zero);
 		}
@@ -85,18 +85,18 @@ public class WidgetIconCar : MetroIcon
 	public override Vector2 GetTextureSize()
 	{
 		Bounds b = new Bounds();
-		bool passed = false;
+		bool hasBounds = false;
 
 		foreach(SpriteRenderer sr in _pivot.GetComponentsInChildren<SpriteRenderer>(true))
 		{
 			if(sr.name == "Body" || sr.name.Contains("Wheel"))
 			{
-				if(!passed)
+				if(!hasBounds)
 				{
 					// Sprite bounds are in sprite-local units, so the size does not depend on
 					// transform scale.
 					b = sr.sprite.bounds;
-					passed = true;
+					hasBounds = true;
 				}
 				else
 				{
@@ -104,7 +104,7 @@ public class WidgetIconCar : MetroIcon
 				}
 			}
 		}
-		if(!passed)
+		if(!hasBounds)
 		{
 			b = new Bounds(_pivot.position, Vector3.zero);
 		}
