@@ -164,11 +164,11 @@ public class WidgetCarInfo:MetroWidget
 		xpLayout.Add(_rankLbl);
 		_rankLbl.SetAlignment(MetroAlign.Right);
 		
-		MetroLabel last = MetroLabel.Create("/" +  maxLevel);
-		last.SetMass(0.45f);
-		last.SetAlignment(MetroAlign.Left);
-		last.SetFont(MenuSkin.FontSmall);
-		xpLayout.Add(last);
+		MetroLabel maxLevelLbl = MetroLabel.Create("/" +  maxLevel);
+		maxLevelLbl.SetMass(0.45f);
+		maxLevelLbl.SetAlignment(MetroAlign.Left);
+		maxLevelLbl.SetFont(MenuSkin.FontSmall);
+		xpLayout.Add(maxLevelLbl);
 		
 		return xpLayout;
 	}
@@ -273,23 +273,23 @@ public class WidgetCarInfo:MetroWidget
 	private void AddStatsText(int level)
 	{
 		int rating = Mathf.RoundToInt(_car.GetRating());
-		_statsLayout.Add(AddStat("txt_carStatRarity", rating + " " + GetRarityString(rating).Localize(), string.Empty, false));
-		_statsLayout.Add(AddStat("txt_carStatType", BodyDatabase.GetBodyCategoryString(_car.GetBodyConfig().Category), string.Empty, false));
+		_statsLayout.Add(CreateStat("txt_carStatRarity", rating + " " + GetRarityString(rating).Localize(), string.Empty, false));
+		_statsLayout.Add(CreateStat("txt_carStatType", BodyDatabase.GetBodyCategoryString(_car.GetBodyConfig().Category), string.Empty, false));
 		
 		_statsLayout.Add(MetroSpacer.Create(0.5f));
 
-		_statsLayout.Add(AddStat("txt_carStatTopSpeed", TopSpeed(_car.GetMaxSpeed(level)), " km/h", _car.DoesStatHasBonus(Stats.maxSpeed)));
-		_statsLayout.Add(AddStat("txt_carStatPower", MaxPower(_car.GetAcceleration(level), _car.GetBodyConfig().Mass), " HP", _car.DoesStatHasBonus(Stats.acceleration)));
-		_statsLayout.Add(AddStat("txt_carStatBoost", BoostEff(_car.GetBoost(level)), "x", _car.DoesStatHasBonus(Stats.boost)));
-		_statsLayout.Add(AddStat("txt_carStatSpin", SpinRPM(_car.GetSpin(level)), " RPM", _car.DoesStatHasBonus(Stats.spin)));
-		_statsLayout.Add(AddStat("txt_carStatGas", GasTime(_car.GetGas(level)), "s", _car.DoesStatHasBonus(Stats.gas)));
+		_statsLayout.Add(CreateStat("txt_carStatTopSpeed", TopSpeed(_car.GetMaxSpeed(level)), " km/h", _car.DoesStatHasBonus(Stats.maxSpeed)));
+		_statsLayout.Add(CreateStat("txt_carStatPower", MaxPower(_car.GetAcceleration(level), _car.GetBodyConfig().Mass), " HP", _car.DoesStatHasBonus(Stats.acceleration)));
+		_statsLayout.Add(CreateStat("txt_carStatBoost", BoostEff(_car.GetBoost(level)), "x", _car.DoesStatHasBonus(Stats.boost)));
+		_statsLayout.Add(CreateStat("txt_carStatSpin", SpinRPM(_car.GetSpin(level)), " RPM", _car.DoesStatHasBonus(Stats.spin)));
+		_statsLayout.Add(CreateStat("txt_carStatGas", GasTime(_car.GetGas(level)), "s", _car.DoesStatHasBonus(Stats.gas)));
 		
 		_statsLayout.Add(MetroSpacer.Create());
 
 		_statsLayout.Add(CreateAttributes().SetMass(5f));
 	}
 	
-	private MetroWidget AddStat(string label, string text, string unit, bool hasBonus)
+	private MetroWidget CreateStat(string label, string text, string unit, bool hasBonus)
 	{
 		MetroGlue glue = MetroGlue.Create(Direction.horizontal);
 		glue.SetAlignment(MetroAlign.Left);
@@ -389,28 +389,28 @@ public class WidgetCarInfo:MetroWidget
 	private string GetAddOnCategoryString(AddOnCategory category)
 	{
 		// Unknown categories yield an empty string, leaving the category blank in bonus lines.
-		string str = string.Empty;
+		string key = string.Empty;
 		switch (category)
 		{
 			case AddOnCategory.engine:
 			{		
-				str = "txt_menuCarInfoEngine";
+				key = "txt_menuCarInfoEngine";
 				break;
 			}
 			
 			case AddOnCategory.spoiler:
 			{		
-				str = "txt_menuCarInfoSpoiler";
+				key = "txt_menuCarInfoSpoiler";
 				break;
 			}
 			
 			case AddOnCategory.wheel:
 			{		
-				str = "txt_menuCarInfoWheels";
+				key = "txt_menuCarInfoWheels";
 				break;
 			}
 		}
 
-		return str;
+		return key;
 	}
 }
