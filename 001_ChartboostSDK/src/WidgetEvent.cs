@@ -29,7 +29,7 @@ public class WidgetEvent : MetroWidget
 		MetroLayout layout = MetroLayout.Create(Direction.horizontal);
 		button.Add(layout);
 
-		MetroPng icon = MetroPng.CreateFromUrl(gmc.Visuals.IconURL, 604800L, MenuSpriteID.ICONUNKNOWN);
+		MetroPng icon = MetroPng.CreateFromUrl(gmc.Visuals.IconURL, GameModeVisuals.ICON_CACHE_TTL_IN_SECONDS, MenuSpriteID.ICONUNKNOWN);
 		icon.SetPadding(0.1f);
 		icon.SetStretched(MetroStretch.fullRatio);
 		icon.SetMass(2f);
