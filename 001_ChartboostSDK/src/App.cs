@@ -54,7 +54,7 @@ public class App : DontDestroyAutoSingleton<App>
     /// </summary>
     private void StartLoadingFlow( bool showLoadingMask )
     {
-        if( ConnectionErrorHandler.Instance.IsSeesionValid() )
+        if( ConnectionErrorHandler.Instance.IsSessionValid() )
         {
             List<FlowState> flow = new List<FlowState>()
             {

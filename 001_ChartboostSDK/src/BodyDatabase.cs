@@ -138,7 +138,7 @@ public class BodyDatabase : IDatabase
     /// <summary>
     /// Lists only the categories that have at least one parsed body.
     /// </summary>
-    public List<BodyCategory> GetGategories()
+    public List<BodyCategory> GetCategories()
     {
         return new List<BodyCategory>(_bodyConfigsByCategory.Keys);
     }

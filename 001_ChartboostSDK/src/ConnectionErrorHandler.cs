@@ -53,7 +53,7 @@ public class ConnectionErrorHandler : DontDestroyAutoSingleton<ConnectionErrorHa
 		}
 	}
 
-	public bool IsSeesionValid()
+	public bool IsSessionValid()
 	{
 		return _isCurrentSessionValid;
 	}

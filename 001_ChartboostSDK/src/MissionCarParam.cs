@@ -80,7 +80,7 @@ public struct MissionCarParam
         var randomField = Random.Range(0, 2);
         switch(randomField) {
             case 0:
-                var categories = Databases.BodyDB.GetGategories();
+                var categories = Databases.BodyDB.GetCategories();
                 if (categories.Count > 0) {
                     category = categories[Random.Range(0, categories.Count)];
                 }

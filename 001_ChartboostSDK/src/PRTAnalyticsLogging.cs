@@ -24,7 +24,7 @@ public class PRTAnalyticsLogging : DontDestroyAutoSingleton<PRTAnalyticsLogging>
         GameEvents.IAPPurchaseEvent += OnIAPPurchased;
         GameEvents.GameOverEvent += OnGameOverEvent;
         GameEvents.EndRunRewardsEvent += OnEndRunRewards;
-        GameEvents.PachinkoRewardsEvent += OnPackinkoRewards;
+        GameEvents.PachinkoRewardsEvent += OnPachinkoRewards;
         GameEvents.ShopPurchaseEvent += OnShopPurchase;
         GameEvents.GarageSlotPurchaseEvent += OnGarageSlotPurchase;
         GameEvents.CarSoldEvent += OnCarSold;
@@ -69,7 +69,7 @@ public class PRTAnalyticsLogging : DontDestroyAutoSingleton<PRTAnalyticsLogging>
         GameEvents.IAPPurchaseEvent -= OnIAPPurchased;
         GameEvents.GameOverEvent -= OnGameOverEvent;
         GameEvents.EndRunRewardsEvent -= OnEndRunRewards;
-        GameEvents.PachinkoRewardsEvent -= OnPackinkoRewards;
+        GameEvents.PachinkoRewardsEvent -= OnPachinkoRewards;
         GameEvents.ShopPurchaseEvent -= OnShopPurchase;
         GameEvents.GarageSlotPurchaseEvent -= OnGarageSlotPurchase;
         GameEvents.CarSoldEvent -= OnCarSold;
@@ -196,7 +196,7 @@ public class PRTAnalyticsLogging : DontDestroyAutoSingleton<PRTAnalyticsLogging>
         }
     }
 
-    public void OnPackinkoRewards(RoadTripGameStats stats, GameSetup gameSetup, List<Reward> rewards)
+    public void OnPachinkoRewards(RoadTripGameStats stats, GameSetup gameSetup, List<Reward> rewards)
     {
         if (rewards != null)
         {
