@@ -128,7 +128,7 @@ public static class EndRunOp
 				if (score != 0)
 				{
 					GameRunInfo run = new GameRunInfo(score, seed, String.Empty, car, gameModeEvent.EventID, true);
-					LeaderboardsHelper.UpdateGameModeEntryIfBetter(gameModeConfig.GameModeID, scoreData.LeaderboadId, run, scoreData.BiggerIsBetter, replayData, gameSetup.MainScoreData.LeaderboadId);
+					LeaderboardsHelper.UpdateGameModeEntryIfBetter(gameModeConfig.GameModeID, scoreData.LeaderboardId, run, scoreData.BiggerIsBetter, replayData, gameSetup.MainScoreData.LeaderboardId);
 				}
 			}
 			// The continuation runs after all side boards, whatever path the main board took.
@@ -141,7 +141,7 @@ public static class EndRunOp
 		if (mainScore != 0)
 		{
 			GameRunInfo mainRun = new GameRunInfo(mainScore, seed, String.Empty, car, gameModeEvent.EventID, true);
-			bool mainLBUpdated = LeaderboardsHelper.UpdateGameModeEntryIfBetter(gameModeConfig.GameModeID, gameSetup.MainScoreData.LeaderboadId, mainRun, gameSetup.MainScoreData.BiggerIsBetter, replayData, gameSetup.MainScoreData.LeaderboadId);
+			bool mainLBUpdated = LeaderboardsHelper.UpdateGameModeEntryIfBetter(gameModeConfig.GameModeID, gameSetup.MainScoreData.LeaderboardId, mainRun, gameSetup.MainScoreData.BiggerIsBetter, replayData, gameSetup.MainScoreData.LeaderboardId);
 			// The event group score is synced only when the main board improved and the event has
 			// a group. Otherwise a plain sync runs.
 			if (mainLBUpdated == true && gameModeEvent.Group != null)

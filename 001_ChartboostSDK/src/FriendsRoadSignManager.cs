@@ -27,7 +27,7 @@ public class FriendsRoadSignManager : AutoSingleton<FriendsRoadSignManager>
 		_signs = new List<KeyValuePair<int, string>>();
 		foreach (Friend friend in AutoSingleton<GameStateRemoteSyncManager>.Instance.State.Friends.Get())
 		{
-			GameModeLeaderboard entry = friend.Leaderboards.GetEntry(setup.GameModeEvent.ModeID, setup.MainScoreData.LeaderboadId);
+			GameModeLeaderboard entry = friend.Leaderboards.GetEntry(setup.GameModeEvent.ModeID, setup.MainScoreData.LeaderboardId);
 			if (entry != null && entry.GameInfoBestEver != null && entry.GameInfoBestEver.Score > 0)
 			{
 				_signs.Add(new KeyValuePair<int, string>(entry.GameInfoBestEver.Score, StringUtil.Trunc(SocialHelper.GetFriendsName(friend), 10)));

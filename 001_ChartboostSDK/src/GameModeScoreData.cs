@@ -10,7 +10,7 @@ public class GameModeScoreData
         Category = category;
         BiggerIsBetter = biggerIsBetter;
         IsValidScore = isValid;
-        LeaderboadId = leaderboardId;
+        LeaderboardId = leaderboardId;
     }
 
     /// <summary>
@@ -20,7 +20,7 @@ public class GameModeScoreData
         this(scoreData.Category,
             scoreData.BiggerIsBetter,
             scoreData.IsValidScore,
-            scoreData.LeaderboadId)
+            scoreData.LeaderboardId)
     {
     }
 
@@ -30,7 +30,7 @@ public class GameModeScoreData
 
     public bool IsValidScore { get; set; }
 	
-	public string LeaderboadId {get; private set;}
+	public string LeaderboardId {get; private set;}
 
     /// <summary>
     /// Returns null for an unsupported category, so callers must check.

@@ -77,7 +77,7 @@ public class RoadTripGameManager : Singleton<RoadTripGameManager> {
             _bestScore = 0;
 
             // The best score shown on the HUD stays 0 when this mode has no leaderboard entry.
-            GameModeLeaderboard modeLeaderboard = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry(_gameSetup.GameModeEvent.ModeID,_gameSetup.MainScoreData.LeaderboadId);
+            GameModeLeaderboard modeLeaderboard = AutoSingleton<GameStateLocalManager>.Instance.State.Leaderboards.GetEntry(_gameSetup.GameModeEvent.ModeID,_gameSetup.MainScoreData.LeaderboardId);
             if(modeLeaderboard != null) {
                 _bestScore = modeLeaderboard.GameInfoBestEver.Score;
             }

@@ -243,7 +243,7 @@ public class WidgetLeaderboard : MetroWidget
 
     private void ShowFriendsLeaderboard()
     {
-        List<LeaderboardScore> friendScores = AutoSingleton<LeaderboardsManager>.Instance.GetScores(_gme.ModeID, _scoreData.LeaderboadId, _scoreData.BiggerIsBetter);
+        List<LeaderboardScore> friendScores = AutoSingleton<LeaderboardsManager>.Instance.GetScores(_gme.ModeID, _scoreData.LeaderboardId, _scoreData.BiggerIsBetter);
         if (friendScores.Count > 0)
         {
             _layout.Add(CreateViewport("txt_menuModeLeaderboardFriends", MenuSkin.FontBig));
